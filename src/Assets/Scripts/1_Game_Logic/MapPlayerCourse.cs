@@ -1,0 +1,56 @@
+using UnityEngine;
+
+public class MapPlayerCourse : MonoBehaviour
+{
+    private Submarine _submarine;
+    private ViewStateManager _viewStateManager;
+    private tk2dCameraAnchor _anchor;
+    private tk2dSprite _sprite;
+
+    private void Start()
+    {
+        _submarine = GameObject.Find("us_balao").GetComponent<Submarine>();
+        _viewStateManager = GameObject.Find("ViewStateManager").GetComponent<ViewStateManager>();
+        _anchor = GameObject.Find("Map Player Course").GetComponent<tk2dCameraAnchor>();
+
+        Vector2 submarinePosition = _submarine.getMapPosition();
+
+        _anchor.AnchorOffsetPixels = new Vector2(submarinePosition.x, submarinePosition.y);
+        _sprite = GetComponent<tk2dSprite>();
+    }
+
+    private void Update()
+    {
+        ViewStateManager.State viewState = _viewStateManager.getCurrentState();
+        bool isMapView = viewState == ViewStateManager.State.MapView;
+
+        if (!isMapView)
+        {
+            gameObject.GetComponent<Renderer>().enabled = false;
+            return;
+        }
+
+        if (_submarine.getVelocity() < 1f)
+        {
+            gameObject.GetComponent<Renderer>().enabled = false;
+            return;
+        }
+
+        gameObject.GetComponent<Renderer>().enabled = true;
+
+        // Adjust position of the course
+        if (_submarine.isInDetailMap())
+        {
+            _anchor.AnchorOffsetPixels = new Vector2(0f, 0f);
+        }
+        else
+        {
+            Vector2 submarinePosition = _submarine.getMapPosition();
+
+            _anchor.AnchorOffsetPixels = new Vector2(submarinePosition.x, submarinePosition.y);
+        }
+
+        // Set course angle
+        _sprite.transform.eulerAngles = new Vector3(0f, 0f, 180f - _submarine.getAngle());
+    }
+}

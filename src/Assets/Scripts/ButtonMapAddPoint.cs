@@ -1,0 +1,99 @@
+using UnityEngine;
+
+public class ButtonMapAddPoint : MonoBehaviour {
+
+	private Camera _tk2dCamera;
+	private ViewStateManager _viewStateManager;
+	private DialogManager _dialogManager;
+	private Submarine _submarine;
+	private tk2dSprite _sprite;
+	private bool _mousePressed;
+	private float _mousePressedX;
+	private float _mousePressedY;
+
+	// Use this for initialization
+	void Start () {
+		_submarine = GameObject.Find("us_balao").GetComponent<Submarine>();
+		_tk2dCamera = GameObject.Find("tk2dCamera").GetComponent<Camera>();
+		_viewStateManager = GameObject.Find("ViewStateManager").GetComponent<ViewStateManager>();
+		_dialogManager = GameObject.Find("DialogManager").GetComponent<DialogManager>();
+		_sprite = GetComponent<tk2dSprite>();
+		_mousePressed = false;
+	}
+
+	// Update is called once per frame
+	void Update () {
+		// if any dialog is open, ignore this button
+		if (_dialogManager.showDialog()) {
+			return;
+		}
+		// if the user hasnt set a point, disable the add button.
+		Vector2 mapPoint = _submarine.getCurrentDetailMapPoint();
+		if (mapPoint.x < -1000) {
+			_sprite.SetSprite("add_point_d");
+		} else {
+			_sprite.SetSprite("add_point");
+		}
+
+		Vector2 sector = _submarine.getCurrentSector();
+		bool detailMap = _submarine.isInDetailMap();
+		if (!detailMap || _viewStateManager.getCurrentState() != ViewStateManager.State.MapView ||
+		    (sector.x == 4.0f && sector.y == 0.0f)) {
+			gameObject.GetComponent<Renderer>().enabled = false;
+			return;
+		} else {
+			gameObject.GetComponent<Renderer>().enabled = true;
+		}
+
+		// check for touch input
+		if (!_mousePressed && Input.GetMouseButton(0)) {
+			_mousePressed = true;
+			_mousePressedX = Input.mousePosition.x;
+			_mousePressedY = Input.mousePosition.y;
+		} else if (_mousePressed && Input.GetMouseButton(0))
+		{
+			// check to see if the button has been dragged, if yes then return
+			Vector3 screenPos = _tk2dCamera.WorldToScreenPoint(transform.position);
+			float pixelRatio = Screen.height / 720.0f;
+			float xDiff = ((_mousePressedX - screenPos.x) / pixelRatio);
+			float yDiff = ((_mousePressedY - screenPos.y) / pixelRatio);
+			if (Mathf.Abs(xDiff) > 35.0f || Mathf.Abs(yDiff) > 25.0f) {
+				return;
+			}
+
+			if (mapPoint.x > -1000) {
+				_sprite.SetSprite("add_point_p");
+			}
+		
+		} else if (_mousePressed && !Input.GetMouseButton(0)) {
+			_mousePressed = false;
+			
+			// check for drag events (e.g., user changing the map value rather than wanting to press this button).
+			float mouseUpX = Input.mousePosition.x;
+			float mouseUpY = Input.mousePosition.y;
+			Vector3 screenPos = _tk2dCamera.WorldToScreenPoint(transform.position);
+			float pixelRatio = Screen.height / 720.0f;
+			float mouseDownXDiff = ((_mousePressedX - screenPos.x) / pixelRatio);
+			float mouseDownYDiff = ((_mousePressedY - screenPos.y) / pixelRatio);
+			float mouseUpXDiff = ((mouseUpX - screenPos.x) / pixelRatio);
+			float mouseUpYDiff = ((mouseUpY - screenPos.y) / pixelRatio);
+			if (Mathf.Abs(mouseUpXDiff) > 35.0f || Mathf.Abs(mouseUpYDiff) > 25.0f ||
+			    Mathf.Abs(mouseDownXDiff) > 35.0f || Mathf.Abs(mouseDownYDiff) > 25.0f) {
+				return;
+			}
+
+			if (mapPoint.x > -1000) {
+				// add the current map point as a way point
+				Vector2 mapGlobalPos = _submarine.getMapPosition();
+				Vector2 mapDifference = Utils.detailMapToMapCoordinates(mapPoint, mapGlobalPos);
+				_submarine.addWayPoint(mapDifference.x, mapDifference.y);
+				
+				// clear the current map point after its been added
+				_submarine.setCurrentDetailMapPoint(new Vector2(-2000.0f, -2000.0f));
+			}
+		} else if (!Input.GetMouseButton(0)) {
+			_mousePressed = false;
+		}
+
+	}
+}

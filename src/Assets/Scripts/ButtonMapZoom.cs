@@ -1,0 +1,121 @@
+using UnityEngine;
+
+public class ButtonMapZoom : MonoBehaviour {
+	
+	private Camera _tk2dCamera;
+	private ViewStateManager _viewStateManager;
+	private DialogManager _dialogManager;
+	private Submarine _submarine;
+	private tk2dSprite _sprite;
+	private bool _mousePressed;
+	private float _mousePressedX;
+	private float _mousePressedY;
+
+	// Use this for initialization
+	void Start () {
+		_submarine = GameObject.Find("us_balao").GetComponent<Submarine>();
+		_tk2dCamera = GameObject.Find("tk2dCamera").GetComponent<Camera>();
+		_viewStateManager = GameObject.Find("ViewStateManager").GetComponent<ViewStateManager>();
+		_dialogManager = GameObject.Find("DialogManager").GetComponent<DialogManager>();
+		_sprite = GetComponent<tk2dSprite>();
+		_mousePressed = false;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		// if any dialog is open, ignore this button
+		if (_dialogManager.showDialog()) {
+			return;
+		}
+		Vector2 sector = _submarine.getCurrentSector();
+		
+		// hide the zoom button in certain conditions.
+		if (_viewStateManager.getCurrentState() != ViewStateManager.State.MapView ||
+		    (sector.x == 4.0f && sector.y == 0.0f)) {
+			gameObject.GetComponent<Renderer>().enabled = false;
+			return;
+		} else {
+			gameObject.GetComponent<Renderer>().enabled = true;
+		}
+
+		// process zoom button state machine.
+		// while the sub receives fire we automatically transition to the detail map and hide this button.
+		
+		bool detailMap = _submarine.isInDetailMap();
+		if (_submarine.isUnderAttack()) {
+			if (!detailMap) {
+				_submarine.switchDetailMap(true);
+			}
+			
+			_sprite.SetSprite("zoom_out");
+			// we don't allow the zoom out button to display under attack.
+			gameObject.GetComponent<Renderer>().enabled = false;
+			return;
+		}
+        if (GameData._instance._isTrainingBattle)
+        {
+            if (!detailMap)
+            {
+                _submarine.switchDetailMap(true);
+            }
+
+            _sprite.SetSprite("zoom_out");
+            // we don't allow the zoom out button to display under training battle.
+            gameObject.GetComponent<Renderer>().enabled = false;
+            return;
+        }
+		
+		// manage the zoom button sprite dynamically since its getting tougher to keep track in dependent animations
+		if (!detailMap) {
+			_sprite.SetSprite("zoom_in");
+		} else {
+			_sprite.SetSprite("zoom_out");
+		}
+		
+		// check for touch input
+		if (!_mousePressed && Input.GetMouseButton(0)) {
+			_mousePressed = true;
+			_mousePressedX = Input.mousePosition.x;
+			_mousePressedY = Input.mousePosition.y;
+		} else if (_mousePressed && Input.GetMouseButton(0))
+		{
+			// check to see if the button has been dragged, if yes then return
+			Vector3 screenPos = _tk2dCamera.WorldToScreenPoint(transform.position);
+			float pixelRatio = Screen.height / 720.0f;
+			float xDiff = ((_mousePressedX - screenPos.x) / pixelRatio);
+			float yDiff = ((_mousePressedY - screenPos.y) / pixelRatio);
+			if (Mathf.Abs(xDiff) > 35.0f || Mathf.Abs(yDiff) > 25.0f) {
+				return;
+			}
+			_submarine.setControlFocusActive(true);
+		
+		} else if (_mousePressed && !Input.GetMouseButton(0)) {
+			_mousePressed = false;
+			
+			// check for drag events (e.g., user changing the map value rather than wanting to press this button).
+			float mouseUpX = Input.mousePosition.x;
+			float mouseUpY = Input.mousePosition.y;
+			Vector3 screenPos = _tk2dCamera.WorldToScreenPoint(transform.position);
+			float pixelRatio = Screen.height / 720.0f;
+			float mouseDownXDiff = ((_mousePressedX - screenPos.x) / pixelRatio);
+			float mouseDownYDiff = ((_mousePressedY - screenPos.y) / pixelRatio);
+			float mouseUpXDiff = ((mouseUpX - screenPos.x) / pixelRatio);
+			float mouseUpYDiff = ((mouseUpY - screenPos.y) / pixelRatio);
+			if (Mathf.Abs(mouseUpXDiff) > 35.0f || Mathf.Abs(mouseUpYDiff) > 25.0f ||
+			    Mathf.Abs(mouseDownXDiff) > 35.0f || Mathf.Abs(mouseDownYDiff) > 25.0f) {
+				return;
+			}
+
+			// switch the view
+			if (detailMap) {
+				_submarine.switchDetailMap(false);
+			} else {
+				_submarine.switchDetailMap(true);
+			}
+		} else if (!Input.GetMouseButton(0)) {
+			_mousePressed = false;
+			_submarine.setControlFocusActive(false);
+		}
+
+	}
+}

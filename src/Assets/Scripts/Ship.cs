@@ -1,0 +1,1728 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using Vectrosity;
+
+public class Ship : MonoBehaviour
+{
+	public GameObject _mapIconPosition;
+	protected tk2dSprite _mapIconPositionSprite;
+	public GameObject _mapIconCourse;
+	protected tk2dSprite _mapIconCourseSprite;
+	public GameObject _fireOnDeck;
+	public GameObject _smokeOnDeck;
+	protected ShipsManager _shipsManager;
+	public GameObject _circleText;
+	protected VectorLine _shipExtrapolationLine;
+	protected VectorLine _shipExtrapolationMarksLine;
+	public VectorLine _trackLineShips;
+	protected GameObject _shipExtraLine5mTextGO;
+	protected tk2dCameraAnchor _shipExtraLine5mTextAnchor;
+	protected GameObject _shipExtraLine15mTextGO;
+	protected tk2dCameraAnchor _shipExtraLine15mTextAnchor;
+	protected GameObject _shipExtraLine30mTextGO;
+	protected tk2dCameraAnchor _shipExtraLine30mTextAnchor;
+	protected GameObject _shipExtraLine45mTextGO;
+	protected tk2dCameraAnchor _shipExtraLine45mTextAnchor;
+	protected GameObject _shipExtraLine1hTextGO;
+	protected tk2dCameraAnchor _shipExtraLine1hTextAnchor;
+	protected GameObject _shipExtraLine2hTextGO;
+	protected tk2dCameraAnchor _shipExtraLine2hTextAnchor;
+	protected GameObject _smokeOnDeckInst1;
+	protected ParticleSystem _smokeOnDeckSmoke1;
+	protected float _smoke1StartTime;
+	protected bool _smoke1Started;
+	protected GameObject _fireOnDeckInst2;
+	protected ParticleSystem _fireOnDeckSmoke2;
+	protected MirzaBeig.ParticleSystems.ParticleSystems _fireOnDeckSmoke2Script;
+	protected float _fire2StartTime;
+	protected bool _fire2Started;
+	protected GameObject _fireOnDeckInst3;
+	protected ParticleSystem _fireOnDeckSmoke3;
+	protected MirzaBeig.ParticleSystems.ParticleSystems _fireOnDeckSmoke3Script;
+	protected float _fire3StartTime;
+	protected bool _fire3Started;
+	protected int _hitsCount;
+	protected Color32 _lineColor;
+	protected Color32 _trackPointsColorShips;
+	protected int _id;
+	protected string _class;
+	protected Vector2 _mapPos;
+	protected Vector2 _lastKnownMapPos;
+	protected float _lastKnownHeading;
+	protected Vector2 _localDetailMapPos;
+	protected Vector2 _lastLocalPosition;
+	protected ArrayList _trackPoints;
+	protected Session _session;
+	protected Weather _weather;
+	protected Submarine _submarine;
+	protected Camera _tk2dcamera;
+	protected StateManager _stateManager;
+	protected ViewStateManager _viewStateManager;
+	protected float _currentMapZoom;
+	protected bool _isSinking;
+	protected bool _updatedGameData;
+	protected float _bowCompartement;
+	protected float _centerCompartement;
+	protected float _tailCompartement;
+	protected bool _floodBowCompartement;
+	protected bool _floodCenterCompartement;
+	protected bool _floodTailCompartement;
+	protected Vector3 _hitPosition;
+	protected Vector3 _hitPosition1;
+	protected Vector3 _hitPosition2;
+	protected Vector3 _hitPosition3;
+	protected ScreenShaker _screenShaker;
+	public ParticleSystem _leftBugWave;
+	public ParticleSystem _leftBugWaveTrail;
+	public ParticleSystem _rightBugWave;
+	public ParticleSystem _rightBugWaveTrail;
+	public ParticleSystem _tailWave;
+	public ParticleSystem _foam;
+	public ParticleSystem _bubbles;
+	public ParticleSystem _bubblesTrail;
+	public ParticleSystem _pipeSmoke;
+	public Transform _bowPivot;
+	public Transform _tailPivot;
+	public Transform _foamPivot;
+	protected Transform _propeller1;
+	protected float _rudder;
+	protected float _currentRudder;
+	protected float _maxVelocity;
+	protected float _maxPossibleVelocity;
+	protected float _rudderThrust;
+	protected float _newVelocity;
+	protected float _currentVelocity;
+	protected float _zSinkingAngle;
+	protected int _hullHitpoints;
+	protected int _maxHullHitPoints;
+	protected int _tons;
+	protected bool _firstVelocityDecreaseAfterHit;
+	protected Transform _pipe;
+	protected Transform _bow;
+	protected Transform _tail;
+	protected bool _particlesEnabled;
+	protected bool _updatedLocalPositionAfterMapLeave;
+	protected bool _isWarShip;
+	protected bool _isSubmarine;
+	protected bool _avoidCollisions;
+	protected float _yValue;
+	protected float _removalDepth;
+	protected bool _isHuntingSubmarine;
+	protected AudioSource _propellerSound;
+
+	public void load(GameDataShip gdship)
+	{
+		initialize();
+		transform.position = gdship._ShipsManagerShipPosition;
+		transform.eulerAngles = gdship._ShipsManagerShipRotation;
+		_smoke1StartTime = gdship._ShipsManagerShipSmoke1StartTime;
+		_fire2StartTime = gdship._ShipsManagerShipFire2StartTime;
+		_fire3StartTime = gdship._ShipsManagerShipFire3StartTime;
+		_hitsCount = gdship._ShipsManagerShipHitsCount;
+		_id = gdship._ShipsManagerShipId;
+		_class = gdship._ShipsManagerShipClass;
+		_mapPos = gdship._ShipsManagerShipMapPos;
+		_lastKnownMapPos = gdship._ShipsManagerShipLastKnownMapPos;
+		_lastKnownHeading = gdship._ShipsManagerShipLastKnownHeading;
+		_localDetailMapPos = gdship._ShipsManagerShipLocalDetailMapPos;
+		_isSinking = gdship._ShipsManagerShipIsSinking;
+		_bowCompartement = gdship._ShipsManagerShipBowCompartement;
+		_centerCompartement = gdship._ShipsManagerShipCenterCompartement;
+		_tailCompartement = gdship._ShipsManagerShipTailCompartement;
+		_floodBowCompartement = gdship._ShipsManagerShipFloodBowCompartement;
+		_floodCenterCompartement = gdship._ShipsManagerShipFloodCenterCompartement;
+		_floodTailCompartement = gdship._ShipsManagerShipFloodTailCompartement;
+		_hitPosition1 = gdship._ShipsManagerShipHitPosition1;
+		_hitPosition2 = gdship._ShipsManagerShipHitPosition2;
+		_hitPosition3 = gdship._ShipsManagerShipHitPosition3;
+		_rudder = gdship._ShipsManagerShipRudder;
+		_currentRudder = gdship._ShipsManagerShipCurrentRudder;
+		_maxVelocity = gdship._ShipsManagerShipMaxVelocity;
+		_rudderThrust = gdship._ShipsManagerShipRudderThrust;
+		_newVelocity = gdship._ShipsManagerShipNewVelocity;
+		_currentVelocity = gdship._ShipsManagerShipCurrentVelocity;
+		_zSinkingAngle = gdship._ShipsManagerShipZSinkingAngle;
+		_hullHitpoints = gdship._ShipsManagerShipHullHitpoints;
+		_maxHullHitPoints = gdship._ShipsManagerShipMaxHullHitPoints;
+		_tons = gdship._ShipsManagerShipTons;
+		_firstVelocityDecreaseAfterHit = gdship._ShipsManagerShipFirstVelocityDecreaseAfterHit;
+		_isWarShip = gdship._ShipsManagerShipIsWarShip;
+		_isSubmarine = gdship._ShipsManagerShipIsSubmarine;
+		_avoidCollisions = gdship._ShipsManagerShipAvoidCollisions;
+		_yValue = gdship._ShipsManagerShipYValue;
+		_removalDepth = gdship._ShipsManagerShipRemovalDepth;
+		_isHuntingSubmarine = gdship._ShipsManagerIsHuntingSubmarine;
+		if (_smoke1StartTime >= 0f)
+		{
+			_smokeOnDeckInst1 = (UnityEngine.Object.Instantiate(_smokeOnDeck, transform.position, transform.rotation) as GameObject);
+			_smokeOnDeckInst1.transform.Translate(new Vector3(_hitPosition1.x, 0f, _hitPosition1.z));
+			_smokeOnDeckInst1.transform.parent = transform;
+			_smokeOnDeckSmoke1 = (_smokeOnDeckInst1.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
+		}
+		if (_fire2StartTime >= 0f)
+		{
+			_fireOnDeckInst2 = (UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation) as GameObject);
+			_fireOnDeckInst2.transform.Translate(new Vector3(_hitPosition2.x, 0.8f, _hitPosition2.z));
+			_fireOnDeckInst2.transform.parent = transform;
+			_fireOnDeckSmoke2 = (_fireOnDeckInst2.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
+			_fireOnDeckSmoke2Script = (_fireOnDeckInst2.GetComponent<MirzaBeig.ParticleSystems.ParticleSystems>() as MirzaBeig.ParticleSystems.ParticleSystems);
+		}
+		if (_fire3StartTime >= 0f)
+		{
+			_fireOnDeckInst3 = (UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation) as GameObject);
+			_fireOnDeckInst3.transform.Translate(new Vector3(_hitPosition3.x, 0.8f, _hitPosition3.z));
+			_fireOnDeckInst3.transform.parent = transform;
+			_fireOnDeckSmoke3 = (_fireOnDeckInst3.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
+			_fireOnDeckSmoke3Script = (_fireOnDeckInst3.GetComponent<MirzaBeig.ParticleSystems.ParticleSystems>() as MirzaBeig.ParticleSystems.ParticleSystems);
+		}
+	}
+
+	public GameDataShip save()
+	{
+		GameDataShip result = default(GameDataShip);
+		result._ShipsManagerShipPosition = transform.position;
+		result._ShipsManagerShipRotation = transform.eulerAngles;
+		result._ShipsManagerShipSmoke1StartTime = _smoke1StartTime;
+		result._ShipsManagerShipFire2StartTime = _fire2StartTime;
+		result._ShipsManagerShipFire3StartTime = _fire3StartTime;
+		result._ShipsManagerShipHitsCount = _hitsCount;
+		result._ShipsManagerShipId = _id;
+		result._ShipsManagerShipClass = _class;
+		result._ShipsManagerShipMapPos = _mapPos;
+		result._ShipsManagerShipLastKnownMapPos = _lastKnownMapPos;
+		result._ShipsManagerShipLastKnownHeading = _lastKnownHeading;
+		result._ShipsManagerShipLocalDetailMapPos = _localDetailMapPos;
+		result._ShipsManagerShipIsSinking = _isSinking;
+		result._ShipsManagerShipBowCompartement = _bowCompartement;
+		result._ShipsManagerShipCenterCompartement = _centerCompartement;
+		result._ShipsManagerShipTailCompartement = _tailCompartement;
+		result._ShipsManagerShipFloodBowCompartement = _floodBowCompartement;
+		result._ShipsManagerShipFloodCenterCompartement = _floodCenterCompartement;
+		result._ShipsManagerShipFloodTailCompartement = _floodTailCompartement;
+		result._ShipsManagerShipHitPosition1 = _hitPosition1;
+		result._ShipsManagerShipHitPosition2 = _hitPosition2;
+		result._ShipsManagerShipHitPosition3 = _hitPosition3;
+		result._ShipsManagerShipRudder = _rudder;
+		result._ShipsManagerShipCurrentRudder = _currentRudder;
+		result._ShipsManagerShipMaxVelocity = _maxVelocity;
+		result._ShipsManagerShipRudderThrust = _rudderThrust;
+		result._ShipsManagerShipNewVelocity = _newVelocity;
+		result._ShipsManagerShipCurrentVelocity = _currentVelocity;
+		result._ShipsManagerShipZSinkingAngle = _zSinkingAngle;
+		result._ShipsManagerShipHullHitpoints = _hullHitpoints;
+		result._ShipsManagerShipMaxHullHitPoints = _maxHullHitPoints;
+		result._ShipsManagerShipTons = _tons;
+		result._ShipsManagerShipFirstVelocityDecreaseAfterHit = _firstVelocityDecreaseAfterHit;
+		result._ShipsManagerShipIsWarShip = _isWarShip;
+		result._ShipsManagerShipIsSubmarine = _isSubmarine;
+		result._ShipsManagerShipAvoidCollisions = _avoidCollisions;
+		result._ShipsManagerShipYValue = _yValue;
+		result._ShipsManagerShipRemovalDepth = _removalDepth;
+		result._ShipsManagerIsHuntingSubmarine = _isHuntingSubmarine;
+		return result;
+	}
+
+	public bool isHuntingSubmarine()
+	{
+		return _isHuntingSubmarine;
+	}
+
+	public void avoidCollisions(bool avoid)
+	{
+		_avoidCollisions = avoid;
+	}
+
+	public void setRudder(float rudder)
+	{
+		_currentRudder = rudder;
+	}
+
+	public bool isWarShip()
+	{
+		return _isWarShip;
+	}
+
+	public float getMaxVelocity()
+	{
+		return _maxVelocity;
+	}
+
+	public void setMaxVelocity()
+	{
+		_newVelocity = _maxPossibleVelocity;
+	}
+
+	public void setVelocity(float velocity)
+	{
+		if (velocity > _maxVelocity)
+		{
+			velocity = _maxVelocity;
+		}
+		_newVelocity = velocity;
+	}
+
+	public void decreaseVelocityByPercent(float percent)
+	{
+		_newVelocity -= _newVelocity * percent / 100f;
+		_maxPossibleVelocity -= _maxPossibleVelocity * percent / 100f;
+	}
+
+	public float getVelocity()
+	{
+		return _currentVelocity;
+	}
+
+	public float getSetVelocity()
+	{
+		return _newVelocity;
+	}
+
+	public float getAngle()
+	{
+		return transform.eulerAngles.y;
+	}
+
+	public bool isSinking()
+	{
+		return _isSinking;
+	}
+
+	public int getHitsCount()
+	{
+		return _hitsCount;
+	}
+
+	private void Awake()
+	{
+		if (!GameData._instance._shallLoadPreviousGame)
+		{
+			initialize();
+		}
+	}
+
+	private void Start()
+	{
+		if (Preferences._instance._showMapDriveExtrapolationLines)
+		{
+			_shipExtrapolationLine = new VectorLine("Ship Extrapolation Line", new List<Vector3>(), 2f, LineType.Continuous);
+			_shipExtrapolationLine.SetColor(_lineColor);
+			_shipExtrapolationLine.Draw3DAuto();
+			_shipExtrapolationMarksLine = new VectorLine("Ship Extrapolation Marks Line", new List<Vector3>(), 2f, LineType.Discrete);
+			_shipExtrapolationMarksLine.SetColor(_lineColor);
+			_shipExtrapolationMarksLine.Draw3DAuto();
+			_shipExtraLine5mTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
+			tk2dTextMesh component = _shipExtraLine5mTextGO.GetComponent<tk2dTextMesh>();
+			_shipExtraLine5mTextAnchor = (_shipExtraLine5mTextGO.GetComponent<tk2dCameraAnchor>() as tk2dCameraAnchor);
+			_shipExtraLine5mTextAnchor.AnchorCamera = _tk2dcamera;
+			component.text = "5m";
+			component.color = _lineColor;
+			component.Commit();
+			_shipExtraLine15mTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
+			tk2dTextMesh component2 = _shipExtraLine15mTextGO.GetComponent<tk2dTextMesh>();
+			_shipExtraLine15mTextAnchor = (_shipExtraLine15mTextGO.GetComponent<tk2dCameraAnchor>() as tk2dCameraAnchor);
+			_shipExtraLine15mTextAnchor.AnchorCamera = _tk2dcamera;
+			component2.text = "15m";
+			component2.color = _lineColor;
+			component2.Commit();
+			_shipExtraLine30mTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
+			tk2dTextMesh component3 = _shipExtraLine30mTextGO.GetComponent<tk2dTextMesh>();
+			_shipExtraLine30mTextAnchor = (_shipExtraLine30mTextGO.GetComponent<tk2dCameraAnchor>() as tk2dCameraAnchor);
+			_shipExtraLine30mTextAnchor.AnchorCamera = _tk2dcamera;
+			component3.text = "30m";
+			component3.color = _lineColor;
+			component3.Commit();
+			_shipExtraLine45mTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
+			tk2dTextMesh component4 = _shipExtraLine45mTextGO.GetComponent<tk2dTextMesh>();
+			_shipExtraLine45mTextAnchor = (_shipExtraLine45mTextGO.GetComponent<tk2dCameraAnchor>() as tk2dCameraAnchor);
+			_shipExtraLine45mTextAnchor.AnchorCamera = _tk2dcamera;
+			component4.text = "45m";
+			component4.color = _lineColor;
+			component4.Commit();
+			_shipExtraLine1hTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
+			tk2dTextMesh component5 = _shipExtraLine1hTextGO.GetComponent<tk2dTextMesh>();
+			_shipExtraLine1hTextAnchor = (_shipExtraLine1hTextGO.GetComponent<tk2dCameraAnchor>() as tk2dCameraAnchor);
+			_shipExtraLine1hTextAnchor.AnchorCamera = _tk2dcamera;
+			component5.text = "1h";
+			component5.color = _lineColor;
+			component5.Commit();
+			_shipExtraLine2hTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
+			tk2dTextMesh component6 = _shipExtraLine2hTextGO.GetComponent<tk2dTextMesh>();
+			_shipExtraLine2hTextAnchor = (_shipExtraLine2hTextGO.GetComponent<tk2dCameraAnchor>() as tk2dCameraAnchor);
+			_shipExtraLine2hTextAnchor.AnchorCamera = _tk2dcamera;
+			component6.text = "2h";
+			component6.color = _lineColor;
+			component6.Commit();
+		}
+	}
+
+	public void initialize()
+	{
+		_shipsManager = (GameObject.Find("ShipsManager").GetComponent<ShipsManager>() as ShipsManager);
+		_circleText = (UnityEngine.Object.Instantiate(Resources.Load("Detail Map Circle Text", typeof(GameObject))) as GameObject);
+		_circleText.GetComponent<Renderer>().enabled = false;
+		_session = (GameObject.Find("Session").GetComponent<Session>() as Session);
+		_weather = (GameObject.Find("Weather").GetComponent<Weather>() as Weather);
+		_stateManager = (GameObject.Find("StateManager").GetComponent<StateManager>() as StateManager);
+		_viewStateManager = (GameObject.Find("ViewStateManager").GetComponent<ViewStateManager>() as ViewStateManager);
+		_submarine = (GameObject.Find("us_balao").GetComponent<Submarine>() as Submarine);
+		_tk2dcamera = (GameObject.Find("tk2dCamera").GetComponent<Camera>() as Camera);
+		_screenShaker = (GameObject.Find("Map View").GetComponent<ScreenShaker>() as ScreenShaker);
+		_propellerSound = (base.GetComponentInChildren<AudioSource>() as AudioSource);
+		_hitsCount = 0;
+		_smokeOnDeckInst1 = null;
+		_fireOnDeckInst2 = null;
+		_fireOnDeckInst3 = null;
+		_smoke1StartTime = -1f;
+		_fire2StartTime = -1f;
+		_fire3StartTime = -1f;
+		_smoke1Started = false;
+		_fire2Started = false;
+		_fire3Started = false;
+		_rudder = 0f;
+		_maxVelocity = 10f;
+		_maxPossibleVelocity = _maxVelocity;
+		_newVelocity = 0f;
+		_currentVelocity = 0f;
+		_rudderThrust = -20f;
+		_isSinking = false;
+		_updatedGameData = false;
+		_bowCompartement = 0f;
+		_centerCompartement = 0f;
+		_tailCompartement = 0f;
+		_floodBowCompartement = false;
+		_floodCenterCompartement = false;
+		_floodTailCompartement = false;
+		_zSinkingAngle = 0f;
+		_hullHitpoints = 100;
+		_maxHullHitPoints = _hullHitpoints;
+		_isSubmarine = false;
+		_avoidCollisions = false;
+		_yValue = -0.1f;
+		_removalDepth = -7f;
+		_isHuntingSubmarine = false;
+		_pipe = (transform.Find("ROOT/schornstein1") as Transform);
+		_bow = (transform.Find("ROOT/bug") as Transform);
+		_tail = (transform.Find("ROOT/heck") as Transform);
+		_propeller1 = (transform.Find("ROOT/schraube1/ijn_freighter_schraube") as Transform);
+		_currentMapZoom = 1f;
+		_particlesEnabled = true;
+		_lineColor = new Color32(byte.MaxValue, 0, 0, byte.MaxValue);
+		_trackPointsColorShips = new Color32(byte.MaxValue, 0, 0, byte.MaxValue);
+		_trackLineShips = new VectorLine("Past Line Ships", new List<Vector3>(), 2f, LineType.Points);
+		_trackLineShips.SetColor(_trackPointsColorShips);
+		_trackLineShips.Draw3DAuto();
+		_class = "Ship";
+		_updatedLocalPositionAfterMapLeave = true;
+		Vector2 vector = Utils.mapToLocalCoordinates(_mapPos, _submarine.getMapPosition());
+		transform.position = new Vector3(vector.x, _yValue, vector.y);
+		_lastLocalPosition = new Vector2(transform.position.x, transform.position.z);
+		_firstVelocityDecreaseAfterHit = true;
+	}
+
+	public void sinkShip()
+	{
+		_newVelocity = 0f;
+		_floodTailCompartement = true;
+		_isSinking = true;
+		_hitsCount = 5;
+	}
+
+	public string getClass()
+	{
+		return _class;
+	}
+
+	private void LateUpdate()
+	{
+		if (_smokeOnDeckInst1 != null && _smokeOnDeckSmoke1 != null)
+		{
+			_smokeOnDeckSmoke1.transform.eulerAngles = new Vector3(0f, 0f, 0f);
+		}
+		if (_fireOnDeckInst2 != null)
+		{
+			_fireOnDeckInst2.transform.eulerAngles = new Vector3(0f, 0f, 0f);
+		}
+		if (_fireOnDeckInst3 != null)
+		{
+			_fireOnDeckInst3.transform.eulerAngles = new Vector3(0f, 0f, 0f);
+		}
+	}
+
+	private void FixedUpdate()
+	{
+		StateManager.State currentState = _stateManager.getCurrentState();
+		StateManager.State requestedState = _stateManager.getRequestedState();
+		ViewStateManager.State currentState2 = _viewStateManager.getCurrentState();
+		if (currentState2 == ViewStateManager.State.LogView || currentState != StateManager.State.GAME_PATROL_ACTION || requestedState == StateManager.State.GAME_PATROL_GAME_OVER)
+		{
+			return;
+		}
+		applyMainThrust();
+		applyVerticalForce();
+		addBuoyancy();
+	}
+
+	private void Update()
+	{
+		update();
+	}
+
+	private void OnCollisionEnter(Collision collision)
+	{
+		GetComponent<Rigidbody>().constraints = (RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY);
+	}
+
+	private void OnCollisionExit(Collision collision)
+	{
+		GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
+	}
+
+	public void update()
+	{
+		if (GameData._instance._shallLoadPreviousGame && !_session.isLoadingFinished())
+		{
+			return;
+		}
+
+		StateManager.State currentState = _stateManager.getCurrentState();
+		StateManager.State requestedState = _stateManager.getRequestedState();
+		ViewStateManager.State currentState2 = _viewStateManager.getCurrentState();
+		if (currentState2 == ViewStateManager.State.LogView || currentState != StateManager.State.GAME_PATROL_ACTION || requestedState == StateManager.State.GAME_PATROL_GAME_OVER)
+		{
+			if (_propellerSound.isPlaying)
+			{
+				_propellerSound.Stop();
+			}
+			return;
+		}
+		if ((int)_currentVelocity != (int)_newVelocity)
+		{
+			float num = (float)_session.getTimeWarp();
+			if ((double)num > 4000.0)
+			{
+				num = 1f;
+			}
+			if (_newVelocity > _currentVelocity)
+			{
+				_currentVelocity += Time.deltaTime * num;
+			}
+			else
+			{
+				_currentVelocity -= Time.deltaTime * num;
+			}
+		}
+		if (_smokeOnDeckInst1)
+		{
+			if (!_smoke1Started && Time.realtimeSinceStartup - _smoke1StartTime > 1f)
+			{
+				_smoke1Started = true;
+				if (_smokeOnDeckSmoke1)
+				{
+					_smokeOnDeckSmoke1.Play();
+				}
+			}
+			if (_smokeOnDeckInst1.transform.position.y < -0.1f)
+			{
+				if (_smokeOnDeckSmoke1)
+				{
+					_smokeOnDeckSmoke1.Stop();
+				}
+				UnityEngine.Object.Destroy(_smokeOnDeckInst1, 15f);
+			}
+		}
+		if (_fireOnDeckInst2)
+		{
+			if (!_fire2Started && Time.realtimeSinceStartup - _fire2StartTime > 3f)
+			{
+				_fire2Started = true;
+				if (_fireOnDeckSmoke2Script)
+				{
+					_fireOnDeckSmoke2Script.play();
+				}
+			}
+			if (_fireOnDeckInst2.transform.position.y < -0.1f)
+			{
+				if (_fireOnDeckSmoke2Script)
+				{
+					_fireOnDeckSmoke2Script.stop();
+				}
+				UnityEngine.Object.Destroy(_fireOnDeckInst2, 15f);
+			}
+		}
+		if (_fireOnDeckInst3)
+		{
+			if (!_fire3Started && Time.realtimeSinceStartup - _fire3StartTime > 3f)
+			{
+				_fire3Started = true;
+				if (_fireOnDeckSmoke3Script)
+				{
+					_fireOnDeckSmoke3Script.play();
+				}
+			}
+			if (_fireOnDeckInst3.transform.position.y < -0.1f)
+			{
+				if (_fireOnDeckSmoke3Script)
+				{
+					_fireOnDeckSmoke3Script.stop();
+				}
+				UnityEngine.Object.Destroy(_fireOnDeckInst3, 15f);
+			}
+		}
+		setRelativePosition();
+		updateMapIcon();
+		updateParticles();
+		if (_bowCompartement < 0.15f && _centerCompartement < 0.15f && _tailCompartement < 0.15f)
+		{
+			float num2 = transform.localEulerAngles.z;
+			if (num2 > 180f)
+			{
+				num2 -= 360f;
+			}
+			float num3 = Mathf.Pow(0.4f, Time.deltaTime);
+			num2 *= num3;
+			transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, num2);
+			float num4 = transform.localEulerAngles.x;
+			if (num4 > 180f)
+			{
+				num4 -= 360f;
+			}
+			num4 *= num3;
+			transform.localEulerAngles = new Vector3(num4, transform.localEulerAngles.y, transform.localEulerAngles.z);
+		}
+		if (_tailCompartement > 0.1f && transform.position.y > _yValue)
+		{
+			transform.position = new Vector3(transform.position.x, _yValue, transform.position.z);
+		}
+		if (_isSinking)
+		{
+			if (!_updatedGameData)
+			{
+				if (base.GetType() == typeof(IJNBattleship))
+				{
+					Globals._sunkBattleships++;
+				}
+				else if (base.GetType() == typeof(IJNTankerA))
+				{
+					Globals._sunkTankers++;
+				}
+				else if (base.GetType() == typeof(IJNDestroyer))
+				{
+					Globals._sunkDestroyers++;
+				}
+				else if (base.GetType() == typeof(IJNLightCruiser))
+				{
+					Globals._sunkLightCruisers++;
+				}
+				else if (base.GetType() == typeof(IJNCarrier))
+				{
+					Globals._sunkCarriers++;
+				}
+				else if (base.GetType() == typeof(IJNGunboat))
+				{
+					Globals._sunkGunboats++;
+				}
+				else if (base.GetType() == typeof(IJNTroopTransporter))
+				{
+					Globals._sunkTroopTransports++;
+				}
+				else if (base.GetType() == typeof(IJNMediumFreighterA))
+				{
+					Globals._sunkFreighters++;
+				}
+				switch (Preferences._instance._difficulty)
+				{
+				case Preferences.Difficulty.EASY:
+					if (_isWarShip)
+					{
+						GameData._instance._sunkenWarshipsCurrentAttackEasy++;
+						GameData._instance._sunkenWarshipsTonnageCurrentAttackEasy += _tons;
+						if (!GameData._instance._isTrainingBattle)
+						{
+							GameData._instance._sunkenWarshipsLastPatrolEasy++;
+							GameData._instance._sunkenWarshipsOverallEasy++;
+							GameData._instance._sunkenWarshipsTonnageSummaryEasy++;
+							GameData._instance._sunkenWarshipsTonnageLastPatrolEasy += _tons;
+							GameData._instance._sunkenWarshipsTonnageOverallEasy += _tons;
+							GameData._instance._sunkenWarshipsTonnageSummaryEasy += _tons;
+						}
+						break;
+					}
+					GameData._instance._sunkenMerchantsCurrentAttackEasy++;
+					GameData._instance._sunkenMerchantsTonnageCurrentAttackEasy += _tons;
+					if (!GameData._instance._isTrainingBattle)
+					{
+						GameData._instance._sunkenMerchantsLastPatrolEasy++;
+						GameData._instance._sunkenMerchantsOverallEasy++;
+						GameData._instance._sunkenMerchantsTonnageSummaryEasy++;
+						GameData._instance._sunkenMerchantsTonnageLastPatrolEasy += _tons;
+						GameData._instance._sunkenMerchantsTonnageOverallEasy += _tons;
+						GameData._instance._sunkenMerchantsTonnageSummaryEasy += _tons;
+					}
+					break;
+				case Preferences.Difficulty.MEDIUM:
+					if (_isWarShip)
+					{
+						GameData._instance._sunkenWarshipsCurrentAttackMedium++;
+						GameData._instance._sunkenWarshipsTonnageCurrentAttackMedium += _tons;
+						if (!GameData._instance._isTrainingBattle)
+						{
+							GameData._instance._sunkenWarshipsLastPatrolMedium++;
+							GameData._instance._sunkenWarshipsOverallMedium++;
+							GameData._instance._sunkenWarshipsTonnageSummaryMedium++;
+							GameData._instance._sunkenWarshipsTonnageLastPatrolMedium += _tons;
+							GameData._instance._sunkenWarshipsTonnageOverallMedium += _tons;
+							GameData._instance._sunkenWarshipsTonnageSummaryMedium += _tons;
+						}
+						break;
+					}
+					GameData._instance._sunkenMerchantsCurrentAttackMedium++;
+					GameData._instance._sunkenMerchantsTonnageCurrentAttackMedium += _tons;
+					if (!GameData._instance._isTrainingBattle)
+					{
+						GameData._instance._sunkenMerchantsLastPatrolMedium++;
+						GameData._instance._sunkenMerchantsOverallMedium++;
+						GameData._instance._sunkenMerchantsTonnageSummaryMedium++;
+						GameData._instance._sunkenMerchantsTonnageLastPatrolMedium += _tons;
+						GameData._instance._sunkenMerchantsTonnageOverallMedium += _tons;
+						GameData._instance._sunkenMerchantsTonnageSummaryMedium += _tons;
+					}
+					break;
+				case Preferences.Difficulty.HARD:
+					if (_isWarShip)
+					{
+						GameData._instance._sunkenWarshipsCurrentAttackHard++;
+						GameData._instance._sunkenWarshipsTonnageCurrentAttackHard += _tons;
+						if (!GameData._instance._isTrainingBattle)
+						{
+							GameData._instance._sunkenWarshipsLastPatrolHard++;
+							GameData._instance._sunkenWarshipsOverallHard++;
+							GameData._instance._sunkenWarshipsTonnageSummaryHard++;
+							GameData._instance._sunkenWarshipsTonnageLastPatrolHard += _tons;
+							GameData._instance._sunkenWarshipsTonnageOverallHard += _tons;
+							GameData._instance._sunkenWarshipsTonnageSummaryHard += _tons;
+						}
+						break;
+					}
+					GameData._instance._sunkenMerchantsCurrentAttackHard++;
+					GameData._instance._sunkenMerchantsTonnageCurrentAttackHard += _tons;
+					if (!GameData._instance._isTrainingBattle)
+					{
+						GameData._instance._sunkenMerchantsLastPatrolHard++;
+						GameData._instance._sunkenMerchantsOverallHard++;
+						GameData._instance._sunkenMerchantsTonnageSummaryHard++;
+						GameData._instance._sunkenMerchantsTonnageLastPatrolHard += _tons;
+						GameData._instance._sunkenMerchantsTonnageOverallHard += _tons;
+						GameData._instance._sunkenMerchantsTonnageSummaryHard += _tons;
+					}
+					break;
+				}
+				GameData._instance.save();
+				_updatedGameData = true;
+			}
+			transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, _zSinkingAngle);
+		}
+		if (_trackPoints == null)
+		{
+			return;
+		}
+		float num5 = 0f;
+		if (_trackPoints.Count > 0)
+		{
+			num5 = Vector2.Distance(_mapPos, (Vector2)_trackPoints[_trackPoints.Count - 1]);
+		}
+		if (num5 > 0.05f)
+		{
+			_trackPoints.Add(_mapPos);
+		}
+		if (_trackPoints.Count > 10)
+		{
+			_trackPoints.RemoveAt(0);
+		}
+		if (_avoidCollisions)
+		{
+			int num6 = avoidCollisionWithOtherShips();
+			if (num6 != 0)
+			{
+				_currentRudder = (float)num6;
+			}
+		}
+		float num7 = 10f * _newVelocity / _maxVelocity;
+		if (_propeller1 != null)
+		{
+			_propeller1.Rotate(new Vector3(0f, 0f, num7));
+		}
+	}
+    public int avoidCollisionWithOtherShips()
+    {
+        int returnValue = 0;
+
+        ArrayList shipsList = _shipsManager.getShipsList();
+        Ship closestShip = null;
+        float closestShipDistance = 10000f;
+        for (int i = 0; i < shipsList.Count; i++)
+        {
+            Ship currentShip = _shipsManager.getShipAtIndex(i);
+            if (currentShip == null)
+            {
+                continue;
+            }
+
+            if (currentShip.getId() == getId())
+            {
+                continue;
+            }
+            float distance = Vector3.Distance(transform.position, currentShip.transform.position) * 17.492f;
+            if (distance < 500.0f)
+            {
+                Vector3 toOther = currentShip.transform.position - transform.position;
+                float angle = Mathf.Abs(Vector3.Angle(toOther, transform.forward) - 180.0f);
+                if (angle < 70.0f && distance < closestShipDistance)
+                {
+                    closestShipDistance = distance;
+                    closestShip = currentShip;
+                }
+            }
+        }
+        if (closestShip != null)
+        {
+            Vector3 toOther = closestShip.transform.position - transform.position;
+            float crossProduct = -Utils.angleDirection(transform.forward, toOther, transform.up);
+            returnValue = (int)crossProduct;
+        }
+
+        return returnValue;
+
+    }
+    public void setTorpedoHitPosition(Vector3 pos)
+	{
+		if (Preferences._instance._difficulty != Preferences.Difficulty.EASY && !GameData._instance._isTrainingBattle)
+		{
+			_shipsManager.startZigZag();
+		}
+        if (!GameData._instance._isTrainingBattle)
+        {
+            _submarine.setFirstTorpedoHitFlag();
+        }
+        UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
+		UnityEngine.Random.Range(0f, 0f);
+		int num = UnityEngine.Random.Range(80, 121);
+		_hullHitpoints -= num;
+		if (_hullHitpoints <= 0)
+		{
+			_hullHitpoints = 0;
+			_isSinking = true;
+		}
+		_hitsCount++;
+		_hitPosition = transform.InverseTransformPoint(pos);
+		float num2 = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
+		if (_firstVelocityDecreaseAfterHit)
+		{
+			_firstVelocityDecreaseAfterHit = false;
+			decreaseVelocityByPercent(20f);
+		}
+		else if (num2 > 40f && num2 < 70f)
+		{
+			decreaseVelocityByPercent(30f);
+			if (_smoke1StartTime < 0f)
+			{
+				_hitPosition1 = _hitPosition;
+				_smokeOnDeckInst1 = (UnityEngine.Object.Instantiate(_smokeOnDeck, transform.position, transform.rotation) as GameObject);
+				_smokeOnDeckInst1.transform.Translate(new Vector3(_hitPosition.x, 0f, _hitPosition.z));
+				_smokeOnDeckInst1.transform.parent = transform;
+				_smokeOnDeckSmoke1 = (_smokeOnDeckInst1.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
+				_smoke1StartTime = Time.realtimeSinceStartup;
+			}
+		}
+		else if (num2 > 20f && num2 < 40f)
+		{
+			if (_fire2StartTime < 0f)
+			{
+				decreaseVelocityByPercent(30f);
+				_hitPosition2 = _hitPosition;
+				_fireOnDeckInst2 = (UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation) as GameObject);
+				_fireOnDeckInst2.transform.Translate(new Vector3(_hitPosition.x, 0.8f, _hitPosition.z));
+				_fireOnDeckInst2.transform.parent = transform;
+				_fireOnDeckSmoke2 = (_fireOnDeckInst2.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
+				_fireOnDeckSmoke2Script = (_fireOnDeckInst2.GetComponent<MirzaBeig.ParticleSystems.ParticleSystems>() as MirzaBeig.ParticleSystems.ParticleSystems);
+				_fire2StartTime = Time.realtimeSinceStartup;
+			}
+		}
+		else if (num2 < 20f && _fire3StartTime < 0f)
+		{
+			decreaseVelocityByPercent(100f);
+			_hitPosition3 = _hitPosition;
+			_fireOnDeckInst3 = (UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation) as GameObject);
+			_fireOnDeckInst3.transform.Translate(new Vector3(_hitPosition.x, 0.8f, _hitPosition.z));
+			_fireOnDeckInst3.transform.parent = transform;
+			_fireOnDeckSmoke3 = (_fireOnDeckInst3.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
+			_fireOnDeckSmoke3Script = (_fireOnDeckInst3.GetComponent<MirzaBeig.ParticleSystems.ParticleSystems>() as MirzaBeig.ParticleSystems.ParticleSystems);
+			_fire3StartTime = Time.realtimeSinceStartup;
+		}
+		if (_hitPosition.z > 0.6f)
+		{
+			decreaseVelocityByPercent(90f);
+			_floodTailCompartement = true;
+		}
+		else if (_hitPosition.z < -0.5f)
+		{
+			_floodBowCompartement = true;
+		}
+		else
+		{
+			_floodCenterCompartement = true;
+		}
+	}
+
+	public void setBulletHitPosition(Vector3 pos)
+	{
+		if (Preferences._instance._difficulty != Preferences.Difficulty.EASY && !GameData._instance._isTrainingBattle)
+		{
+			_shipsManager.startZigZag();
+		}
+		UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
+		UnityEngine.Random.Range(0f, 0f);
+		int num = UnityEngine.Random.Range(16, 26);
+		_hullHitpoints -= num;
+		if (_hullHitpoints <= 0)
+		{
+			_hullHitpoints = 0;
+			_isSinking = true;
+			_floodCenterCompartement = true;
+		}
+		_hitsCount++;
+		_hitPosition = transform.InverseTransformPoint(pos);
+		float num2 = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
+		if (_firstVelocityDecreaseAfterHit)
+		{
+			_firstVelocityDecreaseAfterHit = false;
+			decreaseVelocityByPercent(20f);
+		}
+		else if (num2 > 40f && num2 < 70f)
+		{
+			if (_smoke1StartTime < 0f)
+			{
+				decreaseVelocityByPercent(30f);
+				_hitPosition1 = _hitPosition;
+				_smokeOnDeckInst1 = (UnityEngine.Object.Instantiate(_smokeOnDeck, transform.position, transform.rotation) as GameObject);
+				_smokeOnDeckInst1.transform.Translate(new Vector3(_hitPosition.x, 0f, _hitPosition.z));
+				_smokeOnDeckInst1.transform.parent = transform;
+				_smokeOnDeckSmoke1 = (_smokeOnDeckInst1.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
+				_smoke1StartTime = Time.realtimeSinceStartup;
+			}
+		}
+		else if (num2 > 20f && num2 < 40f)
+		{
+			if (_fire2StartTime < 0f)
+			{
+				decreaseVelocityByPercent(30f);
+				_hitPosition2 = _hitPosition;
+				_fireOnDeckInst2 = (UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation) as GameObject);
+				_fireOnDeckInst2.transform.Translate(new Vector3(_hitPosition.x, 0.8f, _hitPosition.z));
+				_fireOnDeckInst2.transform.parent = transform;
+				_fireOnDeckSmoke2 = (_fireOnDeckInst2.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
+				_fireOnDeckSmoke2Script = (_fireOnDeckInst2.GetComponent<MirzaBeig.ParticleSystems.ParticleSystems>() as MirzaBeig.ParticleSystems.ParticleSystems);
+				_fire2StartTime = Time.realtimeSinceStartup;
+			}
+		}
+		else if (num2 < 20f && _fire3StartTime < 0f)
+		{
+			if (_hitPosition.z > 0.6f)
+			{
+				_floodTailCompartement = true;
+			}
+			else if (_hitPosition.z < -0.5f)
+			{
+				_floodBowCompartement = true;
+			}
+			else
+			{
+				_floodCenterCompartement = true;
+			}
+			decreaseVelocityByPercent(100f);
+			_hitPosition3 = _hitPosition;
+			_fireOnDeckInst3 = (UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation) as GameObject);
+			_fireOnDeckInst3.transform.Translate(new Vector3(_hitPosition.x, 0.8f, _hitPosition.z));
+			_fireOnDeckInst3.transform.parent = transform;
+			_fireOnDeckSmoke3 = (_fireOnDeckInst3.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
+			_fireOnDeckSmoke3Script = (_fireOnDeckInst3.GetComponent<MirzaBeig.ParticleSystems.ParticleSystems>() as MirzaBeig.ParticleSystems.ParticleSystems);
+			_fire3StartTime = Time.realtimeSinceStartup;
+		}
+	}
+
+	public void setId(int id)
+	{
+		_id = id;
+	}
+
+	public int getId()
+	{
+		return _id;
+	}
+
+	public void setMapZoom(float zoom)
+	{
+		_currentMapZoom = zoom;
+	}
+
+	public void setMapVisibility(bool visible)
+	{
+		_mapIconPosition.GetComponent<Renderer>().enabled = visible;
+		_mapIconCourse.GetComponent<Renderer>().enabled = visible;
+	}
+
+	public void setMapPosition(Vector2 pos)
+	{
+		_mapPos = pos;
+		_lastKnownMapPos = _mapPos;
+		_lastKnownHeading = transform.eulerAngles.y;
+		Vector2 value = Utils.mapToLocalCoordinates(_mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
+		transform.position = new Vector3(value.x, _yValue, value.y);
+		_lastLocalPosition = new Vector2(transform.position.x, transform.position.z);
+		if (_trackPoints == null)
+		{
+			_trackPoints = new ArrayList();
+		}
+		_trackPoints.Clear();
+		_trackPoints.Add(_mapPos);
+	}
+
+	public Vector2 getMapPosition()
+	{
+		return _mapPos;
+	}
+
+	public ArrayList getTrackPoints()
+	{
+		return _trackPoints;
+	}
+
+	public Vector2 getLocalDetailMapPosition()
+	{
+		return _localDetailMapPos;
+	}
+
+	public bool hasSunk()
+	{
+		return transform.position.y < _removalDepth;
+	}
+
+	protected bool isSubmarineInDetectionRange(Vector3 subPos, Vector3 shipPos, int distance)
+	{
+		bool result = false;
+		Vector3 vector = shipPos - subPos;
+		Vector3 forward = _submarine.transform.forward;
+		float num = Mathf.Abs(Vector3.Angle(vector, forward) - 180f);
+		float num2 = 1f + 2f * Mathf.Abs(num - 90f) / 90f;
+		Weather.Visibility visibility = _weather.getVisibility();
+		if (_submarine.isBridgeUnderWater())
+		{
+			ViewStateManager.State currentState = _viewStateManager.getCurrentState();
+			if (currentState == ViewStateManager.State.PeriscopeView)
+			{
+				float num3 = 0f;
+				switch (visibility)
+				{
+				case Weather.Visibility.poor:
+					num3 = 200f;
+					break;
+				case Weather.Visibility.fair:
+					num3 = 350f;
+					break;
+				case Weather.Visibility.good:
+					num3 = 500f;
+					break;
+				case Weather.Visibility.superb:
+					num3 = 1000f;
+					break;
+				}
+				UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
+				UnityEngine.Random.Range(0f, 0f);
+				float num4 = UnityEngine.Random.Range(0.9f, 1.1f);
+				float num5 = 1f;
+				switch (Preferences._instance._difficulty)
+				{
+				case Preferences.Difficulty.EASY:
+					num5 = 0.75f;
+					break;
+				case Preferences.Difficulty.MEDIUM:
+					num5 = 1f;
+					break;
+				case Preferences.Difficulty.HARD:
+					num5 = 1.5f;
+					break;
+				}
+				if ((float)distance < num3 * num4 * num5)
+				{
+					result = true;
+				}
+			}
+			else
+			{
+				UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
+				UnityEngine.Random.Range(0f, 0f);
+				float num6 = UnityEngine.Random.Range(0.9f, 1.1f);
+				float num7 = 1f;
+				switch (Preferences._instance._difficulty)
+				{
+				case Preferences.Difficulty.EASY:
+					num7 = 0.75f;
+					break;
+				case Preferences.Difficulty.MEDIUM:
+					num7 = 1f;
+					break;
+				case Preferences.Difficulty.HARD:
+					num7 = 1.5f;
+					break;
+				}
+				if ((float)distance < 585f * num2 * num6 * num7 && _submarine.hasFirstTorpedoHit())
+				{
+					result = true;
+				}
+			}
+		}
+		else
+		{
+			float num8 = 0f;
+			switch (visibility)
+			{
+			case Weather.Visibility.poor:
+				num8 = 1700f * num2;
+				break;
+			case Weather.Visibility.fair:
+				num8 = 2520f * num2;
+				break;
+			case Weather.Visibility.good:
+				num8 = 3820f * num2;
+				break;
+			case Weather.Visibility.superb:
+				num8 = 5120f * num2;
+				break;
+			}
+			UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
+			UnityEngine.Random.Range(0f, 0f);
+			float num9 = UnityEngine.Random.Range(0.9f, 1.1f);
+			float num10 = 1f;
+			switch (Preferences._instance._difficulty)
+			{
+			case Preferences.Difficulty.EASY:
+				num10 = 0.75f;
+				break;
+			case Preferences.Difficulty.MEDIUM:
+				num10 = 1f;
+				break;
+			case Preferences.Difficulty.HARD:
+				num10 = 1.5f;
+				break;
+			}
+			if ((float)distance < num8 * num9 * num10)
+			{
+				result = true;
+			}
+		}
+		return result;
+	}
+
+	protected void updateMapIcon()
+	{
+		if (Preferences._instance._showMapDriveExtrapolationLines)
+		{
+			_shipExtrapolationLine.points3.Clear();
+			_shipExtrapolationMarksLine.points3.Clear();
+			_shipExtraLine5mTextGO.GetComponent<Renderer>().enabled = false;
+			_shipExtraLine15mTextGO.GetComponent<Renderer>().enabled = false;
+			_shipExtraLine30mTextGO.GetComponent<Renderer>().enabled = false;
+			_shipExtraLine45mTextGO.GetComponent<Renderer>().enabled = false;
+			_shipExtraLine1hTextGO.GetComponent<Renderer>().enabled = false;
+			_shipExtraLine2hTextGO.GetComponent<Renderer>().enabled = false;
+		}
+		_mapIconPosition.GetComponent<Renderer>().enabled = false;
+		_mapIconCourse.GetComponent<Renderer>().enabled = false;
+		_trackLineShips.active = false;
+		if (isSinking())
+		{
+			return;
+		}
+		ViewStateManager.State currentState = _viewStateManager.getCurrentState();
+		bool flag = currentState == ViewStateManager.State.MapView;
+		bool flag2 = _submarine.isInDetailMap();
+		if (flag && flag2)
+		{
+			float dX = _screenShaker.getDX();
+			float dY = _screenShaker.getDY();
+			_mapIconPosition.GetComponent<Renderer>().enabled = true;
+			_trackLineShips.active = true;
+			float num = _submarine.getCurrentVisibilityDistance();
+			if (_submarine.isUnderWater())
+			{
+				num = 1000f;
+			}
+			float num2 = 6277.34f * Vector2.Distance(_submarine.getMapPosition(), _mapPos);
+			if (num2 < num)
+			{
+				_lastKnownMapPos = _mapPos;
+				_lastKnownHeading = transform.eulerAngles.y;
+			}
+			if (_currentVelocity > 1f)
+			{
+				_mapIconCourse.GetComponent<Renderer>().enabled = true;
+				if (Preferences._instance._showMapDriveExtrapolationLines && num2 < num)
+				{
+					_shipExtraLine5mTextGO.GetComponent<Renderer>().enabled = true;
+					_shipExtraLine15mTextGO.GetComponent<Renderer>().enabled = true;
+					_shipExtraLine30mTextGO.GetComponent<Renderer>().enabled = true;
+					_shipExtraLine45mTextGO.GetComponent<Renderer>().enabled = true;
+					_shipExtraLine1hTextGO.GetComponent<Renderer>().enabled = true;
+					_shipExtraLine2hTextGO.GetComponent<Renderer>().enabled = true;
+				}
+			}
+			if (num2 > num)
+			{
+				Color color = _mapIconPositionSprite.color;
+				color.a = 0.5f;
+				_mapIconPositionSprite.color = color;
+				color = _mapIconCourseSprite.color;
+				color.a = 0.5f;
+				_mapIconCourseSprite.color = color;
+				if (_isSubmarine)
+				{
+					_mapIconPositionSprite.SetSprite("enemy_submarine_lost_icon");
+				}
+				else if (_isWarShip)
+				{
+					_mapIconPositionSprite.SetSprite("enemy_warship_lost_icon");
+				}
+				else
+				{
+					_mapIconPositionSprite.SetSprite("enemy_ship_lost_icon");
+				}
+				_mapIconCourse.GetComponent<Renderer>().enabled = false;
+			}
+			else
+			{
+				Color color2 = _mapIconPositionSprite.color;
+				color2.a = 1f;
+				_mapIconPositionSprite.color = color2;
+				color2 = _mapIconCourseSprite.color;
+				color2.a = 1f;
+				_mapIconCourseSprite.color = color2;
+				if (_isSubmarine)
+				{
+					_mapIconPositionSprite.SetSprite("enemy_submarine_icon");
+				}
+				else if (_isWarShip)
+				{
+					_mapIconPositionSprite.SetSprite("enemy_warship_icon");
+				}
+				else
+				{
+					_mapIconPositionSprite.SetSprite("enemy_ship_icon");
+				}
+				_mapIconCourse.GetComponent<Renderer>().enabled = true;
+			}
+			tk2dSprite component = _mapIconPosition.GetComponent<tk2dSprite>();
+			tk2dCameraAnchor component2 = component.GetComponent<tk2dCameraAnchor>();
+			component2.AnchorCamera = _tk2dcamera;
+			component2.AnchorOffsetPixels = _currentMapZoom * _localDetailMapPos + new Vector2(dX, dY);
+			tk2dSprite component3 = _mapIconCourse.GetComponent<tk2dSprite>();
+			tk2dCameraAnchor component4 = component3.GetComponent<tk2dCameraAnchor>();
+			component4.AnchorCamera = _tk2dcamera;
+			component4.AnchorOffsetPixels = _currentMapZoom * _localDetailMapPos + new Vector2(dX, dY);
+			component3.transform.eulerAngles = new Vector3(0f, 0f, 180f - _lastKnownHeading);
+			Vector2 normalized = new Vector2(-Mathf.Sin(_lastKnownHeading * 0.0174532924f), -Mathf.Cos(_lastKnownHeading * 0.0174532924f));
+			Vector2 pos = normalized * _currentVelocity * 1.852f / 5.74f / 4f;
+			float num3 = base.transform.eulerAngles.y - 270f;
+			normalized = 10f * _currentMapZoom * new Vector2(-Mathf.Sin(num3 * 0.0174532924f), -Mathf.Cos(num3 * 0.0174532924f)) * (float)Screen.height / 720f;
+			Vector2 vector = normalized / ((float)Screen.height / 720f);
+			if (Preferences._instance._showMapDriveExtrapolationLines)
+			{
+				if (_currentVelocity > 1f && num2 < num)
+				{
+					for (int i = 0; i < 25; i++)
+					{
+						Vector2 vector2 = (float)i * pos;
+						Vector2 vector3 = _currentMapZoom * (_localDetailMapPos + Utils.mapToDetailMapCoordinates(vector2, Vector2.zero));
+						float dx = vector3.x * (float)Screen.height / 720f;
+						float dy = vector3.y * (float)Screen.height / 720f;
+						_shipExtrapolationLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx, (float)Screen.height / 2f + dy, 3.25f)));
+						if (i > 0)
+						{
+							if (i == 1 || i == 3 || i == 6 || i == 9 || i == 12 || i == 24)
+							{
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx - normalized.x, (float)Screen.height / 2f + dy - normalized.y, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx + normalized.x, (float)Screen.height / 2f + dy + normalized.y, 3.25f)));
+							}
+							else
+							{
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx - normalized.x / 2f, (float)Screen.height / 2f + dy - normalized.y / 2f, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx + normalized.x / 2f, (float)Screen.height / 2f + dy + normalized.y / 2f, 3.25f)));
+							}
+						}
+						switch (i)
+						{
+						case 1:
+							_shipExtraLine5mTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							continue;
+						case 3:
+							_shipExtraLine15mTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							continue;
+						case 6:
+							_shipExtraLine30mTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							continue;
+						case 9:
+							_shipExtraLine45mTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							continue;
+						case 12:
+							_shipExtraLine1hTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							continue;
+						case 24:
+							_shipExtraLine2hTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							continue;
+						}
+					}
+				}
+				_shipExtrapolationLine.SetColor(_lineColor);
+				_shipExtrapolationMarksLine.SetColor(_lineColor);
+			}
+			_trackLineShips.points3.Clear();
+            if (num2 < num)
+            {
+                for (int j = 0; j < _trackPoints.Count; j++)
+                {
+                    Vector2 vector4 = (Vector2)_trackPoints[j];
+                    Vector2 vector5 = _currentMapZoom * Utils.mapToDetailMapCoordinates(vector4, _mapPos);
+                    float x = vector5.x;
+                    float y = vector5.y;
+                    Vector2 vector6 = _currentMapZoom * _localDetailMapPos;
+                    vector6.x = (vector6.x + x) * (float)Screen.height / 720f;
+                    vector6.y = (vector6.y + y) * (float)Screen.height / 720f;
+                    Vector3 vector7 = new Vector3((float)Screen.width / 2f + vector6.x + dX, (float)Screen.height / 2f + vector6.y + dY, 3.25f);
+                    if (vector7.x >= 0f && vector7.x <= 1280f && vector7.y >= 0f && vector7.y <= 720f)
+                    {
+                        _trackLineShips.points3.Add(_tk2dcamera.ScreenToWorldPoint(vector7));
+                    }
+                }
+            }
+            _trackLineShips.SetColor(_trackPointsColorShips);
+		}
+	}
+
+	protected void setRelativePosition()
+	{
+		_yValue = 0f;
+		if (_bowCompartement < 0.15f && _centerCompartement < 0.15f && _tailCompartement < 0.15f)
+		{
+			transform.position = new Vector3(transform.position.x, _yValue, transform.position.z);
+			_bowPivot.position = new Vector3(_bowPivot.position.x, _yValue, _bowPivot.position.z);
+			_tailPivot.position = new Vector3(_tailPivot.position.x, _yValue, _tailPivot.position.z);
+		}
+		Vector2 mapPosition = _submarine.getMapPosition();
+		ViewStateManager.State currentState = _viewStateManager.getCurrentState();
+		bool flag = currentState == ViewStateManager.State.MapView;
+		bool flag2 = _submarine.isInDetailMap();
+		if (flag && flag2)
+		{
+			_localDetailMapPos = Utils.mapToDetailMapCoordinates(_lastKnownMapPos, mapPosition);
+		}
+	}
+
+	public void relocateTrackPoints(float dx, float dz)
+	{
+		for (int i = 0; i < _trackPoints.Count; i++)
+		{
+			Vector2 vector = (Vector2)_trackPoints[i];
+			Vector2 value = vector + Utils.localToMapCoordinates(new Vector2(dx, dz), _submarine.getMapPosition());
+			_trackPoints[i] = value;
+		}
+	}
+
+	public void relocatePosition(float dx, float dz)
+	{
+		transform.position = new Vector3(transform.position.x + dx, transform.position.y, transform.position.z + dz);
+		_lastLocalPosition = new Vector2(_lastLocalPosition.x + dx, _lastLocalPosition.y + dz);
+	}
+
+	protected void applyMainThrust()
+	{
+		float num = (float)_session.getTimeWarp();
+		if ((double)num > 4000.0)
+		{
+			num = 1f;
+		}
+		GetComponent<Rigidbody>().velocity = transform.TransformDirection(-Vector3.forward * _currentVelocity * num * 0.029410243f);
+		Vector2 a = new Vector2(transform.position.x, transform.position.z) - _lastLocalPosition;
+		_lastLocalPosition = new Vector2(transform.position.x, transform.position.z);
+		_mapPos += Utils.localToMapCoordinates(a, Vector2.zero);
+		float num2 = _currentVelocity / 25f;
+		if (num2 < 0.25f)
+		{
+			num2 = 0.25f;
+		}
+		transform.Rotate(0f, -3f * _currentRudder * num2 * num * Time.deltaTime, 0f);
+	}
+
+	protected void applyVerticalForce()
+	{
+		if (_hitsCount == 0)
+		{
+			return;
+		}
+		float num = (float)_session.getTimeWarp();
+		if (_floodBowCompartement)
+		{
+			_bowCompartement += 0.0005f * num;
+			if (_bowCompartement > 0.5f)
+			{
+				_newVelocity = 0f;
+				if (_bowCompartement > 1f)
+				{
+					_bowCompartement = 1f;
+				}
+				_floodCenterCompartement = true;
+			}
+			Vector3 force = Vector3.zero;
+			if (!_isSinking)
+			{
+				if (_bowCompartement > 0.25f)
+				{
+					_bowCompartement = 0.25f;
+				}
+				force = _bowCompartement * 20f * Vector3.down;
+				transform.position = new Vector3(transform.position.x, _yValue, transform.position.z);
+				float num2 = transform.rotation.eulerAngles.x;
+				if (num2 > 180f)
+				{
+					num2 -= 360f;
+				}
+				if (num2 > 2f)
+				{
+					transform.rotation = Quaternion.Euler(new Vector3(2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
+				}
+				else if (num2 < -2f)
+				{
+					transform.rotation = Quaternion.Euler(new Vector3(-2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
+				}
+			}
+			else if (_isSinking && (_tons > 15000 || _isSubmarine))
+			{
+				float num3 = transform.rotation.eulerAngles.x;
+				if (num3 > 180f)
+				{
+					num3 -= 360f;
+				}
+				if (Mathf.Abs(num3) < 6.5f)
+				{
+					force = _bowCompartement * 20f * Vector3.down;
+				}
+				if (num3 > 7f)
+				{
+					transform.rotation = Quaternion.Euler(new Vector3(7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
+				}
+				else if (num3 < -7f)
+				{
+					transform.rotation = Quaternion.Euler(new Vector3(-7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
+				}
+			}
+			else if (_isSinking)
+			{
+				force = _bowCompartement * 20f * Vector3.down;
+			}
+			GetComponent<Rigidbody>().AddForceAtPosition(force, _bow.position);
+		}
+		if (_floodCenterCompartement)
+		{
+			_centerCompartement += 0.0005f * num;
+			if (_centerCompartement > 1f)
+			{
+				_newVelocity = 0f;
+				_centerCompartement = 1f;
+			}
+			if (!_isSinking)
+			{
+				if (_centerCompartement > 0.25f)
+				{
+					_centerCompartement = 0.25f;
+				}
+				transform.position = new Vector3(transform.position.x, _yValue, transform.position.z);
+				float num4 = transform.rotation.eulerAngles.x;
+				if (num4 > 180f)
+				{
+					num4 -= 360f;
+				}
+				if (num4 > 2f)
+				{
+					transform.rotation = Quaternion.Euler(new Vector3(2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
+				}
+				else if (num4 < -2f)
+				{
+					transform.rotation = Quaternion.Euler(new Vector3(-2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
+				}
+			}
+			else if (_tons > 15000 || _isSubmarine)
+			{
+				float num5 = transform.rotation.eulerAngles.x;
+				if (num5 > 180f)
+				{
+					num5 -= 360f;
+				}
+				if (num5 > 7f)
+				{
+					transform.rotation = Quaternion.Euler(new Vector3(7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
+				}
+				else if (num5 < -7f)
+				{
+					transform.rotation = Quaternion.Euler(new Vector3(-7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
+				}
+			}
+			transform.position = new Vector3(transform.position.x, transform.position.y - 0.01f * _centerCompartement * Time.deltaTime * num, transform.position.z);
+		}
+		if (_floodTailCompartement)
+		{
+			_tailCompartement += 0.0005f * num;
+			if (_tailCompartement > 0.5f)
+			{
+				_newVelocity = 0f;
+				if (_tailCompartement > 1f)
+				{
+					_tailCompartement = 1f;
+				}
+				_floodCenterCompartement = true;
+			}
+			Vector3 force3 = Vector3.zero;
+			if (!_isSinking)
+			{
+				if (_tailCompartement > 0.25f)
+				{
+					_tailCompartement = 0.25f;
+				}
+				force3 = _tailCompartement * 20f * Vector3.down;
+				transform.position = new Vector3(transform.position.x, _yValue, transform.position.z);
+				float num6 = transform.rotation.eulerAngles.x;
+				if (num6 > 180f)
+				{
+					num6 -= 360f;
+				}
+				if (num6 > 2f)
+				{
+					transform.rotation = Quaternion.Euler(new Vector3(2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
+				}
+				else if (num6 < -2f)
+				{
+					transform.rotation = Quaternion.Euler(new Vector3(-2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
+				}
+			}
+			else if (_isSinking && (_tons > 15000 || _isSubmarine))
+			{
+				float num7 = transform.rotation.eulerAngles.x;
+				if (num7 > 180f)
+				{
+					num7 -= 360f;
+				}
+				if (Mathf.Abs(num7) < 6.5f)
+				{
+					force3 = _tailCompartement * 20f * Vector3.down;
+				}
+				if (num7 > 7f)
+				{
+					transform.rotation = Quaternion.Euler(new Vector3(7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
+				}
+				else if (num7 < -7f)
+				{
+					transform.rotation = Quaternion.Euler(new Vector3(-7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
+				}
+			}
+			else if (_isSinking)
+			{
+				force3 = _tailCompartement * 20f * Vector3.down;
+			}
+			GetComponent<Rigidbody>().AddForceAtPosition(force3, _tail.position);
+		}
+		if (!_isSinking)
+		{
+			_zSinkingAngle = 0f;
+		}
+		else
+		{
+			_newVelocity = 0f;
+			if (_hitPosition.x < 0f)
+			{
+				_zSinkingAngle += 0.02f * num;
+			}
+			else
+			{
+				_zSinkingAngle -= 0.02f * num;
+			}
+		}
+		_zSinkingAngle = Mathf.Clamp(_zSinkingAngle, -30f, 30f);
+		if (_isSinking)
+		{
+			transform.position = new Vector3(transform.position.x, transform.position.y - 0.1f * Time.deltaTime * num, transform.position.z);
+		}
+	}
+
+	protected void computeRudderForce()
+	{
+		float num = _rudder - _currentRudder;
+		_currentRudder += num * Time.deltaTime / 2f;
+	}
+
+	protected void addBuoyancy()
+	{
+		float num = 2f * Mathf.Sin(Time.realtimeSinceStartup);
+		transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, num);
+	}
+
+	protected void updateParticles()
+	{
+		ViewStateManager.State currentState = _viewStateManager.getCurrentState();
+		bool flag = currentState == ViewStateManager.State.MapView;
+		if (flag)
+		{
+			if (_particlesEnabled)
+			{
+				_bowPivot.gameObject.SetActive(false);
+				_tailPivot.gameObject.SetActive(false);
+				_foamPivot.gameObject.SetActive(false);
+				if (_pipe != null)
+				{
+					_pipe.gameObject.SetActive(false);
+				}
+				if (_smokeOnDeckInst1 != null)
+				{
+					if (_smokeOnDeckSmoke1)
+					{
+						_smokeOnDeckSmoke1.Stop();
+					}
+					_smokeOnDeckInst1.SetActive(false);
+				}
+				if (_fireOnDeckInst2 != null)
+				{
+					if (_fireOnDeckSmoke2Script)
+					{
+						_fireOnDeckSmoke2Script.stop();
+					}
+					_fireOnDeckInst2.SetActive(false);
+				}
+				if (_fireOnDeckInst3 != null)
+				{
+					if (_fireOnDeckSmoke3Script)
+					{
+						_fireOnDeckSmoke3Script.stop();
+					}
+					_fireOnDeckInst3.SetActive(false);
+				}
+				_particlesEnabled = false;
+			}
+			return;
+		}
+		if (!_particlesEnabled)
+		{
+			_bowPivot.gameObject.SetActive(true);
+			_tailPivot.gameObject.SetActive(true);
+			_foamPivot.gameObject.SetActive(true);
+			if (_pipe != null)
+			{
+				_pipe.gameObject.SetActive(true);
+			}
+			if (_smokeOnDeckInst1 != null)
+			{
+				_smokeOnDeckInst1.SetActive(true);
+				if (_smokeOnDeckSmoke1)
+				{
+					_smokeOnDeckSmoke1.Play();
+				}
+			}
+			if (_fireOnDeckInst2 != null)
+			{
+				_fireOnDeckInst2.SetActive(true);
+				if (_fireOnDeckSmoke2Script)
+				{
+					_fireOnDeckSmoke2Script.play();
+				}
+			}
+			if (_fireOnDeckInst3 != null)
+			{
+				_fireOnDeckInst3.SetActive(true);
+				if (_fireOnDeckSmoke3Script)
+				{
+					_fireOnDeckSmoke3Script.play();
+				}
+			}
+			_particlesEnabled = true;
+		}
+		if (_pipeSmoke != null)
+		{
+			_pipeSmoke.transform.eulerAngles = new Vector3(0f, _pipeSmoke.transform.eulerAngles.y, 0f);
+		}
+		float num = -base.transform.InverseTransformDirection(GetComponent<Rigidbody>().velocity).z;
+		float b = RenderSettings.ambientLight.b;
+		b = Mathf.Clamp(b, 0.25f, 1f);
+		float num2 = getVelocity() / 10f;
+		float num3 = getVelocity() / 15f;
+		num2 = Mathf.Clamp(num2, 0f, 1f);
+		num3 = Mathf.Clamp(num3, 0.1f, 1f) / 4f;
+		float a = num2 * b;
+		float num4 = Mathf.Abs(_currentVelocity / _maxVelocity);
+		num4 = Mathf.Clamp(num4, 0f, 1f) * b;
+		float num5 = 1f * b;
+		float num6 = 0f;
+		float num7 = Mathf.Clamp(_currentVelocity / _maxVelocity, -0.2f, 0.2f);
+		if (num7 < 0f)
+		{
+			num7 = Mathf.Clamp(num7 - 0.1f, -0.3f, -0.1f);
+		}
+		else
+		{
+			num7 = Mathf.Clamp(num7 + 0.1f, 0.1f, 0.3f);
+		}
+		if (_pipe != null)
+		{
+			float num8 = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
+			if (_pipe.position.y < 0f || num8 < 40f)
+			{
+				_pipeSmoke.Stop();
+			}
+		}
+		if (num < 0f)
+		{
+			a = 0f;
+			num4 = 0f;
+		}
+		_leftBugWave.startSpeed = num3 / 2f;
+		_leftBugWaveTrail.startSpeed = num3 / 2f;
+		_leftBugWaveTrail.startColor = new Color(1f, 1f, 1f, a);
+		_rightBugWave.startSpeed = num3 / 2f;
+		_rightBugWaveTrail.startSpeed = num3 / 2f;
+		_rightBugWaveTrail.startColor = new Color(1f, 1f, 1f, a);
+		_tailWave.startColor = new Color(1f, 1f, 1f, num4);
+		if (_bowCompartement > 0.5f || _centerCompartement > 0.5f || _tailCompartement > 0.5f)
+		{
+			if (_leftBugWave.isPlaying)
+			{
+				_leftBugWave.Stop();
+			}
+			if (_rightBugWave.isPlaying)
+			{
+				_rightBugWave.Stop();
+			}
+			if (_tailWave.isPlaying)
+			{
+				_tailWave.Stop();
+			}
+			if (_foam.isPlaying)
+			{
+				_foam.Stop();
+			}
+		}
+		else
+		{
+			_foam.startColor = new Color(1f, 1f, 1f, num5);
+		}
+		if (_bubbles != null)
+		{
+			_bubbles.startSpeed = num7;
+			_bubblesTrail.startColor = new Color(1f, 1f, 1f, num6);
+		}
+	}
+}

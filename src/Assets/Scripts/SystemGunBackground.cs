@@ -1,0 +1,63 @@
+using UnityEngine;
+
+public class SystemGunBackground : MonoBehaviour {
+	
+	
+	private Submarine _submarine;
+	private ViewStateManager _viewStateManager;
+	private tk2dSprite _sprite;
+	private Camera _tk2dCamera;
+	private bool _mousePressed;
+	
+	// Use this for initialization
+	void Start () {
+		_submarine = GameObject.Find ("us_balao").GetComponent<Submarine>();
+		_viewStateManager = GameObject.Find ("ViewStateManager").GetComponent<ViewStateManager>();
+		_sprite = GetComponent < tk2dSprite > ();
+		_tk2dCamera = GameObject.Find ("tk2dCamera").GetComponent<Camera>();
+		_mousePressed = false;
+		gameObject.GetComponent<Renderer>().enabled = false;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+		ViewStateManager.State vm_state = _viewStateManager.getCurrentState();
+		
+		bool isActive = (vm_state == ViewStateManager.State.SystemView);
+		
+		if (isActive) {
+			
+			// Background:
+			switch (_submarine.getSystems().getDeckGunStatus()) {
+			case Systems.Status.OK:
+				gameObject.GetComponent<Renderer>().enabled = false;
+				break;
+			case Systems.Status.REPAIRED:
+				gameObject.GetComponent<Renderer>().enabled = false;
+				break;
+			case Systems.Status.WRECKED:
+				gameObject.GetComponent<Renderer>().enabled = true;
+				_sprite.SetSprite ("wrecked");
+				break;
+			case Systems.Status.FLOODED:
+				gameObject.GetComponent<Renderer>().enabled = true;
+				_sprite.SetSprite ("flooded");
+				break;
+			case Systems.Status.DAMAGED:
+				gameObject.GetComponent<Renderer>().enabled = true;
+				_sprite.SetSprite ("damaged-back");
+				break;
+			case Systems.Status.REPAIRING:
+				gameObject.GetComponent<Renderer>().enabled = true;
+				_sprite.SetSprite ("damaged-back");
+				break;
+			}
+			
+			
+		}
+		else {
+			gameObject.GetComponent<Renderer>().enabled = false;
+		}
+	}
+}

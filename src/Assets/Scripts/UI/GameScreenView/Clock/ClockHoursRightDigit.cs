@@ -1,0 +1,54 @@
+using UnityEngine;
+
+public class ClockHoursRightDigit : MonoBehaviour {
+	
+	private Session _session;
+	
+	private tk2dTextMesh _text;
+	private int _lastHour;
+	
+	
+	// Use this for initialization
+	void Start () {
+		GameObject sessionObject = GameObject.Find("Session");
+		_session = sessionObject.GetComponent<Session>();
+		
+		_text = GetComponent<tk2dTextMesh>();
+		_text.text = string.Empty;
+		_text.Commit ();
+		_lastHour = -1;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+		int newClockHours = _session.getClockHours();
+		
+		if (newClockHours == _lastHour) {
+			return;
+		}
+		
+		_lastHour = newClockHours;
+		
+		if (newClockHours > 12) {
+			newClockHours -= 12;
+		}
+		
+		if (newClockHours == 0) {
+			newClockHours = 12;
+		}
+
+		string digitString;
+		if (newClockHours < 10) {
+			digitString = newClockHours.ToString();
+		} else {
+			string stringValue = newClockHours.ToString();
+			digitString = stringValue.Substring(1, 1);
+		}		
+
+		_text.text = digitString;
+		_text.Commit ();
+		
+	}
+	
+}

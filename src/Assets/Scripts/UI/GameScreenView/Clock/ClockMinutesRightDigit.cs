@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class ClockMinutesRightDigit : MonoBehaviour {
+	
+	private Session _session;
+	
+	private tk2dTextMesh _text;
+	private int _lastMinute;
+	
+	
+	// Use this for initialization
+	void Start () {
+		GameObject sessionObject = GameObject.Find("Session");
+		_session = sessionObject.GetComponent<Session>();
+		
+		_text = GetComponent<tk2dTextMesh>();
+		_text.text = string.Empty;
+		_text.Commit ();
+		_lastMinute = -1;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+		int newClockMinutes = _session.getClockMinutes();
+		
+		if (newClockMinutes == _lastMinute) {
+			return;
+		}
+		
+		_lastMinute = newClockMinutes;
+		
+		
+		
+		string digitString;
+		if (newClockMinutes < 10) {
+			digitString = newClockMinutes.ToString();
+		} else {
+			string stringValue = newClockMinutes.ToString();
+			digitString = stringValue.Substring(1, 1);
+		}
+		
+		
+		
+		_text.text = digitString;
+		_text.Commit ();
+		
+	}
+	
+}

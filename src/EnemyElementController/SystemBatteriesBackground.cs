@@ -1,0 +1,62 @@
+using UnityEngine;
+
+public class SystemBatteriesBackground : MonoBehaviour {
+
+	Submarine _submarine;
+	ViewStateManager _viewStateManager;
+	tk2dSprite _sprite;
+    Camera _tk2dCamera;
+    bool _mousePressed;
+
+	// Use this for initialization
+	void Start () {
+		_submarine = GameObject.Find("us_balao").GetComponent<Submarine>();
+		_viewStateManager = GameObject.Find("ViewStateManager").GetComponent<ViewStateManager>();
+		_sprite = GetComponent<tk2dSprite>();
+        _tk2dCamera = GameObject.Find("tk2dCamera").GetComponent<Camera>();
+        _mousePressed = false;
+		
+		gameObject.GetComponent<Renderer>().enabled = false;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		ViewStateManager.State vState = _viewStateManager.getCurrentState();
+		
+		bool isSystemView = (vState==ViewStateManager.State.SystemView);
+		if(isSystemView == true)
+		{
+			switch(_submarine.getSystems().getBatteriesStatus())
+			{
+			case Systems.Status.OK:
+				gameObject.GetComponent<Renderer>().enabled = false;
+				break;
+			case Systems.Status.REPAIRED:
+				gameObject.GetComponent<Renderer>().enabled = false;
+				break;
+			case Systems.Status.WRECKED:
+				gameObject.GetComponent<Renderer>().enabled = true;
+				_sprite.SetSprite("wrecked");
+				break;
+			case Systems.Status.FLOODED:
+				gameObject.GetComponent<Renderer>().enabled = true;
+				_sprite.SetSprite("flooded");
+				break;
+			case Systems.Status.DAMAGED:
+				gameObject.GetComponent<Renderer>().enabled = true;
+				_sprite.SetSprite("damaged-back");
+				break;
+			case Systems.Status.REPAIRING:
+				gameObject.GetComponent<Renderer>().enabled = true;
+				_sprite.SetSprite("damaged-back");
+				break;
+			default:
+				break;
+			}
+		}
+		else
+		{
+			gameObject.GetComponent<Renderer>().enabled = false;
+		}
+	}
+}

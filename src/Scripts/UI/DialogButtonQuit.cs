@@ -1,0 +1,78 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class DialogButtonQuit : MonoBehaviour {
+
+    private Camera _tk2dCamera;
+    private DialogManager _dialogManager;
+    private Session _session;
+    private tk2dSprite _sprite;
+
+    private bool _mousePressed;
+    private float _mousePressedX;
+    private float _mousePressedY;
+
+    // Use this for initialization
+    void Start() {
+        _sprite = gameObject.GetComponent<tk2dSprite>();
+        _mousePressed = false;
+        _tk2dCamera = GameObject.Find("tk2dCamera").GetComponent<Camera>();
+        _dialogManager = GameObject.Find("DialogManager").GetComponent<DialogManager>();
+        _session = GameObject.Find("Session").GetComponent<Session>();
+        _sprite.color = new Color(1.0f, 1.0f, 1.0f, 0.8f);
+    }
+
+    // Update is called once per frame
+    void Update() {
+
+        _sprite.SetSprite("button_clear");
+
+        if (!_mousePressed && Input.GetMouseButton(0)) {
+            _mousePressed = true;
+            _mousePressedX = Input.mousePosition.x;
+            _mousePressedY = Input.mousePosition.y;
+        } else if (_mousePressed && Input.GetMouseButton(0)) {
+            Vector3 ep = _tk2dCamera.WorldToScreenPoint(transform.position);
+            float unitToPixelRatio = Screen.height / 720.0f;
+
+            float newMousePressedX = (_mousePressedX - ep.x) / unitToPixelRatio;
+            float newMousePressedY = (_mousePressedY - ep.y) / unitToPixelRatio;
+
+            if (Mathf.Abs(newMousePressedX) > 128.0f || Mathf.Abs(newMousePressedY) > 50.0f) {
+                return;
+            }
+
+            _sprite.SetSprite("button_clear_p");
+
+        } else if (_mousePressed && !Input.GetMouseButton(0)) {
+            _mousePressed = false;
+
+            // the mouse was released...
+            float newMousePressedX = Input.mousePosition.x;
+            float newMousePressedY = Input.mousePosition.y;
+
+            Vector3 center = _tk2dCamera.WorldToScreenPoint(transform.position);
+            float unitToPixelRatio = Screen.height / 720.0f;
+
+            float newMousePressedX1 = (_mousePressedX - center.x) / unitToPixelRatio;
+            float newMousePressedY1 = (_mousePressedY - center.y) / unitToPixelRatio;
+
+            float newMousePressedX2 = (newMousePressedX - center.x) / unitToPixelRatio;
+            float newMousePressedY2 = (newMousePressedY - center.y) / unitToPixelRatio;
+
+            if (Mathf.Abs(newMousePressedX2) > 128.0f || Mathf.Abs(newMousePressedY2) > 50.0f ||
+                Mathf.Abs(newMousePressedX1) > 128.0f || Mathf.Abs(newMousePressedY1) > 50.0f) {
+                return;
+            }
+
+            _dialogManager.enableDialog(false);
+            _session.save();
+            _tk2dCamera.enabled = false;
+            LoadingScreen.show();
+            SceneManager.LoadSceneAsync("menu");
+
+        } else if (!Input.GetMouseButton(0)) {
+            _mousePressed = false;
+        }
+    }
+}

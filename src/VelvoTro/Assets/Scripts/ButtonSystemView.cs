@@ -1,0 +1,93 @@
+using System.Xml.Serialization;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+public class ButtonSystemView : MonoBehaviour {
+	
+	private Camera _tk2dCamera;
+	private Submarine _submarine;
+	private ViewStateManager _viewStateManager;
+	private DialogManager _dialogManager;
+
+	private tk2dSprite _sprite;
+	
+	private bool _mousePressed;
+	private float _mousePressedX;
+	private float _mousePressedY;
+	
+	void Start ()
+	{
+		_tk2dCamera = GameObject.Find("tk2dCamera").GetComponent<Camera>();
+		_submarine = GameObject.Find("us_balao").GetComponent<Submarine>();
+		_viewStateManager = GameObject.Find("ViewStateManager").GetComponent<ViewStateManager>();
+		_dialogManager = GameObject.Find("DialogManager").GetComponent<DialogManager>();
+		
+		_sprite = GetComponent<tk2dSprite>();
+
+		_mousePressed = false;
+	}
+	
+	void Update () 
+	{
+		if(!Globals._guiEnabled)
+		{
+			gameObject.GetComponent<Renderer>().enabled = false;
+			return;
+		}
+		else
+			gameObject.GetComponent<Renderer>().enabled = true;
+		
+		_sprite.SetSprite("button_systems");
+		if(_dialogManager.showDialog())
+			return;
+
+		if(_submarine.isDestroyedShowOuterView())
+		{
+			_sprite.SetSprite("button_systems_d");
+			return;
+		}
+		
+		if(!_mousePressed && Input.GetMouseButton(0))
+		{
+			_mousePressed = true;
+			_mousePressedX = Input.mousePosition.x;
+			_mousePressedY = Input.mousePosition.y;
+		}
+		else if(_mousePressed && Input.GetMouseButton(0))
+		{
+			Vector3 button_pos = _tk2dCamera.WorldToScreenPoint( transform.position );
+			float button_ratio = Screen.height / 720.0f;
+			float button2_ratio = (_mousePressedX - button_pos.x) / button_ratio;
+			float button2_ratio2 = (_mousePressedY - button_pos.y) / button_ratio;
+			
+			if(Mathf.Abs(button2_ratio) > 35 || Mathf.Abs(button2_ratio2) > 25)
+				return;
+			
+			_sprite.SetSprite("button_systems_p");
+		}
+		else if(_mousePressed && ! Input.GetMouseButton(0))
+		{
+			_mousePressed = false;
+			
+			float inputMousePosX = Input.mousePosition.x;
+			float inputMousePosY = Input.mousePosition.y;
+			
+			Vector3 button_pos = _tk2dCamera.WorldToScreenPoint( transform.position );
+			float button_ratio = Screen.height / 720.0f;
+			float button2_ratio = (_mousePressedX - button_pos.x) / button_ratio;
+			float button2_ratio2 = (_mousePressedY - button_pos.y) / button_ratio;
+			float button3_ratio = (inputMousePosX - button_pos.x) / button_ratio;
+			float button3_ratio2 = (inputMousePosY - button_pos.y) / button_ratio;
+			
+			if(Mathf.Abs(button3_ratio) > 35 || Mathf.Abs(button3_ratio2) > 25 || Mathf.Abs(button2_ratio) > 35 || Mathf.Abs(button2_ratio2) > 25)
+				return;
+			
+			_viewStateManager.switchSystemView();
+		}
+		else if(! Input.GetMouseButton(0))
+		{
+			_mousePressed = false;
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class GunLoadBar : MonoBehaviour
+{
+	private Submarine _submarine;
+	private tk2dSprite _sprite;
+
+	//---------------------------------------
+
+	void Start () 
+	{
+		_submarine = GameObject.Find("us_balao").GetComponent<Submarine>();
+		_sprite = GetComponent<tk2dSprite>();
+	}
+
+	void Update ()
+	{
+		float _width = _submarine.getTimeSinceGunFired();
+		float _scale = _width / 5f;
+		_scale = Mathf.Clamp(_scale, 0.0f, 1.0f);
+		_sprite.scale = new Vector3(_scale, 1, 1);
+	}
+}
