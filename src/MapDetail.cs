@@ -967,7 +967,7 @@ public class MapDetail : MonoBehaviour {
 			                                   -Mathf.Cos(mappedSubHeading * Mathf.Deg2Rad)); // reverse
 
 			Vector2 movementVector = keyDirection * 4.0f * this._submarine.getTelegraph() * 1.852f / 5.74f / 12;
-			if (opMode == Engine.OperationMode.HALF) {
+			if (opMode == Engine.OperationMode.BATTERY) {
 				movementVector *= 0.43f;
 			}
 

@@ -85,12 +85,12 @@ public class Engine
                 maxThrust = 0.0f;
             }
 
-            if (_systems.getBatteriesStatus() != Systems.Status.WORKING && _systems.getBatteriesStatus() != Systems.Status.REPAIRED)
+            if (_systems.getBatteriesStatus() != Systems.Status.OK && _systems.getBatteriesStatus() != Systems.Status.REPAIRED)
             {
                 maxThrust *= 0.5f;
             }
 
-            if (_systems.getElectricEngineStatus() != Systems.Status.WORKING && _systems.getElectricEngineStatus() != Systems.Status.REPAIRED)
+            if (_systems.getElectricEngineStatus() != Systems.Status.OK && _systems.getElectricEngineStatus() != Systems.Status.REPAIRED)
             {
                 maxThrust *= 0.5f;
             }
@@ -270,7 +270,7 @@ public class Engine
 
             if (_dieselOil > 0)
             {
-                if (_systems.getBatteriesStatus() == Systems.Status.WORKING || _systems.getBatteriesStatus() == Systems.Status.REPAIRED)
+                if (_systems.getBatteriesStatus() == Systems.Status.OK || _systems.getBatteriesStatus() == Systems.Status.REPAIRED)
                 {
                     float effectFactor = (float)_systems.getNumberOfWorkingDieselEngines() / 4.0f;
 
@@ -296,7 +296,7 @@ public class Engine
         if (_operationMode == OperationMode.BATTERY)//im Batterieantrieb (nur 43% der Leistung, aber auch deutlich mehr Stealth)
         {
             int absTele = Mathf.Abs(_engineTelegraph);
-            if (_systems.getElectricEngineStatus() == Systems.Status.WORKING || _systems.getElectricEngineStatus() == Systems.Status.REPAIRED)
+            if (_systems.getElectricEngineStatus() == Systems.Status.OK || _systems.getElectricEngineStatus() == Systems.Status.REPAIRED)
             {
                 switch (absTele)
                 {
@@ -318,7 +318,7 @@ public class Engine
         {
             if (_dieselOil > 0)
             {
-                if (_systems.getBatteriesStatus() == Systems.Status.WORKING || _systems.getBatteriesStatus() == Systems.Status.REPAIRED)
+                if (_systems.getBatteriesStatus() == Systems.Status.OK || _systems.getBatteriesStatus() == Systems.Status.REPAIRED)
                 {
                     float effectFactor = (float)_systems.getNumberOfWorkingDieselEngines() / 4.0f;
 

@@ -40,7 +40,7 @@ public class Session : MonoBehaviour {
 
     void Start () {
 		
-		MySplashScreen.Hide ();
+		LoadingScreen.hide ();
 
         init ();
     }

@@ -48,6 +48,8 @@ public class Constants
     {
     }
 
+    public enum TELEGRAPH { STOP, THIRD, TWO_THIRD, STAND, FULL, FLANK }
+
     public enum ISLAND
     {
         NONE = 0,

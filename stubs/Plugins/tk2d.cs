@@ -1,0 +1,64 @@
+// Stand-in of the 2D Toolkit plug-in (tk2d): sprites hold their sprite name, colour, scale and clip rect, text
+// meshes their text (Commit makes it the shown one), and a camera anchor places its object at its pixel offset
+// from the centre of its camera each frame. Nothing is drawn.
+using UnityEngine;
+
+public class tk2dBaseSprite : MonoBehaviour
+{
+    public string spriteName = "";
+    public Color color = new Color(1f, 1f, 1f, 1f);
+    public Vector3 scale = new Vector3(1f, 1f, 1f);
+
+    public bool SetSprite(string name)
+    {
+        spriteName = name;
+        return true;
+    }
+}
+
+public class tk2dSprite : tk2dBaseSprite
+{
+}
+
+public class tk2dClippedSprite : tk2dBaseSprite
+{
+    public Vector2 clipBottomLeft = Vector2.zero;
+    public Vector2 clipTopRight = new Vector2(1f, 1f);
+
+    public Rect ClipRect
+    {
+        get => new Rect(clipBottomLeft.x, clipBottomLeft.y, clipTopRight.x - clipBottomLeft.x, clipTopRight.y - clipBottomLeft.y);
+        set
+        {
+            clipBottomLeft = new Vector2(value.x, value.y);
+            clipTopRight = new Vector2(value.x + value.width, value.y + value.height);
+        }
+    }
+}
+
+public class tk2dTextMesh : MonoBehaviour
+{
+    public string text = "";
+    public Color color = new Color(1f, 1f, 1f, 1f);
+    internal string shownText = "";
+
+    public void Commit() => shownText = text;
+}
+
+public class tk2dCameraAnchor : MonoBehaviour
+{
+    public Camera AnchorCamera;
+    public Vector2 AnchorOffsetPixels;
+
+    void Start() => place();
+
+    void LateUpdate() => place();
+
+    void place()
+    {
+        if (AnchorCamera == null)
+            return;
+        float depth = AnchorCamera.WorldToScreenPoint(transform.position).z;
+        transform.position = AnchorCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + AnchorOffsetPixels.x, Screen.height / 2f + AnchorOffsetPixels.y, depth));
+    }
+}
