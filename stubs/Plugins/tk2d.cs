@@ -1,7 +1,11 @@
 // Stand-in of the 2D Toolkit plug-in (tk2d): sprites hold their sprite name, colour, scale and clip rect, text
 // meshes their text (Commit makes it the shown one), and a camera anchor places its object at its pixel offset
 // from the centre of its camera each frame. Nothing is drawn.
+using System.Runtime.CompilerServices;
 using UnityEngine;
+
+[assembly: InternalsVisibleTo("host")]
+[assembly: InternalsVisibleTo("Balao.Tests")]
 
 public class tk2dBaseSprite : MonoBehaviour
 {

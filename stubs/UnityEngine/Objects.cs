@@ -108,7 +108,8 @@ namespace UnityEngine
         public Component GetComponent(string type)
         {
             foreach (Component c in _components)
-                if (!c._destroyed && c.GetType().Name == type) return c;
+                for (Type t = c.GetType(); t != null && !c._destroyed; t = t.BaseType)
+                    if (t.Name == type) return c;
             return null;
         }
 

@@ -26,6 +26,7 @@ namespace UnityEngine
         internal float drag;
         internal float angularDrag = 0.05f;
         internal float inertia = 1f; // moment of inertia about every axis through the centre
+        internal bool useGravity = true;
         [NonSerialized] Vector3 _force, _torque;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => Apply(force, Vector3.zero, mode);
@@ -57,6 +58,7 @@ namespace UnityEngine
         internal void Integrate(float dt)
         {
             velocity += _force / mass * dt;
+            if (useGravity) velocity.y -= 9.81f * dt;
             angularVelocity += _torque / inertia * dt;
             _force = _torque = Vector3.zero;
             velocity *= Mathf.Clamp(1f - drag * dt, 0f, 1f);

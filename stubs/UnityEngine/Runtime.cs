@@ -384,8 +384,9 @@ namespace UnityEngine
         {
             PlayerLoop.ExceptionCount++;
             string condition = e.GetType().Name + ": " + e.Message;
-            PlayerLoop.Log.WriteLine("exception: " + condition + "\n" + e.StackTrace);
-            Application.RaiseLog(condition, e.StackTrace, LogType.Exception);
+            string stackTrace = string.Join("\n", (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains(" System.Reflection.")));
+            PlayerLoop.Log.WriteLine("exception: " + condition + "\n" + stackTrace);
+            Application.RaiseLog(condition, stackTrace, LogType.Exception);
         }
     }
 
