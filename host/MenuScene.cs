@@ -30,6 +30,14 @@ namespace Host
             Text("Version", 560f, -340f, null, typeof(Version));
             Text("FPSText", -560f, 340f, null, typeof(FPSText));
             Obj("DialogManager", null, typeof(DialogManagerInMenu));
+            StartButton("Button New Patrol", 180f, MenuButtonStartGame.Game.NEW_PATROL);
+            StartButton("Button Continue", 110f, MenuButtonStartGame.Game.CONTINUE);
+            StartButton("Button Training Battle", 40f, MenuButtonStartGame.Game.TRAINING_BATTLE);
+            DialogButton("Button Options", -30f, DialogManagerInMenu.State.MENU_OPTIONS);
+            DialogButton("Button Medals", -100f, DialogManagerInMenu.State.MENU_MEDALS);
+            DialogButton("Button About", -170f, DialogManagerInMenu.State.MENU_ABOUT);
+            DialogButton("Button Help", -240f, DialogManagerInMenu.State.MENU_HELP);
+            DialogButton("Button Exit", -310f, DialogManagerInMenu.State.MENU_EXIT);
             Transform view = Sprite("Dialog View", 0f, 0f, null, typeof(DialogViewInMenu)).transform;
 
             Transform options = Sprite("Options", 0f, 0f, view).transform;
@@ -49,13 +57,21 @@ namespace Host
             Sprite("Medal Legion Of Merit", 0f, -50f, medals, typeof(MedalLegionOfMerrit));
             Sprite("Medal Of Honor", 150f, -50f, medals, typeof(MedalOfHonor));
 
-            Text("About", 0f, 0f, view);
-            Text("Help", 0f, 0f, view);
+            Sprite("Medals Close", 0f, -200f, medals, typeof(DialogInMenuButtonOptionsClose));
+            Sprite("About Close", 0f, -200f, Text("About", 0f, 0f, view).transform, typeof(DialogInMenuButtonOptionsClose));
+            Sprite("Help Close", 0f, -200f, Text("Help", 0f, 0f, view).transform, typeof(DialogInMenuButtonOptionsClose));
             Transform exit = Sprite("Exit", 0f, 0f, view).transform;
             Sprite("Exit Yes", -100f, -100f, exit, typeof(DialogInMenuButtonExitYes));
             Sprite("Exit Cancel", 100f, -100f, exit, typeof(DialogInMenuButtonExitCancel));
 
             FillBlanks();
         }
+
+        // The main menu's buttons, in a column on the left.
+        static void StartButton(string name, float y, MenuButtonStartGame.Game game) =>
+            Sprite(name, -450f, y, null, typeof(MenuButtonStartGame)).Get<MenuButtonStartGame>()._game = game;
+
+        static void DialogButton(string name, float y, DialogManagerInMenu.State dialog) =>
+            Sprite(name, -450f, y, null, typeof(MenuButtonDialog)).Get<MenuButtonDialog>()._dialog = dialog;
     }
 }
