@@ -231,6 +231,7 @@ namespace UnityEngine
             Scene previous = ActiveScene;
             ActiveScene = new Scene(name);
             BuildScene(SceneBuilders[name]);
+            RunDestroys();
             SceneManager.RaiseActiveSceneChanged(previous, ActiveScene);
         }
 

@@ -181,7 +181,7 @@ public class Ship : MonoBehaviour
 
 	public GameDataShip save()
 	{
-		GameDataShip result = default(GameDataShip);
+		GameDataShip result = new GameDataShip();
 		result._ShipsManagerShipPosition = transform.position;
 		result._ShipsManagerShipRotation = transform.eulerAngles;
 		result._ShipsManagerShipSmoke1StartTime = _smoke1StartTime;

@@ -371,7 +371,7 @@ public class Submarine : MonoBehaviour {
 
 		// set engine and telegraph
 		setTelegraph(_engine.getTelegraph(), false);
-		setDepth (_setDepth, false);
+		setDepth (_setDepth * 0.3048f, false);
 
 		_depthTarget.setCurrentTargetAngle(targetDepth);
  	}

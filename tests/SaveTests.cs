@@ -1,0 +1,41 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SaveTests
+{
+    static string[] Ships() =>
+        PlayerLoop.Objects().Select(go => go.GetComponent<Ship>()).Where(s => s != null).Select(s => s.getClass()).OrderBy(c => c).ToArray();
+
+    [Fact]
+    public void AQuitPatrolWithShipsContinuesWhereItWasLeft()
+    {
+        TestGame.Start();
+        TestGame.Play("click Button New Patrol", "wait 3", "click Log View", "wait 2");
+        TestGame.Find<ShipsManager>("ShipsManager").createContact();
+        TestGame.Play("key Alpha2", "hold DownArrow 3", "wait 2");
+        Submarine sub = TestGame.Find<Submarine>("us_balao");
+        string[] ships = Ships();
+        float heading = sub.transform.eulerAngles.y;
+        Vector2 map = sub.getMapPosition();
+
+        TestGame.Play("key Escape", "wait 1", "click Dialog Button Quit", "wait 2");
+        float setDepth = GameData._instance._SubmarineSetDepth;
+
+        Assert.Equal("menu", PlayerLoop.ActiveScene.name);
+        Assert.True(File.Exists(Application.persistentDataPath + "/player.dat"));
+        Assert.True(File.Exists(Application.persistentDataPath + "/ship0.dat"));
+        Assert.InRange(setDepth, 20f, 200f);
+
+        TestGame.Play("click Button Continue", "wait 1");
+        sub = TestGame.Find<Submarine>("us_balao");
+        sub.save();
+
+        Assert.Equal(ships, Ships());
+        Assert.Equal(2, sub.getTelegraph());
+        Assert.Equal(heading, sub.transform.eulerAngles.y, 0.5f);
+        Assert.True(Vector2.Distance(map, sub.getMapPosition()) < 0.01f);
+        Assert.Equal(setDepth, GameData._instance._SubmarineSetDepth, 0.01f);
+    }
+}
