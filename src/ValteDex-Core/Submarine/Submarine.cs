@@ -2756,6 +2756,16 @@ public class Submarine : MonoBehaviour {
 			GameData._instance._sunkenWarshipsTonnageLastPatrolEasy = 0;
 			GameData._instance._sunkenWarshipsTonnageLastPatrolMedium = 0;
 			GameData._instance._sunkenWarshipsTonnageLastPatrolHard = 0;
+
+			// the medals of the last patrol have been reported, count anew
+			Globals._sunkFreighters = 0;
+			Globals._sunkTankers = 0;
+			Globals._sunkDestroyers = 0;
+			Globals._sunkLightCruisers = 0;
+			Globals._sunkCarriers = 0;
+			Globals._sunkGunboats = 0;
+			Globals._sunkTroopTransports = 0;
+			Globals._sunkBattleships = 0;
 		}
 
 		float timeWarp = _session.getTimeWarp();
@@ -3035,14 +3045,6 @@ public class Submarine : MonoBehaviour {
 			}
 		}
 
-		Globals._sunkFreighters = 0;
-		Globals._sunkTankers = 0;
-		Globals._sunkDestroyers = 0;
-		Globals._sunkLightCruisers = 0;
-		Globals._sunkCarriers = 0;
-		Globals._sunkGunboats = 0;
-		Globals._sunkTroopTransports = 0;
-		Globals._sunkBattleships = 0;
 	}
 
 	private void

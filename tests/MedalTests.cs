@@ -1,0 +1,24 @@
+using UnityEngine;
+using Xunit;
+
+public class MedalTests
+{
+    [Fact]
+    public void TheMidwayReportNamesTheMedalJustEarnedAndTheNextPatrolCountsAnew()
+    {
+        TestGame.Start();
+        TestGame.Play("click Button New Patrol", "wait 3", "click Log View", "wait 2", "key F1", "wait 2",
+            "mouse 300 500", "press", "release", "wait 10");
+        Globals._sunkFreighters = 4; // four medium freighters sunk on this patrol
+
+        string report = TestGame.Play("mouse 1070 342", "press", "release", "wait 60", "show Log View Text");
+
+        Assert.Equal(StateManager.State.GAME_BACK_IN_MIDWAY_RESULTS, TestGame.Find<StateManager>("StateManager").getCurrentState());
+        Assert.Contains("awarded with\\nNAVY CROSS", report);
+        Assert.True(GameData._instance._medalNavyCross);
+
+        TestGame.Play("click Log View", "wait 2", "key F1", "wait 1", "mouse 300 500", "press", "release", "wait 5");
+
+        Assert.Equal(0, Globals._sunkFreighters);
+    }
+}
