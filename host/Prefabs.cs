@@ -52,7 +52,9 @@ namespace Host
         {
             GameObject torpedo = Asset("Torpedo", typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource));
             torpedo.Get<BoxCollider>().size = new Vector3(0.03f, 0.03f, 0.4f);
-            Body(torpedo, 1f, false).angularDrag = 5f;
+            Rigidbody torpedoBody = Body(torpedo, 1f, false);
+            torpedoBody.inertia = (0.03f * 0.03f + 0.4f * 0.4f) / 12f;
+            torpedoBody.angularDrag = 5f;
             Obj("schraube1", torpedo.transform);
             torpedo.Add<Torpedo>();
             Resource(torpedo);
