@@ -148,6 +148,10 @@ namespace Host
                 string line = go.name;
                 if (sprite != null)
                     line += "  sprite=" + sprite.spriteName;
+                if (sprite != null && (sprite.scale.x != 1f || sprite.scale.y != 1f))
+                    line += string.Format(CultureInfo.InvariantCulture, "  scale=({0:F2}, {1:F2})", sprite.scale.x, sprite.scale.y);
+                if (sprite is tk2dClippedSprite clipped && (clipped.clipTopRight.x != 1f || clipped.clipTopRight.y != 1f))
+                    line += string.Format(CultureInfo.InvariantCulture, "  clip=({0:F2}, {1:F2})", clipped.clipTopRight.x, clipped.clipTopRight.y);
                 if (mesh != null)
                     line += "  text=\"" + mesh.shownText.Replace("\n", "\\n") + "\"";
                 Vector3 p = hud ? ScreenPoint(go) : go.transform.position;

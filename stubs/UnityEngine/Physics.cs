@@ -212,8 +212,15 @@ namespace UnityEngine
             _ignored.Add((collider2, collider1));
         }
 
-        static List<Collider> Colliders() =>
-            PlayerLoop.SceneObjects().SelectMany(go => go._components.OfType<Collider>()).Where(c => c.Active).ToList();
+        static List<Component> _components; // the scene's colliders and bodies, found again when objects come or go
+
+        internal static void SceneChanged() => _components = null;
+
+        static IEnumerable<T> Scene<T>() =>
+            (_components ??= PlayerLoop.SceneObjects().SelectMany(go => go._components)
+                .Where(c => c is Collider || c is Rigidbody).ToList()).OfType<T>();
+
+        static List<Collider> Colliders() => Scene<Collider>().Where(c => c.Active).ToList();
 
         static bool Cast(Vector3 origin, Vector3 dir, out RaycastHit hit)
         {
@@ -240,8 +247,7 @@ namespace UnityEngine
         // One fixed step: bodies move, then colliders that start or stop touching are told so.
         internal static void Step(float dt)
         {
-            List<Rigidbody> bodies = PlayerLoop.SceneObjects().Where(go => go.activeInHierarchy)
-                .SelectMany(go => go._components.OfType<Rigidbody>()).Where(b => !b._destroyed).ToList();
+            List<Rigidbody> bodies = Scene<Rigidbody>().Where(b => !b._destroyed && b.gameObject.activeInHierarchy).ToList();
             foreach (Rigidbody b in bodies)
             {
                 _lastPositions[b] = b.transform.position;
@@ -310,6 +316,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            _components = null;
             _ignored.Clear();
             _touching.Clear();
             _lastPositions.Clear();

@@ -49,6 +49,7 @@ namespace UnityEngine
 
         internal static void Register(GameObject go)
         {
+            Physics.SceneChanged();
             if (!go._isAsset) _objects.Add(go);
         }
 
@@ -191,6 +192,7 @@ namespace UnityEngine
         internal static void DestroyNow(Object obj)
         {
             if (obj._destroyed) return;
+            Physics.SceneChanged();
             if (obj is GameObject go)
             {
                 go.transform._parent?._children.Remove(go.transform);
