@@ -96,6 +96,9 @@ namespace Host
             // follow the submarine, the others on the submarine itself, turned by their own scripts.
             Transform sub = GameObject.Find("us_balao").transform;
             Rig("Main Camera", typeof(MainCamera), null, new Vector3(0f, 1f, -6f));
+            // the outer camera looks from astern and above, as MainCamera's limits (pitch 300..60, pivot at 180) expect
+            GameObject.Find("Main Camera Pivot").transform.localEulerAngles = new Vector3(0f, 180f, 0f);
+            GameObject.Find("Main Camera Script").transform.localEulerAngles = new Vector3(20f, 0f, 0f);
             Rig("Free Camera", typeof(FreeCamera), null, new Vector3(0f, 1f, -6f));
             Rig("Bridge Camera", typeof(BridgeCamera), sub.Find("ROOT/turm"), Vector3.zero);
             Rig("Inner Camera", typeof(InnerCamera), sub.Find("ROOT/aufbauten"), Vector3.zero);
@@ -174,12 +177,12 @@ namespace Host
             GameObject map = Sprite("Map View", 0f, 0f, null, typeof(ScreenShaker), typeof(Map));
             Sprite("Map Detail View", 0f, 0f, map.transform, typeof(MapDetail)).Get<MapDetail>()._circleText =
                 (GameObject)UnityEngine.Resources.Load("Detail Map Circle Text");
-            Sprite("System View", 0f, 0f, null, typeof(ScreenShaker), typeof(SystemView));
+            Sprite("System View", 0f, 0f, null, typeof(ScreenShaker), typeof(SystemView), typeof(ShowSystemOverlay));
             Sprite("Command Center View", 0f, 0f, null, typeof(CommandCenterView));
             Sprite("Periscope View", 0f, 0f, null, typeof(PeriscopeView));
             Sprite("UZO View", 0f, 0f, null, typeof(UzoView));
             Sprite("Deep View", 0f, 0f, null, typeof(DeepView)).Get<DeepView>()._mainCamera = GameObject.Find("Main Camera").Get<Camera>();
-            Sprite("Deep View Free", 0f, 0f);
+            Sprite("Deep View Free", 0f, 0f, null, typeof(DeepView)).Get<DeepView>()._mainCamera = GameObject.Find("Free Camera").Get<Camera>();
             Sprite("Log View", 0f, 0f, null, typeof(LogView));
             Text("Log View Text", -300f, 200f, null, typeof(LogViewText));
             Sprite("FaderBack", 0f, 0f, null, typeof(FaderBack));
@@ -190,7 +193,6 @@ namespace Host
 
             Sprite("Periscope Overlay", 0f, 0f, null, typeof(ShowPeriscopeOverlay));
             Sprite("Periscope Not UZO Overlay", 0f, 0f, null, typeof(ShowPeriscopeNotUzoOverlay));
-            Sprite("System Overlay", 0f, 0f, null, typeof(ShowSystemOverlay));
             Sprite("Gun View Overlay", 0f, 0f, null, typeof(ShowInGunView));
             Sprite("Gun Crosshair", 0f, 0f, null, typeof(GunCrosshair));
             Sprite("Gun Load Bar", 0f, -280f, null, typeof(GunLoadBar));
