@@ -44,7 +44,7 @@ namespace Host
             Rigidbody body = sub.Get<Rigidbody>();
             body.useGravity = false;
             body.mass = 1000f;
-            body.inertia = body.mass * 5.4f * 5.4f / 12f;
+            body.inertia = 180f; // tuned: full rudder at flank turns about 1.7 degrees a second, a turning circle near 700 m
             body.angularDrag = 2f;
             foreach (string part in new[] { "ROOT/schraube1", "ROOT/schraube2", "ROOT/bug", "ROOT/kanone", "ROOT/turm", "periskope",
                 "ROOT/aufbauten", "ROOT/heck", "ROOT/radar", "ROOT/tiefenruderl", "ROOT/tiefenruderr", "ROOT/rudder",
