@@ -75,7 +75,9 @@ namespace Host
             Resource(charge);
 
             Resource(Asset("Tracer Bullet", typeof(Light)));
-            Resource(Hud(Asset("Status Message"), typeof(tk2dTextMesh), typeof(StatusMessage)));
+            GameObject status = Hud(Asset("Status Message"), typeof(tk2dTextMesh), typeof(StatusMessage));
+            status.Get<tk2dCameraAnchor>().AnchorPoint = tk2dBaseSprite.Anchor.UpperLeft; // its offsets count from the top left
+            Resource(status);
             Resource(Hud(Asset("WayPoint"), typeof(tk2dSprite), typeof(WayPointFlag)));
             Resource(Hud(Asset("Detail Map Circle Text"), typeof(tk2dTextMesh)));
             foreach (string icon in new[] { "Map Ship Position", "Map Warship Position", "Map Enemy Submarine Position", "Map Ship Course" })

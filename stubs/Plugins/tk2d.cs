@@ -1,6 +1,6 @@
 // Stand-in of the 2D Toolkit plug-in (tk2d): sprites hold their sprite name, colour, scale and clip rect, text
 // meshes their text (Commit makes it the shown one), and a camera anchor places its object at its pixel offset
-// from the centre of its camera each frame. Nothing is drawn.
+// from its anchor point (the centre unless set) of its camera each frame. Nothing is drawn.
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -12,6 +12,8 @@ public class tk2dBaseSprite : MonoBehaviour
     public string spriteName = "";
     public Color color = new Color(1f, 1f, 1f, 1f);
     public Vector3 scale = new Vector3(1f, 1f, 1f);
+
+    public enum Anchor { LowerLeft, LowerCenter, LowerRight, MiddleLeft, MiddleCenter, MiddleRight, UpperLeft, UpperCenter, UpperRight }
 
     public bool SetSprite(string name)
     {
@@ -53,6 +55,7 @@ public class tk2dCameraAnchor : MonoBehaviour
 {
     public Camera AnchorCamera;
     public Vector2 AnchorOffsetPixels;
+    public tk2dBaseSprite.Anchor AnchorPoint = tk2dBaseSprite.Anchor.MiddleCenter;
 
     void Start() => place();
 
@@ -63,6 +66,7 @@ public class tk2dCameraAnchor : MonoBehaviour
         if (AnchorCamera == null)
             return;
         float depth = AnchorCamera.WorldToScreenPoint(transform.position).z;
-        transform.position = AnchorCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + AnchorOffsetPixels.x, Screen.height / 2f + AnchorOffsetPixels.y, depth));
+        transform.position = AnchorCamera.ScreenToWorldPoint(new Vector3(Screen.width * ((int)AnchorPoint % 3) / 2f + AnchorOffsetPixels.x,
+            Screen.height * ((int)AnchorPoint / 3) / 2f + AnchorOffsetPixels.y, depth));
     }
 }
