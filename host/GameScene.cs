@@ -322,6 +322,7 @@ namespace Host
             Heading heading = GameObject.Find("Heading").Get<Heading>();
             heading._periscopeCamera = periscope;
             heading._uzoCamera = uzo;
+            heading._cannon = GameObject.Find("us_balao").transform.Find("ROOT/kanone/us_balao_kanone_fuss/ROOT/drehen");
             CompassPeriscope compass = GameObject.Find("Compass Periscope").Get<CompassPeriscope>();
             compass._periscopeCamera = periscope;
             compass._uzoCamera = uzo;
