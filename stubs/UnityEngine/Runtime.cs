@@ -138,7 +138,11 @@ namespace UnityEngine
             RunCoroutines();
             SendAll("LateUpdate");
             RunDestroys();
-            if (_pendingScene != null) LoadScene();
+            if (_pendingScene != null)
+            {
+                LoadScene();
+                RunDestroys(); // what the new scene's Awakes destroyed goes before its first Update
+            }
             Input.EndFrame();
         }
 
