@@ -117,8 +117,8 @@ namespace Host
 
         static void Ship(string name, Type script, float length, float beam, string parts)
         {
-            GameObject root = Asset(name);
-            GameObject ship = Obj(name + " Hull", root.transform, typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource));
+            // the class's script on the prefab's root, as ShipsManager measures and compares the root
+            GameObject ship = Asset(name, typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource));
             float l = length / Constants.METER_PER_UNIT, b = beam / Constants.METER_PER_UNIT;
             ship.Get<BoxCollider>().size = new Vector3(b, 0.6f, l);
             Rigidbody body = Body(ship, 1000f, false);
@@ -130,7 +130,7 @@ namespace Host
                 ship.Path(part);
             ship.AddComponent(script);
             ship.Get<Ship>()._fireOnDeck = Asset(name + " Fire On Deck", typeof(ParticleSystem), typeof(MirzaBeig.ParticleSystems.ParticleSystems));
-            _ships[name] = root;
+            _ships[name] = ship;
         }
     }
 }
