@@ -586,7 +586,7 @@ public class Submarine : MonoBehaviour {
 	public void
 	cancelBattleLeaveAction() {
 		_isNewTargetSectorSet = false;
-		_targetSector = getCurrentSector();
+		_targetSector = Utils.sectorToMapCoordinates(getCurrentSector());
 	}
 
 	public void
