@@ -208,7 +208,7 @@ namespace Host
             Sprite("Detail Map Current Target", 0f, 0f, map.transform, typeof(DetailMapCurrentTarget));
             Sprite("Detail Map Show Scale", 0f, 290f, map.transform, typeof(DetailMapShowScale));
             for (int i = 0; i < 4; i++)
-                Sprite("Detail Map Scale " + i, 0f, 290f, map.transform);
+                Sprite("Detail Map Scale " + i, 0f, 290f, map.transform, typeof(DetailMapShowScale));
             Sprite("Map Island Position", 0f, 0f, map.transform).Get<MeshRenderer>().enabled = false;
             GameObject.Find("Islands").Get<IslandsManager>()._mapIconPosition = GameObject.Find("Map Island Position");
             Sprite("Wheel In Detail Map", 450f, -200f, null, typeof(ShowWheelInDetailMap));
