@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -29,9 +28,9 @@ public class PatrolTests
     }
 
     // Sets course to a far sector (100, -60 on the map) and sails on until a contact is reported.
-    static void SailToAContact(float y = 300f)
+    static void SailToAContact()
     {
-        TestGame.Play("mouse 740 " + y.ToString(CultureInfo.InvariantCulture), "press", "release");
+        TestGame.Play("mouse 740 300", "press", "release");
         WaitFor(StateManager.State.GAME_PATROL_SHIP_SPOTTED);
     }
 
