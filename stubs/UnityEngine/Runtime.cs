@@ -139,11 +139,7 @@ namespace UnityEngine
             RunCoroutines();
             SendAll("LateUpdate");
             RunDestroys();
-            if (_pendingScene != null)
-            {
-                LoadScene();
-                RunDestroys(); // what the new scene's Awakes destroyed goes before its first Update
-            }
+            if (_pendingScene != null) LoadScene();
             Input.EndFrame();
         }
 
