@@ -30,14 +30,14 @@ namespace Host
             Text("Version", 560f, -340f, null, typeof(Version));
             Text("FPSText", -560f, 340f, null, typeof(FPSText));
             Obj("DialogManager", null, typeof(DialogManagerInMenu));
-            StartButton("Button New Patrol", 180f, MenuButtonStartGame.Game.NEW_PATROL);
-            StartButton("Button Continue", 110f, MenuButtonStartGame.Game.CONTINUE);
-            StartButton("Button Training Battle", 40f, MenuButtonStartGame.Game.TRAINING_BATTLE);
-            DialogButton("Button Options", -30f, DialogManagerInMenu.State.MENU_OPTIONS);
-            DialogButton("Button Medals", -100f, DialogManagerInMenu.State.MENU_MEDALS);
-            DialogButton("Button About", -170f, DialogManagerInMenu.State.MENU_ABOUT);
-            DialogButton("Button Help", -240f, DialogManagerInMenu.State.MENU_HELP);
-            DialogButton("Button Exit", -310f, DialogManagerInMenu.State.MENU_EXIT);
+            MenuButton("Button New Patrol", 180f, global::MenuButton.Action.NEW_PATROL);
+            MenuButton("Button Continue", 110f, global::MenuButton.Action.CONTINUE);
+            MenuButton("Button Training Battle", 40f, global::MenuButton.Action.TRAINING_BATTLE);
+            MenuButton("Button Options", -30f, global::MenuButton.Action.OPTIONS);
+            MenuButton("Button Medals", -100f, global::MenuButton.Action.MEDALS);
+            MenuButton("Button About", -170f, global::MenuButton.Action.ABOUT);
+            MenuButton("Button Help", -240f, global::MenuButton.Action.HELP);
+            MenuButton("Button Exit", -310f, global::MenuButton.Action.EXIT);
             Transform view = Sprite("Dialog View", 0f, 0f, null, typeof(DialogViewInMenu)).transform;
 
             Transform options = Sprite("Options", 0f, 0f, view).transform;
@@ -67,11 +67,8 @@ namespace Host
             FillBlanks();
         }
 
-        // The main menu's buttons, in a column on the left.
-        static void StartButton(string name, float y, MenuButtonStartGame.Game game) =>
-            Sprite(name, -450f, y, null, typeof(MenuButtonStartGame)).Get<MenuButtonStartGame>()._game = game;
-
-        static void DialogButton(string name, float y, DialogManagerInMenu.State dialog) =>
-            Sprite(name, -450f, y, null, typeof(MenuButtonDialog)).Get<MenuButtonDialog>()._dialog = dialog;
+        // A main menu button, in a column on the left.
+        static void MenuButton(string name, float y, global::MenuButton.Action action) =>
+            Sprite(name, -450f, y, null, typeof(global::MenuButton)).Get<global::MenuButton>()._action = action;
     }
 }

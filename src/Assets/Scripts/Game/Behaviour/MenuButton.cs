@@ -1,8 +1,11 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
-public class MenuButtonDialog : MonoBehaviour
+public class MenuButton : MonoBehaviour
 {
-    public DialogManagerInMenu.State _dialog;
+    public enum Action { NEW_PATROL, CONTINUE, TRAINING_BATTLE, OPTIONS, MEDALS, ABOUT, HELP, EXIT }
+
+    public Action _action;
 
     private Camera _tk2dCamera;
     private DialogManagerInMenu _dialogManager;
@@ -25,7 +28,11 @@ public class MenuButtonDialog : MonoBehaviour
 
     void Update()
     {
-        if (_dialogManager.showDialog())
+        // a saved game can be continued only while there is one
+        bool available = _action != Action.CONTINUE || Preferences._instance._isSavedGameAvailable;
+        GetComponent<Renderer>().enabled = available;
+
+        if (!available || _dialogManager.showDialog())
         {
             _mousePressed = false;
             return;
@@ -69,8 +76,36 @@ public class MenuButtonDialog : MonoBehaviour
             if (Mathf.Abs(difX) > 90f || Mathf.Abs(difY) > 35f || Mathf.Abs(prePosX) > 90f || Mathf.Abs(prePosY) > 35f)
                 return;
 
-            _dialogManager.requestState(_dialog);
-            _dialogManager.enableDialog(true);
+            switch (_action)
+            {
+                case Action.OPTIONS:
+                    _dialogManager.requestState(DialogManagerInMenu.State.MENU_OPTIONS);
+                    _dialogManager.enableDialog(true);
+                    break;
+                case Action.MEDALS:
+                    _dialogManager.requestState(DialogManagerInMenu.State.MENU_MEDALS);
+                    _dialogManager.enableDialog(true);
+                    break;
+                case Action.ABOUT:
+                    _dialogManager.requestState(DialogManagerInMenu.State.MENU_ABOUT);
+                    _dialogManager.enableDialog(true);
+                    break;
+                case Action.HELP:
+                    _dialogManager.requestState(DialogManagerInMenu.State.MENU_HELP);
+                    _dialogManager.enableDialog(true);
+                    break;
+                case Action.EXIT:
+                    _dialogManager.requestState(DialogManagerInMenu.State.MENU_EXIT);
+                    _dialogManager.enableDialog(true);
+                    break;
+                default:
+                    GameData._instance._shallLoadPreviousGame = _action == Action.CONTINUE;
+                    GameData._instance._isTrainingBattle = _action == Action.TRAINING_BATTLE;
+
+                    LoadingScreen.show();
+                    SceneManager.LoadSceneAsync("game");
+                    break;
+            }
         }
         else if (!Input.GetMouseButton(0))
         {
