@@ -299,10 +299,10 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject copy = CopyTree(original, null, map);
             copy.name = original.name + "(Clone)";
-            if (position.HasValue) copy.transform.position = position.Value;
-            if (rotation.HasValue) copy.transform.rotation = rotation.Value;
             foreach (var pair in map)
                 if (pair.Key is Component from) CopyFields(from, (Component)pair.Value, map);
+            if (position.HasValue) copy.transform.position = position.Value;
+            if (rotation.HasValue) copy.transform.rotation = rotation.Value;
             foreach (var pair in map)
                 if (pair.Value is GameObject g) PlayerLoop.Register(g);
             if (copy.activeInHierarchy) PlayerLoop.WakeTree(copy);
