@@ -65,7 +65,8 @@ namespace Host
 
             GameObject shell = Asset("Destroyer Bullet", typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource), typeof(MeshRenderer));
             shell.Get<SphereCollider>().size = new Vector3(0.02f, 0.02f, 0.02f);
-            Body(shell, 0.1f, true);
+            // mass and drag that carry a shell as far as the ships' gun pitch tables aim it (1.2 km at 5.6°, 1.9 km at 12.2°, 2.6 km at 29°)
+            Body(shell, 0.16f, true).drag = 0.32f;
             shell.Add<IJNDestroyerBullet>();
             Resource(shell);
 
@@ -127,7 +128,15 @@ namespace Host
             ship.Path("ROOT/bug").localPosition = new Vector3(0f, 0f, -l / 2f);
             ship.Path("ROOT/heck").localPosition = new Vector3(0f, 0f, l / 2f);
             foreach (string part in parts.Split(','))
-                ship.Path(part);
+            {
+                Transform t = ship.Path(part);
+                // the guns stand on deck from bow to stern, the barrels of a gun side by side, so no two shells meet
+                if (part.Contains("/schuss"))
+                {
+                    t.parent.parent.parent.localPosition = new Vector3(0f, 0.3f, l * (part[11] - '2') / 4f);
+                    t.localPosition = new Vector3(part[^1] == '1' ? -0.05f : 0.05f, 0f, 0f);
+                }
+            }
             ship.AddComponent(script);
             ship.Get<Ship>()._fireOnDeck = Asset(name + " Fire On Deck", typeof(ParticleSystem), typeof(MirzaBeig.ParticleSystems.ParticleSystems));
             _ships[name] = root;
