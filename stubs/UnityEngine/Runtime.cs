@@ -231,6 +231,7 @@ namespace UnityEngine
             Scene previous = ActiveScene;
             ActiveScene = new Scene(name);
             BuildScene(SceneBuilders[name]);
+            RunDestroys(); // what an Awake of the new scene destroyed is gone before its first frame, as in Unity
             SceneManager.RaiseActiveSceneChanged(previous, ActiveScene);
         }
 
