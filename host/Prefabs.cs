@@ -76,7 +76,9 @@ namespace Host
             Resource(charge);
 
             Resource(Asset("Tracer Bullet", typeof(Light)));
-            Resource(Hud(Asset("Status Message"), typeof(tk2dTextMesh), typeof(StatusMessage)));
+            GameObject message = Hud(Asset("Status Message"), typeof(tk2dTextMesh), typeof(StatusMessage));
+            message.Get<tk2dCameraAnchor>().AnchorPoint = tk2dBaseSprite.Anchor.UpperLeft; // StatusMessage's offsets count from there
+            Resource(message);
             Resource(Hud(Asset("WayPoint"), typeof(tk2dSprite), typeof(WayPointFlag)));
             Resource(Hud(Asset("Detail Map Circle Text"), typeof(tk2dTextMesh)));
             foreach (string icon in new[] { "Map Ship Position", "Map Warship Position", "Map Enemy Submarine Position", "Map Ship Course" })

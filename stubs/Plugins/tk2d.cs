@@ -1,6 +1,6 @@
 // Stand-in of the 2D Toolkit plug-in (tk2d): sprites hold their sprite name, colour, scale and clip rect, text
 // meshes their text (Commit makes it the shown one), and a camera anchor places its object at its pixel offset
-// from the centre of its camera each frame. Nothing is drawn.
+// from its anchor point on its camera (the centre unless set) each frame. Nothing is drawn.
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -9,6 +9,8 @@ using UnityEngine;
 
 public class tk2dBaseSprite : MonoBehaviour
 {
+    public enum Anchor { LowerLeft, LowerCenter, LowerRight, MiddleLeft, MiddleCenter, MiddleRight, UpperLeft, UpperCenter, UpperRight }
+
     public string spriteName = "";
     public Color color = new Color(1f, 1f, 1f, 1f);
     public Vector3 scale = new Vector3(1f, 1f, 1f);
@@ -53,6 +55,7 @@ public class tk2dCameraAnchor : MonoBehaviour
 {
     public Camera AnchorCamera;
     public Vector2 AnchorOffsetPixels;
+    public tk2dBaseSprite.Anchor AnchorPoint = tk2dBaseSprite.Anchor.MiddleCenter; // what the offset counts from
 
     void Start() => place();
 
@@ -63,6 +66,7 @@ public class tk2dCameraAnchor : MonoBehaviour
         if (AnchorCamera == null)
             return;
         float depth = AnchorCamera.WorldToScreenPoint(transform.position).z;
-        transform.position = AnchorCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + AnchorOffsetPixels.x, Screen.height / 2f + AnchorOffsetPixels.y, depth));
+        int a = (int)AnchorPoint;
+        transform.position = AnchorCamera.ScreenToWorldPoint(new Vector3(Screen.width * (a % 3) / 2f + AnchorOffsetPixels.x, Screen.height * (a / 3) / 2f + AnchorOffsetPixels.y, depth));
     }
 }
