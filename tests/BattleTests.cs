@@ -1,0 +1,135 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Damage and repair, enemy ships, the in-game menu and the status messages, played through the host.
+public class BattleTests
+{
+    static Submarine Sub => TestGame.Find<Submarine>("us_balao");
+
+    static string[] StatusMessages() => PlayerLoop.Objects().Where(go => go.name == "Status Message(Clone)")
+        .Select(go => go.GetComponent<tk2dTextMesh>().shownText).ToArray();
+
+    static float Turned(float from, float to) => (to - from + 540f) % 360f - 180f;
+
+    [Fact]
+    public void DepthChargeDamageShowsPerSystemAndTheClickedSystemIsRepairedFirstIn180Seconds()
+    {
+        TestGame.Start();
+        string gauges = TestGame.Play("click Button New Patrol", "wait 3", "click Log View", "wait 1", "show Gauge", "show Water Temperature");
+        Assert.Equal(4, gauges.Split('\n').Count(l => l.Contains(" rot=")));
+        TestGame.Play("key F2", "wait 1");
+        string view = "";
+        while (!view.Contains(" Text  sprite=damaged-text")) // till a damaged system waits for its repair
+        {
+            // a charge bursting 40 ft down, 40 m off the submarine
+            Sub.addDepthCharge(new Vector2(Sub.transform.position.x + 2f, Sub.transform.position.z), 40f);
+            view = TestGame.Play("wait 6", "show System", "show Hull");
+            Assert.True(Sub.getHullPercent() > 0f);
+        }
+        Assert.Contains("Hull  text=\"" + (int)Sub.getHullPercent() + "%\"", view);
+        Assert.Contains("System FWD Torpedos Amount  text=\"16\"", view);
+        string waiting = view.Split('\n').First(l => l.Contains(" Text  sprite=damaged-text"));
+        string text = waiting.Substring(0, waiting.IndexOf("  sprite"));
+
+        string clicked = TestGame.Play("click " + text, "wait 1.5", "show " + text);
+        Assert.Contains(text + "  sprite=repairing-text", clicked);
+        Assert.Contains(StatusMessages(), m => m.EndsWith(" now, aye captain!"));
+
+        Assert.Contains(text + "  sprite=repairing-text", TestGame.Play("wait 176", "show " + text));
+        Assert.Equal("", TestGame.Play("wait 3", "show " + text));
+        Assert.Contains(StatusMessages(), m => m.EndsWith(" has been repaired and is operational again!"));
+        Assert.Equal(0, PlayerLoop.ExceptionCount);
+    }
+
+    [Fact]
+    public void TheDestroyerShellsASurfacedSubmarineAndDepthChargesASubmergedOneAndAHitMerchantZigZags()
+    {
+        TestGame.Start();
+        TestGame.Play("click Button Training Battle", "wait 3", "click Log View", "wait 1");
+        IJNDestroyer destroyer = TestGame.Find<IJNDestroyer>("IJN Destroyer Hull");
+        // the training battle's destroyer lies 22 km off: bring it 1.5 km ahead, bow on
+        destroyer.setMapPosition(Sub.getMapPosition() + Utils.localToMapCoordinates(new Vector2(0f, -1500f / 19.12948f), Vector2.zero));
+
+        float highestShell = 0f;
+        for (int s = 0; s < 60 && Sub.getHullPercent() == 100f; s++)
+        {
+            TestGame.Play("wait 1");
+            highestShell = PlayerLoop.Objects().Where(go => go.name == "Destroyer Bullet(Clone)")
+                .Select(go => go.transform.position.y).Append(highestShell).Max();
+        }
+        Assert.True(destroyer.isHuntingSubmarine());
+        Assert.True(highestShell > 1f); // its guns lob the shells
+        float shelled = Sub.getHullPercent();
+        Assert.True(shelled < 100f);
+
+        TestGame.Play("hold DownArrow 3");
+        for (int s = 0; s < 150 && !StatusMessages().Contains("Captain, depth charges dropped!"); s++)
+            TestGame.Play("wait 1");
+        Assert.Contains("Captain, depth charges dropped!", StatusMessages());
+        Assert.NotNull(destroyer.GetComponent<AudioSource>().lastOneShot); // its sonar pinged
+        TestGame.Play("wait 10");
+        Assert.True(Sub.getHullPercent() < shelled);
+
+        TestGame.Start();
+        TestGame.Play("click Button New Patrol", "wait 3", "click Log View", "wait 1");
+        Ship merchant = null;
+        while (merchant == null) // a contact with a merchant in it
+        {
+            TestGame.Find<ShipsManager>("ShipsManager").createContact();
+            merchant = PlayerLoop.Objects().Select(go => go.GetComponent<Ship>()).FirstOrDefault(s => s != null && !s.isWarShip());
+        }
+        float heading = merchant.getAngle();
+        merchant.setBulletHitPosition(merchant.transform.position);
+        TestGame.Play("wait 12");
+        float firstLeg = Turned(heading, merchant.getAngle());
+        TestGame.Play("wait 40");
+        float secondLeg = Turned(heading, merchant.getAngle()) - firstLeg;
+        Assert.True(Mathf.Abs(firstLeg) > 5f && Mathf.Abs(secondLeg) > 5f && Mathf.Sign(firstLeg) != Mathf.Sign(secondLeg));
+    }
+
+    [Fact]
+    public void TheInGameMenuResumesTogglesMusicAndSoundAndQuitSavesAndReturnsToTheMenu()
+    {
+        TestGame.Start();
+        TestGame.Play("click Button New Patrol", "wait 3", "click Log View", "wait 1");
+
+        Assert.Contains("Dialog Button Resume", TestGame.Play("key Escape", "wait 1", "show Dialog"));
+        Assert.Equal("", TestGame.Play("click Dialog Button Resume", "wait 1", "show Dialog"));
+        string options = TestGame.Play("click Button Menu", "wait 1", "click Dialog Button Options", "wait 1",
+            "click Dialog Button Music", "click Dialog Button Sound", "wait 1", "show Dialog Button");
+        Assert.Contains("sprite=button_music_off", options);
+        Assert.Contains("sprite=button_sound_off", options);
+        string prefs = File.ReadAllText(Application.persistentDataPath + "/prefs.dat");
+        Assert.Contains("\"_musicOn\":false", prefs);
+        Assert.Contains("\"_soundsOn\":false", prefs);
+        Assert.True(AudioListener.pause);
+        Assert.Equal("", TestGame.Play("click Dialog Button Options Close", "wait 1", "show Dialog"));
+
+        TestGame.Play("key Escape", "wait 1", "click Dialog Button Quit", "wait 3");
+        Assert.Equal("menu", PlayerLoop.ActiveScene.name);
+        Assert.True(File.Exists(Application.persistentDataPath + "/player.dat"));
+        Assert.Contains("Button Continue", TestGame.Play("show Button"));
+        Assert.Equal(0, PlayerLoop.ExceptionCount);
+    }
+
+    [Fact]
+    public void StatusMessagesAppearOneASecondStackedAndFadeAfterTenSeconds()
+    {
+        TestGame.Start();
+        TestGame.Play("click Button New Patrol", "wait 3", "click Log View", "wait 2", "key Alpha1", "key Alpha2", "key Alpha3");
+
+        Assert.Single(StatusMessages());
+        string shown = TestGame.Play("wait 2", "show Status");
+        Assert.Equal(new[] { "Engines 1/3 ahead, aye captain!", "Engines 2/3 ahead, aye captain!", "Engines stand ahead, aye captain!" }, StatusMessages());
+        Assert.Contains("text=\"Engines 1/3 ahead, aye captain!\"  at (20, 336)", shown);
+        Assert.Contains("text=\"Engines stand ahead, aye captain!\"  at (20, 284)", shown);
+
+        TestGame.Play("wait 7");
+        float[] alphas = PlayerLoop.Objects().Where(go => go.name == "Status Message(Clone)").Select(go => go.GetComponent<tk2dTextMesh>().color.a).ToArray();
+        Assert.True(alphas[0] < 1f && alphas[2] == 1f);
+        TestGame.Play("wait 1");
+        Assert.Equal(2, StatusMessages().Length);
+    }
+}
