@@ -282,6 +282,8 @@ namespace UnityEngine
             Input.Reset();
             Physics.Reset();
             Time.timeScale = 1f;
+            Time.time = Time.realtimeSinceStartup = 0f;
+            Random.InitState(0);
         }
     }
 
