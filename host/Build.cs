@@ -107,7 +107,8 @@ namespace Host
             {
                 foreach (FieldInfo f in b.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
                 {
-                    if (f.GetValue(b) != null && !(f.GetValue(b) is UnityEngine.Object o && !o))
+                    object value = f.GetValue(b);
+                    if (value != null && !(value is UnityEngine.Object o && !o))
                         continue;
                     object blank = Blank(f.FieldType, f.Name, objects);
                     if (blank != null)

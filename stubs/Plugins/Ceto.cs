@@ -23,7 +23,7 @@ namespace Ceto
         public Vector3 Position;
         public float Rotation;
         public Vector2 HalfSize;
-        public float Height;
+        internal float Height;
         public bool Hide;
         public OverlayFoamTexture FoamTex;
 
@@ -42,7 +42,7 @@ namespace Ceto
 
     public class OverlayManager
     {
-        public readonly List<WaveOverlay> Overlays = new List<WaveOverlay>();
+        internal readonly List<WaveOverlay> Overlays = new List<WaveOverlay>();
 
         public void Add(WaveOverlay overlay) => Overlays.Add(overlay);
     }

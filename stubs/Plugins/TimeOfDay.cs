@@ -31,7 +31,7 @@ public class TOD_Sky : MonoBehaviour
     public TOD_CycleParameters Cycle = new TOD_CycleParameters();
     public TOD_CloudParameters Clouds = new TOD_CloudParameters();
     public TOD_FogParameters Fog = new TOD_FogParameters();
-    public float Latitude = 28.2f;
+    internal float Latitude = 28.2f;
 
     // Half the length of the day in hours, from the sun's declination on this date.
     float halfDay()

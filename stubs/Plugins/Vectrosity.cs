@@ -11,10 +11,10 @@ namespace Vectrosity
     {
         static Camera _camera3D;
 
-        public string name;
+        internal string name;
         public List<Vector3> points3;
-        public float lineWidth;
-        public LineType lineType;
+        internal float lineWidth;
+        internal LineType lineType;
         public bool active = true;
         internal List<Color32> colors = new List<Color32>();
         internal int drawnPoints;

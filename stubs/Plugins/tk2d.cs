@@ -9,11 +9,11 @@ using UnityEngine;
 
 public class tk2dBaseSprite : MonoBehaviour
 {
-    public string spriteName = "";
+    internal string spriteName = "";
     public Color color = new Color(1f, 1f, 1f, 1f);
     public Vector3 scale = new Vector3(1f, 1f, 1f);
 
-    public enum Anchor { LowerLeft, LowerCenter, LowerRight, MiddleLeft, MiddleCenter, MiddleRight, UpperLeft, UpperCenter, UpperRight }
+    internal enum Anchor { LowerLeft, LowerCenter, LowerRight, MiddleLeft, MiddleCenter, MiddleRight, UpperLeft, UpperCenter, UpperRight }
 
     public bool SetSprite(string name)
     {
@@ -28,7 +28,7 @@ public class tk2dSprite : tk2dBaseSprite
 
 public class tk2dClippedSprite : tk2dBaseSprite
 {
-    public Vector2 clipBottomLeft = Vector2.zero;
+    internal Vector2 clipBottomLeft = Vector2.zero;
     public Vector2 clipTopRight = new Vector2(1f, 1f);
 
     public Rect ClipRect
@@ -55,7 +55,7 @@ public class tk2dCameraAnchor : MonoBehaviour
 {
     public Camera AnchorCamera;
     public Vector2 AnchorOffsetPixels;
-    public tk2dBaseSprite.Anchor AnchorPoint = tk2dBaseSprite.Anchor.MiddleCenter;
+    internal tk2dBaseSprite.Anchor AnchorPoint = tk2dBaseSprite.Anchor.MiddleCenter;
 
     void Start() => place();
 

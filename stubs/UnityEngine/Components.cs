@@ -100,7 +100,7 @@ namespace UnityEngine
     {
         public bool ignoreListenerPause;
         public float pitch = 1f;
-        public AudioClip lastOneShot;
+        internal AudioClip lastOneShot;
 
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
