@@ -120,6 +120,7 @@ public class PatrolTests
         Ship ship = Ships.getShipAtIndex(0);
         Assert.InRange(Vector3.Distance(ship.transform.position, Sub.transform.position) * 19.13f, 5000f, 20000f);
         Assert.Contains("Map Ship Position(Clone)", TestGame.Play("show Map Ship"));
+        Assert.Equal(0, PlayerLoop.ExceptionCount);
     }
 
     [Fact]
@@ -140,6 +141,7 @@ public class PatrolTests
 
         Assert.Equal(StateManager.State.GAME_PATROL_ACTION, States.getCurrentState());
         Assert.DoesNotContain("Log View Text", TestGame.Play("show Log View Text"));
+        Assert.Equal(0, PlayerLoop.ExceptionCount);
     }
 
     [Fact]
@@ -152,6 +154,7 @@ public class PatrolTests
 
         Assert.Empty(Ships.getShipsList());
         Assert.Contains("ESCAPED", TestGame.Play("show Log View Text"));
+        Assert.Equal(0, PlayerLoop.ExceptionCount);
     }
 
     [Fact]
@@ -285,5 +288,6 @@ public class PatrolTests
         WaitFor(StateManager.State.GAME_PATROL_ATTACK_RESULTS, 5);
 
         Assert.Contains("ESCAPED", TestGame.Play("show Log View Text"));
+        Assert.Equal(0, PlayerLoop.ExceptionCount);
     }
 }

@@ -1247,6 +1247,7 @@ public class ShipsManager : MonoBehaviour
                 Destroy(ship._mapIconCourse);
                 Destroy(ship._circleText);
                 Vectrosity.VectorLine.Destroy(ref ship._trackLineShips);
+                ship.enabled = false;
                 _ships.RemoveAt(i);
                 Destroy(go);
             }
@@ -1264,6 +1265,7 @@ public class ShipsManager : MonoBehaviour
             Destroy(ship._mapIconCourse);
             Destroy(ship._circleText);
             Vectrosity.VectorLine.Destroy(ref ship._trackLineShips);
+            ship.enabled = false;
             _ships.RemoveAt(0);
             Destroy(go);
         }
