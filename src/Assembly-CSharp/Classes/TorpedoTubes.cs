@@ -243,6 +243,8 @@ public class TorpedoTubes : MonoBehaviour {
 		_torpedosAFT = 4;
 		_torpedosFWDInTubes = 6;
 		_torpedosAFTInTubes = 4;
+		System.Array.Fill(_isFWDReady, true);
+		System.Array.Fill(_isAFTReady, true);
 	}
 	
 	public void switchTorpedoBank() {
