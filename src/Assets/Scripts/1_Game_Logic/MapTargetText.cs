@@ -47,7 +47,7 @@ public class MapTargetText : MonoBehaviour
             _lastPosition = new Vector2(sectorTargetSector.x, sectorTargetSector.y);
             _startTime = Time.time;
 
-            if ((int)sectorTargetSector.x == 4 && (int)sectorTargetSector.y == -3)
+            if ((int)sectorTargetSector.x == Constants.MIDWAY_SECTOR_X && (int)sectorTargetSector.y == Constants.MIDWAY_SECTOR_Y)
             {
                 _text.text = "Aye captain, setting new course to Midway Home Base!";
             }
