@@ -40,6 +40,7 @@ namespace Host
             Island("Island Marcus", Constants.ISLAND.MARCUS, new Vector2(Constants.ISL_MARCUS_X, Constants.ISL_MARCUS_Y), islands.transform);
 
             GameObject sub = Obj("us_balao", null, typeof(Rigidbody), typeof(BoxCollider)).Tagged("Player").At(0f, -0.01f, 0f);
+            sub.transform.eulerAngles = new Vector3(0f, 90f, 0f); // the bow (-forward) to world -x, the map's +x: the training merchant dead ahead
             sub.Get<BoxCollider>().size = new Vector3(0.55f, 0.6f, 5.4f);
             Rigidbody body = sub.Get<Rigidbody>();
             body.useGravity = false;

@@ -144,6 +144,8 @@ namespace Host
                 if (renderer == null ? mesh == null : !renderer.enabled)
                     continue;
                 tk2dBaseSprite sprite = go.GetComponent<tk2dBaseSprite>();
+                if ((sprite != null ? sprite.color.a : mesh != null ? mesh.color.a : 1f) < 0.01f) // faded out: not seen
+                    continue;
                 bool hud = sprite != null || mesh != null || go.GetComponent<tk2dCameraAnchor>() != null;
                 string line = go.name;
                 if (sprite != null)

@@ -84,8 +84,9 @@ public class PatrolTests
         Assert.Contains("text=\"5Tx\"", TestGame.Play("show Clock Time Warp Text"));
         Assert.True(At("Map Player Position").x < before.x - 10f);
         Assert.Equal(At("Map Player Position"), At("Map Player Course"));
+        Assert.Equal("", TestGame.Play("wait 8", "show Map Target Text")); // faded out
         Assert.Contains("setting new course to Midway Home Base!", // once away from Midway, then on to the far sector
-            TestGame.Play("wait 8", "mouse 1070 342", "press", "release", "wait 1", "show Map Target Text"));
+            TestGame.Play("mouse 1070 342", "press", "release", "wait 1", "show Map Target Text"));
         TestGame.Play("mouse 740 300", "press", "release");
 
         WaitFor(StateManager.State.GAME_PATROL_SHIP_SPOTTED);

@@ -91,7 +91,7 @@ public class SteeringTests
         Assert.Equal(90f, Z("Rudder"), 1);
         Assert.Equal(85f * Sub.getCurrentRudder(), Z("Rudder Current"), 1);
         // a Balao at flank speed with full rudder turns some 1.5 to 2 degrees a second
-        Assert.InRange(Sub.getAngle(), 320f, 335f);
+        Assert.InRange(Sub.getAngle(), 50f, 65f); // from 90
         Assert.Contains("text=\"" + (int)Sub.getAngle() + "\"", TestGame.Play("show Wheel Bearing"));
 
         TestGame.Play("key RightControl", "wait 10");
@@ -127,7 +127,7 @@ public class SteeringTests
         NewPatrol("key F6", "wait 1", "drag UZO View -100 0", "click UZO Zoom");
         Camera uzo = TestGame.Find<Camera>("UZO Camera");
         Assert.Equal(160f, uzo.transform.localEulerAngles.y, 1);
-        Assert.Equal(200f, Z("Compass Periscope"), 1);
+        Assert.Equal(110f, Z("Compass Periscope"), 1);
         Assert.Equal(30f, uzo.fieldOfView);
         Assert.Contains("UZO Zoom  sprite=button_zoom_2", TestGame.Play("show UZO Zoom"));
 

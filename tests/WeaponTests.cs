@@ -13,7 +13,7 @@ public class WeaponTests
 
         Assert.Contains("Gun Ammunition  text=\"x 95\"", TestGame.Play("show Gun Ammunition"));
         Rigidbody shell = PlayerLoop.Objects().Select(go => go.GetComponent<Bullet>()).Single(b => b != null).GetComponent<Rigidbody>();
-        Assert.True(shell.velocity.x < -10f && shell.velocity.z < -50f); // trained 20 degrees to port of the bow
+        Assert.True(shell.velocity.x < -50f && shell.velocity.z > 10f); // trained 20 degrees to port of the bow, to world -x
 
         TestGame.Play("key G", "wait 2", "click Button Gun Fire");
         Assert.Equal(95, TestGame.Find<Submarine>("us_balao").getGunAmmunition());
