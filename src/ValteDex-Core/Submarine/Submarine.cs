@@ -1539,14 +1539,7 @@ public class Submarine : MonoBehaviour {
 		SubmarineNames submarineNames = new SubmarineNames();
 		_name = submarineNames.getRandomName ();
 
-		Globals._sunkFreighters = 0;
-		Globals._sunkTankers = 0;
-		Globals._sunkDestroyers = 0;
-		Globals._sunkLightCruisers = 0;
-		Globals._sunkCarriers = 0;
-		Globals._sunkGunboats = 0;
-		Globals._sunkTroopTransports = 0;
-		Globals._sunkBattleships = 0;
+		resetSunkShips();
 
 		setStandardMaterial();
 	}
@@ -2758,14 +2751,7 @@ public class Submarine : MonoBehaviour {
 			GameData._instance._sunkenWarshipsTonnageLastPatrolHard = 0;
 
 			// the medals of the last patrol have been reported, count anew
-			Globals._sunkFreighters = 0;
-			Globals._sunkTankers = 0;
-			Globals._sunkDestroyers = 0;
-			Globals._sunkLightCruisers = 0;
-			Globals._sunkCarriers = 0;
-			Globals._sunkGunboats = 0;
-			Globals._sunkTroopTransports = 0;
-			Globals._sunkBattleships = 0;
+			resetSunkShips();
 		}
 
 		float timeWarp = _session.getTimeWarp();
@@ -2915,6 +2901,18 @@ public class Submarine : MonoBehaviour {
 		_mapPositionPlusLocal = _mapPosition;
 
 		removeAllWayPoints();
+	}
+
+	private void
+	resetSunkShips() {
+		Globals._sunkFreighters = 0;
+		Globals._sunkTankers = 0;
+		Globals._sunkDestroyers = 0;
+		Globals._sunkLightCruisers = 0;
+		Globals._sunkCarriers = 0;
+		Globals._sunkGunboats = 0;
+		Globals._sunkTroopTransports = 0;
+		Globals._sunkBattleships = 0;
 	}
 
 	private void

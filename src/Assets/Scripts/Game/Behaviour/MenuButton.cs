@@ -76,36 +76,27 @@ public class MenuButton : MonoBehaviour
             if (Mathf.Abs(difX) > 90f || Mathf.Abs(difY) > 35f || Mathf.Abs(prePosX) > 90f || Mathf.Abs(prePosY) > 35f)
                 return;
 
-            switch (_action)
+            DialogManagerInMenu.State dialog = _action switch
             {
-                case Action.OPTIONS:
-                    _dialogManager.requestState(DialogManagerInMenu.State.MENU_OPTIONS);
-                    _dialogManager.enableDialog(true);
-                    break;
-                case Action.MEDALS:
-                    _dialogManager.requestState(DialogManagerInMenu.State.MENU_MEDALS);
-                    _dialogManager.enableDialog(true);
-                    break;
-                case Action.ABOUT:
-                    _dialogManager.requestState(DialogManagerInMenu.State.MENU_ABOUT);
-                    _dialogManager.enableDialog(true);
-                    break;
-                case Action.HELP:
-                    _dialogManager.requestState(DialogManagerInMenu.State.MENU_HELP);
-                    _dialogManager.enableDialog(true);
-                    break;
-                case Action.EXIT:
-                    _dialogManager.requestState(DialogManagerInMenu.State.MENU_EXIT);
-                    _dialogManager.enableDialog(true);
-                    break;
-                default:
-                    GameData._instance._shallLoadPreviousGame = _action == Action.CONTINUE;
-                    GameData._instance._isTrainingBattle = _action == Action.TRAINING_BATTLE;
-
-                    LoadingScreen.show();
-                    SceneManager.LoadSceneAsync("game");
-                    break;
+                Action.OPTIONS => DialogManagerInMenu.State.MENU_OPTIONS,
+                Action.MEDALS => DialogManagerInMenu.State.MENU_MEDALS,
+                Action.ABOUT => DialogManagerInMenu.State.MENU_ABOUT,
+                Action.HELP => DialogManagerInMenu.State.MENU_HELP,
+                Action.EXIT => DialogManagerInMenu.State.MENU_EXIT,
+                _ => DialogManagerInMenu.State.NONE
+            };
+            if (dialog != DialogManagerInMenu.State.NONE)
+            {
+                _dialogManager.requestState(dialog);
+                _dialogManager.enableDialog(true);
+                return;
             }
+
+            GameData._instance._shallLoadPreviousGame = _action == Action.CONTINUE;
+            GameData._instance._isTrainingBattle = _action == Action.TRAINING_BATTLE;
+
+            LoadingScreen.show();
+            SceneManager.LoadSceneAsync("game");
         }
         else if (!Input.GetMouseButton(0))
         {
