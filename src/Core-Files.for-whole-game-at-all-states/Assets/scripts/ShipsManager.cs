@@ -309,7 +309,7 @@ public class ShipsManager : MonoBehaviour
         directionFleet = directionFleet % 360.0f;
         Vector2 orthDirFleet = new Vector2(Mathf.Sin(directionFleet * Mathf.Deg2Rad), Mathf.Cos(directionFleet * Mathf.Deg2Rad));
 
-        Vector2 cFleetMap = _submarine.getMapPosition() - _distanceToSub * uDirFleet;
+        Vector2 cFleetMap = _submarine.getMapPosition() + _distanceToSub * uDirFleet;
         mapPos = cFleetMap;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
 
@@ -486,7 +486,7 @@ public class ShipsManager : MonoBehaviour
         directionFleet = directionFleet % 360.0f;
         Vector2 orthDirFleet = new Vector2(Mathf.Sin(directionFleet * Mathf.Deg2Rad), Mathf.Cos(directionFleet * Mathf.Deg2Rad));
 
-        Vector2 cFleetMap = _submarine.getMapPosition() - _distanceToSub * uDirFleet;
+        Vector2 cFleetMap = _submarine.getMapPosition() + _distanceToSub * uDirFleet;
 
         float vel = Random.Range(8.0f, 12.0f);
 
@@ -586,7 +586,7 @@ public class ShipsManager : MonoBehaviour
         directionFleet = directionFleet % 360.0f;
         Vector2 orthDirFleet = new Vector2(Mathf.Sin(directionFleet * Mathf.Deg2Rad), Mathf.Cos(directionFleet * Mathf.Deg2Rad));
 
-        Vector2 cFleetMap = _submarine.getMapPosition() - _distanceToSub * uDirFleet;
+        Vector2 cFleetMap = _submarine.getMapPosition() + _distanceToSub * uDirFleet;
 
         float vel = Random.Range(8.0f, 12.0f);
 
@@ -646,7 +646,7 @@ public class ShipsManager : MonoBehaviour
         directionFleet = directionFleet % 360.0f;
         Vector2 orthDirFleet = new Vector2(Mathf.Sin(directionFleet * Mathf.Deg2Rad), Mathf.Cos(directionFleet * Mathf.Deg2Rad));
 
-        Vector2 cFleetMap = _submarine.getMapPosition() - _distanceToSub * uDirFleet;
+        Vector2 cFleetMap = _submarine.getMapPosition() + _distanceToSub * uDirFleet;
 
         float vel = Random.Range(8.0f, 12.0f);
 
@@ -706,7 +706,7 @@ public class ShipsManager : MonoBehaviour
         directionFleet = directionFleet % 360.0f;
         Vector2 orthDirFleet = new Vector2(Mathf.Sin(directionFleet * Mathf.Deg2Rad), Mathf.Cos(directionFleet * Mathf.Deg2Rad));
 
-        Vector2 cFleetMap = _submarine.getMapPosition() - _distanceToSub * uDirFleet;
+        Vector2 cFleetMap = _submarine.getMapPosition() + _distanceToSub * uDirFleet;
 
         float vel = Random.Range(8.0f, 12.0f);
 
@@ -787,7 +787,7 @@ public class ShipsManager : MonoBehaviour
         directionFleet = directionFleet % 360.0f;
         Vector2 orthDirFleet = new Vector2(Mathf.Sin(directionFleet * Mathf.Deg2Rad), Mathf.Cos(directionFleet * Mathf.Deg2Rad));
 
-        Vector2 cFleetMap = _submarine.getMapPosition() - _distanceToSub * uDirFleet;
+        Vector2 cFleetMap = _submarine.getMapPosition() + _distanceToSub * uDirFleet;
 
         float vel = Random.Range(8.0f, 12.0f);
 
@@ -868,7 +868,7 @@ public class ShipsManager : MonoBehaviour
         directionFleet = directionFleet % 360.0f;
         Vector2 orthDirFleet = new Vector2(Mathf.Sin(directionFleet * Mathf.Deg2Rad), Mathf.Cos(directionFleet * Mathf.Deg2Rad));
 
-        Vector2 cFleetMap = _submarine.getMapPosition() - _distanceToSub * uDirFleet;
+        Vector2 cFleetMap = _submarine.getMapPosition() + _distanceToSub * uDirFleet;
 
         float vel = Random.Range(8.0f, 12.0f);
 
@@ -947,7 +947,7 @@ public class ShipsManager : MonoBehaviour
         directionFleet = directionFleet % 360.0f;
         Vector2 orthDirFleet = new Vector2(Mathf.Sin(directionFleet * Mathf.Deg2Rad), Mathf.Cos(directionFleet * Mathf.Deg2Rad));
 
-        Vector2 cFleetMap = _submarine.getMapPosition() - _distanceToSub * uDirFleet;
+        Vector2 cFleetMap = _submarine.getMapPosition() + _distanceToSub * uDirFleet;
 
         float vel = Random.Range(8.0f, 12.0f);
 
