@@ -123,8 +123,7 @@ public class PatrolTests
         Assert.Equal((int)Constants.TELEGRAPH.THIRD, Sub.getTelegraph());
         Ship ship = Ships.getShipAtIndex(0);
         Assert.InRange(Vector3.Distance(ship.transform.position, Sub.transform.position) * 19.13f, 5000f, 20000f);
-        Vector2 toShip = ship.getMapPosition() - Sub.getMapPosition(); // the map's +x is east, +y north
-        float off = (Mathf.Atan2(toShip.x, toShip.y) * Mathf.Rad2Deg - Ships.getBearingLastContact() + 720f) % 360f;
+        float off = (Utils.Angle(ship.getMapPosition() - Sub.getMapPosition()) - Ships.getBearingLastContact() + 360f) % 360f;
         Assert.True(off < 20f || off > 340f, "the ship lies " + off + "° off the reported bearing");
         Assert.Contains("Map Ship Position(Clone)", TestGame.Play("show Map Ship"));
         Assert.Equal(0, PlayerLoop.ExceptionCount);
