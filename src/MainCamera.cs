@@ -353,7 +353,7 @@ public class MainCamera : MonoBehaviour
 	private float limitAngle(float pitch = 0.0f)
 	{
 		float lookAt = transform.eulerAngles.x + pitch;
-		if (lookAt > 0.0f && lookAt < 80.0f)
+		if (lookAt >= 0.0f && lookAt < 80.0f)
 		{
 			return pitch;
 		}
@@ -367,7 +367,7 @@ public class MainCamera : MonoBehaviour
 		}
 		else
 		{
-			if (lookAt > 80.0f && lookAt < 280.0f)
+			if (lookAt >= 80.0f && lookAt < 180.0f)
 			{
 				pitch = 80.0f - transform.eulerAngles.x;
 			}

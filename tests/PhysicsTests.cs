@@ -34,5 +34,9 @@ public class PhysicsTests
         Assert.Same(Freighter().transform, sub.getTarget());
         Assert.True(sub.isFireSolutionReady());
         Assert.Contains("Medium Freighter, 1255yd", info);
+        Assert.Contains("Target Lead Angle  sprite", TestGame.Play("show Target Lead Angle"));
+
+        TestGame.Play("mouse 720 560", "press", "wait 9", "release"); // the periscope turned astern: the ship is behind it
+        Assert.DoesNotContain("Target Lead Angle  sprite", TestGame.Play("show Target Lead Angle"));
     }
 }

@@ -49,6 +49,9 @@ public class SteeringTests
         Assert.Contains("UZO View  sprite=uzo_view", TestGame.Play("show UZO View"));
         TestGame.Play("click Button Gun View", "wait 1");
         Assert.Equal(View.GunView, ViewState);
+        TestGame.Play("click Button System View", "wait 1");
+        Assert.Null(GameObject.Find("Gun Camera")); // the gun camera is off with the outer view's cameras
+        TestGame.Play("click Button Gun View", "wait 1");
 
         TestGame.Play("key V", "wait 1");
         Assert.DoesNotContain("Button Map View", TestGame.Play("show Button"));
@@ -62,6 +65,34 @@ public class SteeringTests
         TestGame.Play("hold UpArrow 3", "wait 30");
         Assert.Equal(View.BridgeView, ViewState);
         Assert.Equal(0, PlayerLoop.ExceptionCount);
+    }
+
+    // Drags the mouse 400 pixels down in steps of 25, then 25 more: 85 degrees of pitch at 5 a frame.
+    static float PitchPast80(string camera)
+    {
+        TestGame.Play("mouse 640 630", "press");
+        for (int y = 605; y >= 230; y -= 25)
+            TestGame.Play("mouse 640 " + y);
+        TestGame.Play("release", "mouse 640 630", "press", "mouse 640 605", "release");
+        return GameObject.Find(camera + " Script").transform.eulerAngles.x;
+    }
+
+    [Fact]
+    public void TheCamerasStopAtTheirPitchLimitsAndTheFreeCameraAtItsZoomLimit()
+    {
+        NewPatrol("wait 1"); // on the bridge
+        Assert.Equal(View.BridgeView, ViewState);
+        Assert.Equal(80f, PitchPast80("Bridge Camera"), 1); // looking down
+        TestGame.Play("key P", "wait 30");
+        Assert.Equal(View.CommandCenterView, ViewState);
+        Assert.Equal(80f, PitchPast80("Inner Camera"), 1);
+
+        TestGame.Find<ViewStateManager>("ViewStateManager").switchToFreeView();
+        TestGame.Play("wait 1");
+        for (int i = 0; i < 30; i++)
+            TestGame.Play("wheel -1");
+        Assert.InRange(GameObject.Find("Free Camera Script").transform.localPosition.z, -1.5f, 2.5f);
+        Assert.Equal(280f, PitchPast80("Free Camera"), 1); // the free camera pitches the other way: up
     }
 
     [Fact]

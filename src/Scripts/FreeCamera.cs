@@ -196,6 +196,7 @@ public class FreeCamera : MonoBehaviour
 		_zoomSpeed *= Mathf.Pow(0.01f, Time.deltaTime); 
 		float clampedZ = this.transform.localPosition.z;
 		clampedZ = Mathf.Clamp(clampedZ, -1.5f,2.5f);
+		this.transform.localPosition = new Vector3(0.0f, 0.0f, clampedZ);
 
 		if(isPeriscopeView == false && Input.GetMouseButton(0))
 		{
@@ -275,13 +276,13 @@ public class FreeCamera : MonoBehaviour
 	float limitAngle(float pitch = 0.0f)
 	{
 		float angle = transform.eulerAngles.x + pitch;
-		if(angle > 0.0f && angle < 80.0f)
+		if(angle >= 0.0f && angle < 80.0f)
 		{ return pitch; }
 		if(angle > 280.0f)
 		{ return pitch; }
 		if(angle < 0.0f)
 		{ return pitch; }
-		if(angle > 80.0f && angle < 280.0f)
+		if(angle >= 80.0f && angle < 180.0f)
 		{
 			pitch = 80.0f - transform.eulerAngles.x;
 		}

@@ -357,6 +357,7 @@ public class Cameras : MonoBehaviour {
 				
 				_periscopeCamera.SetActive (false);
 				_uzoCamera.SetActive (false);
+				_gunCamera.SetActive (false);
 				_bridgeCamera.SetActive (false);
 				_innerCamera.SetActive (false);
 				_crew.SetActive(false);

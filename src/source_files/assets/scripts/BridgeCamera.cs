@@ -105,8 +105,8 @@ public class BridgeCamera : MonoBehaviour {
 		} 
 		
 		// limitAngle
-		if (angle < 80.0f) {
-			pitch = 280 - transform.eulerAngles.x; 
+		if (angle < 180.0f) {
+			pitch = 80 - transform.eulerAngles.x; 
 		} else if (angle < 280.0f) {
 			pitch = 280 - transform.eulerAngles.x;
 		}

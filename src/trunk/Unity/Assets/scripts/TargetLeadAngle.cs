@@ -71,7 +71,10 @@ public class TargetLeadAngle : MonoBehaviour
 
         Vector3 arrowPosition = Camera.main.WorldToScreenPoint(target.position)/_scale;
         if (arrowPosition.z < 0)
+        {
+            gameObject.GetComponent<Renderer>().enabled = false;
             return;
+        }
 
         float x = arrowPosition.x - _screenCenter;
         _arrowAnchor.AnchorOffsetPixels = new Vector2(x, -32);

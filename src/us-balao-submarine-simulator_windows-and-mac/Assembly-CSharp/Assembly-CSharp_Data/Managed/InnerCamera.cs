@@ -121,9 +121,9 @@ public class InnerCamera : MonoBehaviour
 			return pitch;
 		}
 
-		if (_smlPitch < 80f)
+		if (_smlPitch < 180f)
 		{
-			pitch = 280f - transform.eulerAngles.x;
+			pitch = 80f - transform.eulerAngles.x;
 		}
 		else if (_smlPitch < 280f)
 		{
