@@ -90,6 +90,7 @@ public class IslandsManager : MonoBehaviour
 				if(island.activeSelf)
 				{
 					island.SetActive(false);
+					_mapIconPosition.GetComponent<Renderer>().enabled = false;
 				}
 			}
 		}

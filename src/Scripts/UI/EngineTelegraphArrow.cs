@@ -23,6 +23,7 @@ public class EngineTelegraphArrow : MonoBehaviour {
     }
 
     public void setNewAngle(float angle) {
+        _lastTelegraphAngle = _telegraphAngle;
         _newTelegraphAngle = angle;
         _telegraphChangeTime = Time.realtimeSinceStartup;
     }

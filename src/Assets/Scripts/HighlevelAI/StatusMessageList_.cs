@@ -42,7 +42,7 @@ public class StatusMessageList : MonoBehaviour {
 		}
 		
 		// if messages are up for remove, remove them
-		for (int i = 0; i < _listOfMessages.Count; i++)
+		for (int i = _listOfMessages.Count - 1; i >= 0; i--)
 		{
 			GameObject message = (GameObject)_listOfMessages[i];
 			

@@ -70,15 +70,15 @@ public class ButtonPeriscopeRight : MonoBehaviour {
 			}
 			else if(! Input.GetMouseButton(0))
 			{
-				_mousePressedInsideValidArea = false;
 				_turnPeriscopeSoundStarted = false;
 				_turnPeriscopeSound.Stop();
 				
-				if(_mousePressed)
+				if(_mousePressedInsideValidArea)
 				{
 					_turnPeriscopeSoundClick.Play();
 				}
 				
+				_mousePressedInsideValidArea = false;
 				_mousePressed = false;
 			}
 
