@@ -243,13 +243,15 @@ public class Systems
         {
             if (status == Status.DAMAGED && _fwdTorpedoRoom._status == Status.REPAIRED)
                 _fwdTorpedoRoom._status = Status.WRECKED;
-            else
+            else if (status != Status.DAMAGED || (_fwdTorpedoRoom._status != Status.FLOODED && _fwdTorpedoRoom._status != Status.WRECKED))
                 _fwdTorpedoRoom._status = status;
 
-            if (_fwdTorpedoRoom._status == Status.DAMAGED)
+            if (_fwdTorpedoRoom._status != Status.DAMAGED)
+                _systemsToRepair.Remove(_fwdTorpedoRoom);
+            else if (!_systemsToRepair.Contains(_fwdTorpedoRoom))
                 _systemsToRepair.Add(_fwdTorpedoRoom);
 
-            setStatusMessage("FWD Torpedo Room", status);
+            setStatusMessage("FWD Torpedo Room", _fwdTorpedoRoom._status);
         }
     }
 
@@ -282,13 +284,15 @@ public class Systems
         {
             if (status == Status.DAMAGED && _aftTorpedoRoom._status == Status.REPAIRED)
                 _aftTorpedoRoom._status = Status.WRECKED;
-            else
+            else if (status != Status.DAMAGED || (_aftTorpedoRoom._status != Status.FLOODED && _aftTorpedoRoom._status != Status.WRECKED))
                 _aftTorpedoRoom._status = status;
 
-            if (_aftTorpedoRoom._status == Status.DAMAGED)
+            if (_aftTorpedoRoom._status != Status.DAMAGED)
+                _systemsToRepair.Remove(_aftTorpedoRoom);
+            else if (!_systemsToRepair.Contains(_aftTorpedoRoom))
                 _systemsToRepair.Add(_aftTorpedoRoom);
 
-            setStatusMessage("AFT Torpedo Room", status);
+            setStatusMessage("AFT Torpedo Room", _aftTorpedoRoom._status);
         }
     }
 
@@ -321,13 +325,15 @@ public class Systems
         {
             if (status == Status.DAMAGED && _deckGun._status == Status.REPAIRED)
                 _deckGun._status = Status.WRECKED;
-            else
+            else if (status != Status.DAMAGED || (_deckGun._status != Status.FLOODED && _deckGun._status != Status.WRECKED))
                 _deckGun._status = status;
 
-            if (_deckGun._status == Status.DAMAGED)
+            if (_deckGun._status != Status.DAMAGED)
+                _systemsToRepair.Remove(_deckGun);
+            else if (!_systemsToRepair.Contains(_deckGun))
                 _systemsToRepair.Add(_deckGun);
 
-            setStatusMessage("Deck Gun", status);
+            setStatusMessage("Deck Gun", _deckGun._status);
         }
     }
 
@@ -360,13 +366,15 @@ public class Systems
         {
             if (status == Status.DAMAGED && _midShip._status == Status.REPAIRED)
                 _midShip._status = Status.WRECKED;
-            else
+            else if (status != Status.DAMAGED || (_midShip._status != Status.FLOODED && _midShip._status != Status.WRECKED))
                 _midShip._status = status;
 
-            if (_midShip._status == Status.DAMAGED)
+            if (_midShip._status != Status.DAMAGED)
+                _systemsToRepair.Remove(_midShip);
+            else if (!_systemsToRepair.Contains(_midShip))
                 _systemsToRepair.Add(_midShip);
 
-            setStatusMessage("Mid Ship", status);
+            setStatusMessage("Mid Ship", _midShip._status);
         }
     }
 
@@ -399,13 +407,15 @@ public class Systems
         {
             if (status == Status.DAMAGED && _conningTower._status == Status.REPAIRED)
                 _conningTower._status = Status.WRECKED;
-            else
+            else if (status != Status.DAMAGED || (_conningTower._status != Status.FLOODED && _conningTower._status != Status.WRECKED))
                 _conningTower._status = status;
 
-            if (_conningTower._status == Status.DAMAGED)
+            if (_conningTower._status != Status.DAMAGED)
+                _systemsToRepair.Remove(_conningTower);
+            else if (!_systemsToRepair.Contains(_conningTower))
                 _systemsToRepair.Add(_conningTower);
 
-            setStatusMessage("Conning Tower", status);
+            setStatusMessage("Conning Tower", _conningTower._status);
         }
     }
 
@@ -438,13 +448,15 @@ public class Systems
         {
             if (status == Status.DAMAGED && _electricEngine._status == Status.REPAIRED)
                 _electricEngine._status = Status.WRECKED;
-            else
+            else if (status != Status.DAMAGED || (_electricEngine._status != Status.FLOODED && _electricEngine._status != Status.WRECKED))
                 _electricEngine._status = status;
 
-            if (_electricEngine._status == Status.DAMAGED)
+            if (_electricEngine._status != Status.DAMAGED)
+                _systemsToRepair.Remove(_electricEngine);
+            else if (!_systemsToRepair.Contains(_electricEngine))
                 _systemsToRepair.Add(_electricEngine);
 
-            setStatusMessage("Electric Engines", status);
+            setStatusMessage("Electric Engines", _electricEngine._status);
         }
     }
 
@@ -538,7 +550,7 @@ public class Systems
 
                             if (status == Systems.Status.DAMAGED && _diesel1._status == Systems.Status.REPAIRED)
                                 _diesel1._status = Systems.Status.WRECKED;
-                            else
+                            else if (_diesel1._status != Systems.Status.FLOODED && _diesel1._status != Systems.Status.WRECKED)
                                 _diesel1._status = status;
 
                             numAffEngines--;
@@ -549,7 +561,7 @@ public class Systems
 
                             if (status == Systems.Status.DAMAGED && _diesel2._status == Systems.Status.REPAIRED)
                                 _diesel2._status = Systems.Status.WRECKED;
-                            else
+                            else if (_diesel2._status != Systems.Status.FLOODED && _diesel2._status != Systems.Status.WRECKED)
                                 _diesel2._status = status;
 
                             numAffEngines--;
@@ -560,7 +572,7 @@ public class Systems
 
                             if (status == Systems.Status.DAMAGED && _diesel3._status == Systems.Status.REPAIRED)
                                 _diesel3._status = Systems.Status.WRECKED;
-                            else
+                            else if (_diesel3._status != Systems.Status.FLOODED && _diesel3._status != Systems.Status.WRECKED)
                                 _diesel3._status = status;
 
                             numAffEngines--;
@@ -571,7 +583,7 @@ public class Systems
 
                             if (status == Systems.Status.DAMAGED && _diesel4._status == Systems.Status.REPAIRED)
                                 _diesel4._status = Systems.Status.WRECKED;
-                            else
+                            else if (_diesel4._status != Systems.Status.FLOODED && _diesel4._status != Systems.Status.WRECKED)
                                 _diesel4._status = status;
 
                             numAffEngines--;
@@ -589,7 +601,7 @@ public class Systems
                     {
                         _dieselEngines._status = Systems.Status.WRECKED;
                     }
-                    else
+                    else if (_dieselEngines._status != Systems.Status.FLOODED)
                     {
                         _dieselEngines._status = status;
                     }
@@ -607,10 +619,12 @@ public class Systems
                     _diesel4._status = Systems.Status.FLOODED;
                 }
 
-                if (_dieselEngines._status == Systems.Status.DAMAGED)
+                if (_dieselEngines._status != Systems.Status.DAMAGED)
+                    _systemsToRepair.Remove(_dieselEngines);
+                else if (!_systemsToRepair.Contains(_dieselEngines))
                     _systemsToRepair.Add(_dieselEngines);
 
-                setStatusMessage("Diesel Engines", status);
+                setStatusMessage("Diesel Engines", _dieselEngines._status);
             }
         }
     }
@@ -644,13 +658,15 @@ public class Systems
         {
             if (status == Systems.Status.DAMAGED && _batteries._status == Systems.Status.REPAIRED)
                 _batteries._status = Systems.Status.WRECKED;
-            else
+            else if (status != Systems.Status.DAMAGED || (_batteries._status != Systems.Status.FLOODED && _batteries._status != Systems.Status.WRECKED))
                 _batteries._status = status;
 
-            if (_batteries._status == Systems.Status.DAMAGED)
+            if (_batteries._status != Systems.Status.DAMAGED)
+                _systemsToRepair.Remove(_batteries);
+            else if (!_systemsToRepair.Contains(_batteries))
                 _systemsToRepair.Add(_batteries);
             
-            setStatusMessage("Batteries", status);
+            setStatusMessage("Batteries", _batteries._status);
         }
     }
 
@@ -683,13 +699,15 @@ public class Systems
         {
             if (status == Status.DAMAGED && _fuelTank._status == Status.REPAIRED)
                 _fuelTank._status = Status.WRECKED;
-            else
+            else if (status != Status.DAMAGED || (_fuelTank._status != Status.FLOODED && _fuelTank._status != Status.WRECKED))
                 _fuelTank._status = status;
 
-            if (_fuelTank._status == Status.DAMAGED)
+            if (_fuelTank._status != Status.DAMAGED)
+                _systemsToRepair.Remove(_fuelTank);
+            else if (!_systemsToRepair.Contains(_fuelTank))
                 _systemsToRepair.Add(_fuelTank);
             
-            setStatusMessage("Fuel Tanks", status);
+            setStatusMessage("Fuel Tanks", _fuelTank._status);
         }
     }
 
@@ -722,12 +740,14 @@ public class Systems
         {
             if (status == Status.DAMAGED && _divePlanes._status == Status.REPAIRED)
                 _divePlanes._status = Status.WRECKED;
-            else
+            else if (status != Status.DAMAGED || (_divePlanes._status != Status.FLOODED && _divePlanes._status != Status.WRECKED))
                 _divePlanes._status = status;
 
-            if (_divePlanes._status == Status.DAMAGED)
+            if (_divePlanes._status != Status.DAMAGED)
+                _systemsToRepair.Remove(_divePlanes);
+            else if (!_systemsToRepair.Contains(_divePlanes))
                 _systemsToRepair.Add(_divePlanes);
-            setStatusMessage("Dive Planes", status);
+            setStatusMessage("Dive Planes", _divePlanes._status);
         }
     }
 

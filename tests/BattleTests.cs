@@ -44,6 +44,26 @@ public class BattleTests
     }
 
     [Fact]
+    public void ASystemHitAgainIsRepairedOnceWhileAFloodedOneStaysLost()
+    {
+        TestGame.Start();
+        TestGame.Play("click Button New Patrol", "wait 3", "click Log View", "wait 1");
+        Systems systems = Sub.getSystems();
+        systems.setElectricEngineStatus(Systems.Status.DAMAGED);
+        systems.setElectricEngineStatus(Systems.Status.FLOODED); // flooded while it waits for its repair
+        systems.setMidShipStatus(Systems.Status.DAMAGED);
+        TestGame.Play("wait 1");
+        systems.setMidShipStatus(Systems.Status.DAMAGED); // hit again under repair
+        systems.setBatteriesStatus(Systems.Status.FLOODED);
+        systems.setBatteriesStatus(Systems.Status.DAMAGED); // a flooded system hit again
+
+        TestGame.Play("wait 185");
+        Assert.Equal(Systems.Status.REPAIRED, systems.getMidShipStatus());
+        Assert.Equal(Systems.Status.FLOODED, systems.getElectricEngineStatus());
+        Assert.Equal(Systems.Status.FLOODED, systems.getBatteriesStatus());
+    }
+
+    [Fact]
     public void TheDestroyerShellsASurfacedSubmarineAndDepthChargesASubmergedOneAndAHitMerchantZigZags()
     {
         TestGame.Start();
