@@ -129,6 +129,13 @@ public class Systems
         _divePlanes._status = GameData._instance._SystemsStatusDivePlanes;
         _divePlanes._repairTime = GameData._instance._SystemsRepairTimeDivePlanes;
         _divePlanes._repairFinishTime = GameData._instance._SystemsRepairFinishTimeDivePlanes;
+
+        // the systems waiting for repair follow from their statuses, the one under repair first
+        foreach (Sys sys in new Sys[] { _fwdTorpedoRoom, _aftTorpedoRoom, _deckGun, _midShip, _conningTower, _electricEngine, _dieselEngines, _batteries, _fuelTank, _divePlanes })
+            if (sys._status == Status.REPAIRING)
+                _systemsToRepair.Insert(0, sys);
+            else if (sys._status == Status.DAMAGED)
+                _systemsToRepair.Add(sys);
     }
 
     public void save()

@@ -20,6 +20,7 @@ public class SaveTests
         float heading = sub.transform.eulerAngles.y;
         Vector2 map = sub.getMapPosition();
 
+        sub.getSystems().setMidShipStatus(Systems.Status.DAMAGED);
         TestGame.Play("key Escape", "wait 1", "click Dialog Button Quit", "wait 2");
         float setDepth = GameData._instance._SubmarineSetDepth;
 
@@ -37,5 +38,8 @@ public class SaveTests
         Assert.Equal(heading, sub.transform.eulerAngles.y, 0.5f);
         Assert.True(Vector2.Distance(map, sub.getMapPosition()) < 0.01f);
         Assert.Equal(setDepth, GameData._instance._SubmarineSetDepth, 0.01f);
+        float repaired = sub.getSystems().getMidShipRepairPercent(); // its repair goes on
+        TestGame.Play("wait 5");
+        Assert.True(sub.getSystems().getMidShipRepairPercent() > repaired);
     }
 }
