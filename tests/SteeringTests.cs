@@ -119,6 +119,16 @@ public class SteeringTests
         float air = Sub.getAirPercent();
         TestGame.Play("wait 5");
         Assert.True(Sub.getAirPercent() > air);
+
+        TestGame.Play("key F1", "wait 2"); // on the map the time warp holds
+        TestGame.Find<Session>("Session").setTimeWarp(32);
+        TestGame.Play("key P", "wait 1");
+        Sub.transform.Translate(0f, -0.5f, 0f); // carried 29 ft past the set depth, as a long frame can
+        TestGame.Play("wait 0.1");
+        Assert.InRange(Sub.getCurrentDepth(), -58f, -54f);
+        // a depth set during the map travel is where the boat is when the travel stops
+        TestGame.Play("mouse 740 300", "press", "release", "wait 2", "key P", "wait 1", "key F3", "wait 1");
+        Assert.InRange(Sub.getCurrentDepth(), -58f, -54f);
     }
 
     [Fact]

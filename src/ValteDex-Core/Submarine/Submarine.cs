@@ -3182,13 +3182,13 @@ public class Submarine : MonoBehaviour {
 
 				// abort depth change already. Statemachine will reset the values right away
 				if(diff < 0 && _lastDepthDiffForTimeWarp > 0 || diff > 0 && _lastDepthDiffForTimeWarp < 0) {
-					transform.position = new Vector3(transform.position.x, _setDepth*0.3048f, transform.position.z);
+					transform.position = new Vector3(transform.position.x, -_setDepth/57.388454f - 0.025f, transform.position.z);
 				} else {
 					_lastDepthDiffForTimeWarp = diff;
 					if(diff > 0) {
-						transform.Translate(new Vector3(0.0f, -0.05f * Time.deltaTime * timeWarp, 0.0f));
+						transform.Translate(new Vector3(0.0f, -Mathf.Clamp(0.05f * Time.deltaTime * timeWarp, 0.0f, diff/57.388454f), 0.0f));
 					} else {
-						transform.Translate(new Vector3(0.0f, 0.05f * Time.deltaTime * timeWarp, 0.0f));
+						transform.Translate(new Vector3(0.0f, Mathf.Clamp(0.05f * Time.deltaTime * timeWarp, 0.0f, -diff/57.388454f), 0.0f));
 					}
 				}
 			}
