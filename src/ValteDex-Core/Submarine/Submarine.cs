@@ -2126,7 +2126,7 @@ public class Submarine : MonoBehaviour {
 	private void
 	updateDepthCharges() {
 
-		for(int i = 0; i < _depthCharges.Count; i++) {
+		for(int i = _depthCharges.Count - 1; i >= 0; i--) {
 			GameObject depthCharge_go = (GameObject) _depthCharges[i];
 			DepthCharge depthCharge = (DepthCharge) depthCharge_go.GetComponent<DepthCharge>();
 
@@ -3549,7 +3549,7 @@ public class Submarine : MonoBehaviour {
 		}
 
 		// activate particle effect if necessary
-		if(_bowPivot.gameObject.activeSelf == false) {
+		if(_alphaVelBow > 0.0f && _bowPivot.gameObject.activeSelf == false) {
 			_bowPivot.gameObject.SetActive(true);
 		}
 
