@@ -297,6 +297,7 @@ public class TorpedoTubes : MonoBehaviour {
 				}
 				else {
 					_lastTorpedoDistToTarget = 0;
+					_lastTorpedoTimeToTarget = 0;
 				}
 				
 				// start stop watch
@@ -366,6 +367,7 @@ public class TorpedoTubes : MonoBehaviour {
 				}
 				else {
 					_lastTorpedoDistToTarget = 0;
+					_lastTorpedoTimeToTarget = 0;
 				}
 				
 				// start stop watch
