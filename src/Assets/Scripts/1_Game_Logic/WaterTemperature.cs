@@ -52,7 +52,7 @@ public class WaterTemperature
         }
         else
         {
-            temperature -= 10f * monthFactor * depth / _thermalLayerStartDepth;
+            temperature -= 10f * monthFactor;
             temperature -= 30f * monthFactor * (depth - _thermalLayerStartDepth) / 30f;
         }
 
@@ -71,8 +71,7 @@ public class WaterTemperature
         Vector2 submarinePosition = _submarine.getMapPosition();
         float randomSeed = 1000f * submarinePosition.magnitude;
 
-        UnityEngine.Random.InitState((int)randomSeed);
-        UnityEngine.Random.Range(0f, 0f);
-        _thermalLayerStartDepth = UnityEngine.Random.Range(250f, 450f);
+        System.Random random = new System.Random((int)randomSeed);
+        _thermalLayerStartDepth = 250f + 200f * (float)random.NextDouble();
     }
 }
