@@ -84,7 +84,8 @@ public class Rudder : MonoBehaviour {
             // rudder midship
             _submarine.setRudder (0f);
             transform.eulerAngles = new Vector3 (0, 0, 0);
-            _submarine.addStatusMessage ("Rudder midship, aye captain!");
+            if (Input.GetKeyDown (KeyCode.RightControl))
+                _submarine.addStatusMessage ("Rudder midship, aye captain!");
         } else {
 
             // nothing to do mate...
