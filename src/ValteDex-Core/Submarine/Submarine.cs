@@ -2126,7 +2126,7 @@ public class Submarine : MonoBehaviour {
 	private void
 	updateDepthCharges() {
 
-		for(int i = 0; i < _depthCharges.Count; i++) {
+		for(int i = _depthCharges.Count - 1; i >= 0; i--) {
 			GameObject depthCharge_go = (GameObject) _depthCharges[i];
 			DepthCharge depthCharge = (DepthCharge) depthCharge_go.GetComponent<DepthCharge>();
 
@@ -3182,13 +3182,13 @@ public class Submarine : MonoBehaviour {
 
 				// abort depth change already. Statemachine will reset the values right away
 				if(diff < 0 && _lastDepthDiffForTimeWarp > 0 || diff > 0 && _lastDepthDiffForTimeWarp < 0) {
-					transform.position = new Vector3(transform.position.x, _setDepth*0.3048f, transform.position.z);
+					transform.position = new Vector3(transform.position.x, -_setDepth/57.388454f - 0.025f, transform.position.z);
 				} else {
 					_lastDepthDiffForTimeWarp = diff;
 					if(diff > 0) {
-						transform.Translate(new Vector3(0.0f, -0.05f * Time.deltaTime * timeWarp, 0.0f));
+						transform.Translate(new Vector3(0.0f, -Mathf.Clamp(0.05f * Time.deltaTime * timeWarp, 0.0f, diff/57.388454f), 0.0f));
 					} else {
-						transform.Translate(new Vector3(0.0f, 0.05f * Time.deltaTime * timeWarp, 0.0f));
+						transform.Translate(new Vector3(0.0f, Mathf.Clamp(0.05f * Time.deltaTime * timeWarp, 0.0f, -diff/57.388454f), 0.0f));
 					}
 				}
 			}
@@ -3549,7 +3549,7 @@ public class Submarine : MonoBehaviour {
 		}
 
 		// activate particle effect if necessary
-		if(_bowPivot.gameObject.activeSelf == false) {
+		if(_alphaVelBow > 0.0f && _bowPivot.gameObject.activeSelf == false) {
 			_bowPivot.gameObject.SetActive(true);
 		}
 
