@@ -1,4 +1,5 @@
 using System.IO;
+using Host;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -37,5 +38,29 @@ public class SaveTests
         Assert.Equal(heading, sub.transform.eulerAngles.y, 0.5f);
         Assert.True(Vector2.Distance(map, sub.getMapPosition()) < 0.01f);
         Assert.Equal(setDepth, GameData._instance._SubmarineSetDepth, 0.01f);
+    }
+
+    [Fact]
+    public void AfterARestartAHitShipKeepsItsLostSpeedAndItsSmoke()
+    {
+        TestGame.Start();
+        TestGame.Play("click Button New Patrol", "wait 3", "click Log View", "wait 20");
+        ShipsManager manager = TestGame.Find<ShipsManager>("ShipsManager");
+        manager.createContact();
+        Ship ship = manager.getShipAtIndex(0);
+        while (ship.transform.Find("_smokeOnDeck(Clone)") == null) // shelled till it smokes
+            ship.setBulletHitPosition(ship.transform.position);
+        ship.setMaxVelocity();
+        float speed = ship.getSetVelocity();
+        TestGame.Play("key Escape", "wait 1", "click Dialog Button Quit", "wait 2");
+
+        PlayerLoop.Reset(); // the game is started anew, its clock from 0
+        Program.Start();
+        TestGame.Play("wait 1", "click Button Continue", "wait 3");
+        ship = TestGame.Find<ShipsManager>("ShipsManager").getShipAtIndex(0);
+
+        Assert.True(ship.transform.Find("_smokeOnDeck(Clone)").GetComponent<ParticleSystem>().isPlaying);
+        ship.setMaxVelocity();
+        Assert.Equal(speed, ship.getSetVelocity(), 0.01f);
     }
 }

@@ -114,12 +114,13 @@ public class Ship : MonoBehaviour
 
 	public void load(GameDataShip gdship)
 	{
+		float maxVelocity = _maxVelocity;
 		initialize();
 		transform.position = gdship._ShipsManagerShipPosition;
 		transform.eulerAngles = gdship._ShipsManagerShipRotation;
-		_smoke1StartTime = gdship._ShipsManagerShipSmoke1StartTime;
-		_fire2StartTime = gdship._ShipsManagerShipFire2StartTime;
-		_fire3StartTime = gdship._ShipsManagerShipFire3StartTime;
+		_smoke1StartTime = Mathf.Clamp(gdship._ShipsManagerShipSmoke1StartTime, -1f, Time.realtimeSinceStartup);
+		_fire2StartTime = Mathf.Clamp(gdship._ShipsManagerShipFire2StartTime, -1f, Time.realtimeSinceStartup);
+		_fire3StartTime = Mathf.Clamp(gdship._ShipsManagerShipFire3StartTime, -1f, Time.realtimeSinceStartup);
 		_hitsCount = gdship._ShipsManagerShipHitsCount;
 		_id = gdship._ShipsManagerShipId;
 		_class = gdship._ShipsManagerShipClass;
@@ -139,7 +140,8 @@ public class Ship : MonoBehaviour
 		_hitPosition3 = gdship._ShipsManagerShipHitPosition3;
 		_rudder = gdship._ShipsManagerShipRudder;
 		_currentRudder = gdship._ShipsManagerShipCurrentRudder;
-		_maxVelocity = gdship._ShipsManagerShipMaxVelocity;
+		_maxVelocity = maxVelocity;
+		_maxPossibleVelocity = gdship._ShipsManagerShipMaxVelocity;
 		_rudderThrust = gdship._ShipsManagerShipRudderThrust;
 		_newVelocity = gdship._ShipsManagerShipNewVelocity;
 		_currentVelocity = gdship._ShipsManagerShipCurrentVelocity;
@@ -206,7 +208,7 @@ public class Ship : MonoBehaviour
 		result._ShipsManagerShipHitPosition3 = _hitPosition3;
 		result._ShipsManagerShipRudder = _rudder;
 		result._ShipsManagerShipCurrentRudder = _currentRudder;
-		result._ShipsManagerShipMaxVelocity = _maxVelocity;
+		result._ShipsManagerShipMaxVelocity = _maxPossibleVelocity;
 		result._ShipsManagerShipRudderThrust = _rudderThrust;
 		result._ShipsManagerShipNewVelocity = _newVelocity;
 		result._ShipsManagerShipCurrentVelocity = _currentVelocity;
