@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +13,10 @@ public class BattleTests
         .Select(go => go.GetComponent<tk2dTextMesh>().shownText).ToArray();
 
     static float Turned(float from, float to) => (to - from + 540f) % 360f - 180f;
+
+    // Places the ship at a point of the world (its map position follows).
+    static void PlaceAt(Ship ship, Vector2 world) =>
+        ship.setMapPosition(Utils.localToMapCoordinates(world - Sub.getLocalPositionXY(), Sub.getMapPosition()));
 
     [Fact]
     public void DepthChargeDamageShowsPerSystemAndTheClickedSystemIsRepairedFirstIn180Seconds()
@@ -87,6 +92,33 @@ public class BattleTests
         TestGame.Play("wait 40");
         float secondLeg = Turned(heading, merchant.getAngle()) - firstLeg;
         Assert.True(Mathf.Abs(firstLeg) > 5f && Mathf.Abs(secondLeg) > 5f && Mathf.Sign(firstLeg) != Mathf.Sign(secondLeg));
+    }
+
+    [Fact]
+    public void TheDestroyerTurnsBackToItsCourseAfterItsAttackRunsAndHuntsAgainFromThereOnTheDetailMap()
+    {
+        TestGame.Start();
+        TestGame.Play("click Button Training Battle", "wait 3", "click Log View", "wait 1", "key F1", "wait 1", "key Alpha7");
+        for (int i = 0; i < 5; i++) // the boat backs off the world's origin, some 500 m
+            TestGame.Play("click Button Time Warp Plus");
+        TestGame.Play("wait 5", "click Button Time Warp Reset");
+        IJNDestroyer destroyer = TestGame.Find<IJNDestroyer>("IJN Destroyer(Clone)");
+        PlaceAt(destroyer, Sub.getLocalPositionXY() + new Vector2(0f, -40f));
+        TestGame.Play("wait 1");
+        Assert.True(destroyer.isHuntingSubmarine());
+        Vector2 pivot = destroyer.getOrgPosition();
+
+        // its last attack run done 1.5 km from where its hunt began, it turns back though it still sees the boat
+        PlaceAt(destroyer, Sub.getLocalPositionXY() + new Vector2(0f, 40f));
+        FieldInfo runs = typeof(IJNDestroyer).GetField("_currentNumberOfAttackRuns", BindingFlags.NonPublic | BindingFlags.Instance);
+        runs.SetValue(destroyer, 5);
+        TestGame.Play("wait 1");
+        Assert.False(destroyer.isHuntingSubmarine());
+
+        // back at its pivot, reckoned in the world though the detail map is shown, it takes up the hunt again
+        PlaceAt(destroyer, pivot);
+        TestGame.Play("wait 1");
+        Assert.True(destroyer.isHuntingSubmarine());
     }
 
     [Fact]

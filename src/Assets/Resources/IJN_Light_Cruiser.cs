@@ -226,7 +226,7 @@ public class IJNLightCruiser : Ship
     	   	Vector3 directionOfSubmarine = _submarine.transform.forward;
   	    	estimatedPosition.setHeadingToDestroyer(Mathf.Abs(Vector3.Angle(directionToMe, directionOfSubmarine) - 180f));
 
-      		if (estimatedPosition.isSpotted() == true && estimatedPosition.getDetectionChance() > 20)
+      		if (estimatedPosition.isSpotted() == true && estimatedPosition.getDetectionChance() > 20 && _currentNumberOfAttackRuns < _numberOfAttackRuns)
 	      	{
        			_lostContactToSubmarine = false;
        			_currentNumberOfAttackRuns = 1;
@@ -384,7 +384,7 @@ public class IJNLightCruiser : Ship
 			
 	    	if (_originalVelocity > -0.1f)
     		{
-   	   			distanceFromSubmarine = (int)(19.12948f * Vector3.Distance(_originalPositionPivot, currentPosition));
+   	   			distanceFromSubmarine = (int)(19.12948f * Vector3.Distance(_originalPositionPivot, base.transform.position));
  
 	   			if (distanceFromSubmarine > 100 && _reachedOriginalPositionAgain == false)
     			{

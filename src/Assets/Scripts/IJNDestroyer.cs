@@ -256,7 +256,7 @@ public class IJNDestroyer : Ship
 			   
             estimatedPosition.setHeadingToDestroyer(submarineAngleBetween);
 
-            if (estimatedPosition.isSpotted() && estimatedPosition.getDetectionChance() > 20)
+            if (estimatedPosition.isSpotted() && estimatedPosition.getDetectionChance() > 20 && _currentNumberOfAttackRuns < _numberOfAttackRuns)
             {
 				_lostContactToSubmarine = false;
 				_currentNumberOfAttackRuns = 1;
@@ -425,7 +425,7 @@ public class IJNDestroyer : Ship
 			_isHuntingSubmarine = false;
 
 			if (_originalVelocity > -0.1f) {
-				submarineDistance = (int)(19.12948f * Vector3.Distance(_originalPositionPivot, submarinePosition));
+				submarineDistance = (int)(19.12948f * Vector3.Distance(_originalPositionPivot, transform.position));
 				if (submarineDistance > 100 && !_reachedOriginalPositionAgain) {
 					Vector3 vectorToSub = _originalPositionPivot - transform.position;
 					Vector3 destroyerForward = transform.forward;
