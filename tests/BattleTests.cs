@@ -77,6 +77,17 @@ public class BattleTests
         TestGame.Play("wait 10");
         Assert.True(Sub.getHullPercent() < shelled);
 
+        // once it hears the submerged boat, then lies beyond its hydrophones' reach, it loses it again
+        EstimatedSubmarinePosition estimate = Sub.getEstimatedPosition();
+        Sub.setFirstTorpedoHitFlag();
+        for (int f = 0; f < 300 && !estimate.isSpotted(); f++)
+            TestGame.Play("wait 0.03");
+        Assert.True(estimate.isSpotted());
+        destroyer.setMapPosition(Sub.getMapPosition() + Utils.localToMapCoordinates(new Vector2(0f, -30000f / 19.12948f), Vector2.zero));
+        estimate.setDistanceFromDestroyer(30000);
+        TestGame.Play("wait 1");
+        Assert.False(estimate.isSpotted());
+
         TestGame.Start();
         TestGame.Play("click Button New Patrol", "wait 3", "click Log View", "wait 1");
         Ship merchant = null;

@@ -169,6 +169,13 @@ public class EstimatedSubmarinePosition
                         _isSubCurrentlySpotted = false;
                     }
                 }
+                else
+                {
+                    addDeviation();
+
+                    _detectionChance = 0;
+                    _isSubCurrentlySpotted = false;
+                }
             }
         }
         else
