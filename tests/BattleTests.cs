@@ -53,6 +53,11 @@ public class BattleTests
     {
         TestGame.Start();
         TestGame.Play("click Button Training Battle", "wait 3", "click Log View", "wait 1");
+        // a shell falling 10 units (191 m) off the boat's beam reports how far off it splashed
+        Object.Instantiate(Resources.Load("Destroyer Bullet"), Sub.transform.position + new Vector3(0f, 1f, 10f), Quaternion.identity);
+        TestGame.Play("wait 2");
+        Assert.InRange(Sub.getLastDestroyerBulletDistanceFromSub(), 185, 197);
+
         IJNDestroyer destroyer = TestGame.Find<IJNDestroyer>("IJN Destroyer(Clone)");
         // the training battle's destroyer lies 22 km off: bring it 1.5 km ahead, bow on
         destroyer.setMapPosition(Sub.getMapPosition() + Utils.localToMapCoordinates(new Vector2(0f, -1500f / 19.12948f), Vector2.zero));

@@ -94,7 +94,7 @@ public class IJNDestroyerBullet : MonoBehaviour
   {
     if (!_destructionTriggered)
     {
-      int distance = (int)(19.12948f*Vector2.Distance(transform.position, _submarine.transform.position));
+      int distance = (int)(19.12948f*Vector2.Distance(new Vector2(transform.position.x, transform.position.z), new Vector2(_submarine.transform.position.x, _submarine.transform.position.z)));
       _submarine.setLastDestroyerBulletDistanceFromSub(distance);
 
       // hide the shell, no other destroy actions yet so we don't have to Instantitate stuff all the time (smoother game play)
@@ -120,7 +120,7 @@ public class IJNDestroyerBullet : MonoBehaviour
         UnityEngine.Random.Range(0.0f, 0.0f);
         int minDammageCount = 1;
         int maxDammageCount = 2;
-        int dammageCount = UnityEngine.Random.Range(minDammageCount, maxDammageCount);
+        int dammageCount = UnityEngine.Random.Range(minDammageCount, maxDammageCount + 1);
         _submarine.doRandomDamage(dammageCount);
         _explosionSound.Play();
       }
