@@ -71,6 +71,22 @@ public class PatrolTests
     }
 
     [Fact]
+    public void TheAmericanAirplaneIsGoneWhileMidwayIsAndFliesAgainWhenMidwayIsBack()
+    {
+        TestGame.Start();
+        TestGame.Play("click Button New Patrol", "wait 3", "click Log View", "wait 2");
+        GameObject midway = Any("Midway"), airplane = Any("American Airplane");
+
+        midway.SetActive(false); // as out at sea
+        TestGame.Play("wait 1");
+        Assert.True(!airplane.activeSelf || airplane.transform.position.y < -100f);
+        midway.SetActive(true); // as back at Midway
+        TestGame.Play("wait 1");
+
+        Assert.True(airplane.activeSelf && airplane.transform.position.y > 0f);
+    }
+
+    [Fact]
     public void AClickOnASectorSetsTheCourseAndTheSubmarineTravelsUnderTimeWarpUntilAContactAwayFromMidwayAndWake()
     {
         OnTheMap();

@@ -55,14 +55,17 @@ public class AmericanAirplane : MonoBehaviour {
 		}
 		
 		if (!_midway.activeSelf) {
-			if (gameObject.activeSelf) {
-				gameObject.SetActive(false);
+			if (transform.position.y > -1000.0f) {
+				transform.position = new Vector3(transform.position.x, -1000.0f, transform.position.z);
+				_engineSound.Stop();
 			} 
 			return;
 		} 
 		
-		if (!gameObject.activeSelf) {
-			gameObject.SetActive(true);
+		if (transform.position.y <= -1000.0f) {
+			transform.position = _startPosition;
+			transform.eulerAngles = _startAngle;
+			_flightPathState = FLIGHTPATH.INIT;
 		}
 		
 		StateManager.State state = _stateManager.getCurrentState();
