@@ -644,7 +644,7 @@ public class Ship : MonoBehaviour
 						{
 							GameData._instance._sunkenWarshipsLastPatrolEasy++;
 							GameData._instance._sunkenWarshipsOverallEasy++;
-							GameData._instance._sunkenWarshipsTonnageSummaryEasy++;
+							GameData._instance._sunkenWarshipsSummaryEasy++;
 							GameData._instance._sunkenWarshipsTonnageLastPatrolEasy += _tons;
 							GameData._instance._sunkenWarshipsTonnageOverallEasy += _tons;
 							GameData._instance._sunkenWarshipsTonnageSummaryEasy += _tons;
@@ -657,7 +657,7 @@ public class Ship : MonoBehaviour
 					{
 						GameData._instance._sunkenMerchantsLastPatrolEasy++;
 						GameData._instance._sunkenMerchantsOverallEasy++;
-						GameData._instance._sunkenMerchantsTonnageSummaryEasy++;
+						GameData._instance._sunkenMerchantsSummaryEasy++;
 						GameData._instance._sunkenMerchantsTonnageLastPatrolEasy += _tons;
 						GameData._instance._sunkenMerchantsTonnageOverallEasy += _tons;
 						GameData._instance._sunkenMerchantsTonnageSummaryEasy += _tons;
@@ -672,7 +672,7 @@ public class Ship : MonoBehaviour
 						{
 							GameData._instance._sunkenWarshipsLastPatrolMedium++;
 							GameData._instance._sunkenWarshipsOverallMedium++;
-							GameData._instance._sunkenWarshipsTonnageSummaryMedium++;
+							GameData._instance._sunkenWarshipsSummaryMedium++;
 							GameData._instance._sunkenWarshipsTonnageLastPatrolMedium += _tons;
 							GameData._instance._sunkenWarshipsTonnageOverallMedium += _tons;
 							GameData._instance._sunkenWarshipsTonnageSummaryMedium += _tons;
@@ -685,7 +685,7 @@ public class Ship : MonoBehaviour
 					{
 						GameData._instance._sunkenMerchantsLastPatrolMedium++;
 						GameData._instance._sunkenMerchantsOverallMedium++;
-						GameData._instance._sunkenMerchantsTonnageSummaryMedium++;
+						GameData._instance._sunkenMerchantsSummaryMedium++;
 						GameData._instance._sunkenMerchantsTonnageLastPatrolMedium += _tons;
 						GameData._instance._sunkenMerchantsTonnageOverallMedium += _tons;
 						GameData._instance._sunkenMerchantsTonnageSummaryMedium += _tons;
@@ -700,7 +700,7 @@ public class Ship : MonoBehaviour
 						{
 							GameData._instance._sunkenWarshipsLastPatrolHard++;
 							GameData._instance._sunkenWarshipsOverallHard++;
-							GameData._instance._sunkenWarshipsTonnageSummaryHard++;
+							GameData._instance._sunkenWarshipsSummaryHard++;
 							GameData._instance._sunkenWarshipsTonnageLastPatrolHard += _tons;
 							GameData._instance._sunkenWarshipsTonnageOverallHard += _tons;
 							GameData._instance._sunkenWarshipsTonnageSummaryHard += _tons;
@@ -713,7 +713,7 @@ public class Ship : MonoBehaviour
 					{
 						GameData._instance._sunkenMerchantsLastPatrolHard++;
 						GameData._instance._sunkenMerchantsOverallHard++;
-						GameData._instance._sunkenMerchantsTonnageSummaryHard++;
+						GameData._instance._sunkenMerchantsSummaryHard++;
 						GameData._instance._sunkenMerchantsTonnageLastPatrolHard += _tons;
 						GameData._instance._sunkenMerchantsTonnageOverallHard += _tons;
 						GameData._instance._sunkenMerchantsTonnageSummaryHard += _tons;
