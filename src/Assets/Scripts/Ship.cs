@@ -1300,7 +1300,7 @@ public class Ship : MonoBehaviour
                     vector6.x = (vector6.x + x) * (float)Screen.height / 720f;
                     vector6.y = (vector6.y + y) * (float)Screen.height / 720f;
                     Vector3 vector7 = new Vector3((float)Screen.width / 2f + vector6.x + dX, (float)Screen.height / 2f + vector6.y + dY, 3.25f);
-                    if (vector7.x >= 0f && vector7.x <= 1280f && vector7.y >= 0f && vector7.y <= 720f)
+                    if (vector7.x >= 0f && vector7.x <= (float)Screen.width && vector7.y >= 0f && vector7.y <= (float)Screen.height)
                     {
                         _trackLineShips.points3.Add(_tk2dcamera.ScreenToWorldPoint(vector7));
                     }

@@ -458,7 +458,7 @@ public class Torpedo : MonoBehaviour
 			Vector3 finalCamPos = new Vector3((Screen.width / 2.0f) + finalPos.x + shakeX, (Screen.height / 2.0f) + finalPos.y + shakeY, 3.25f);
 			Vector3 centerCamPos = new Vector3((Screen.width / 2.0f), (Screen.height / 2.0f), 3.25f);
 			
-			if(finalCamPos.x > 0.0f && finalCamPos.x < 1280.0f && finalCamPos.y > 0.0f && finalCamPos.y < 720.0f)
+			if(finalCamPos.x > 0.0f && finalCamPos.x < Screen.width && finalCamPos.y > 0.0f && finalCamPos.y < Screen.height)
 			{
 				_trackLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(finalCamPos));
 			}
