@@ -155,6 +155,8 @@ public class IJNLightCruiser : Ship
     
 		if (_isSinking)
 		{
+			_startFiringTracerBullets = false;
+			fireTracerBullet();
 			return;
 		}
 		
@@ -420,7 +422,7 @@ public class IJNLightCruiser : Ship
 						setVelocity(_originalVelocity);
 					}
 
-	    			float deltaHeading = base.transform.rotation.eulerAngles.y - _originalHeading;
+	    			float deltaHeading = (base.transform.rotation.eulerAngles.y - _originalHeading + 540f) % 360f - 180f;
     				if (Mathf.Abs(deltaHeading) > 000.5f)
 	    			{
 	   	    			_currentRudder = Mathf.Sign(deltaHeading);

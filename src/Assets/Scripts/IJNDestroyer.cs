@@ -185,6 +185,8 @@ public class IJNDestroyer : Ship
 		updateAdditionalParticles();
 
 		if (_isSinking) {
+			_startFiringTracerBullets = false;
+			fireTracerBullet();
 			return;
 		}
 
@@ -452,7 +454,7 @@ public class IJNDestroyer : Ship
 						setVelocity(_originalVelocity);
 					}
 					
-					float angleBetween = transform.rotation.eulerAngles.y - _originalHeading;
+					float angleBetween = (transform.rotation.eulerAngles.y - _originalHeading + 540.0f) % 360.0f - 180.0f;
 					
 					if (Mathf.Abs(angleBetween) > 0.5f) {
 						_currentRudder = Mathf.Sign(angleBetween);
