@@ -1152,6 +1152,7 @@ public class ShipsManager : MonoBehaviour
                     }
                 }
                 removeShip(go);
+                i--;
             }
         }
 

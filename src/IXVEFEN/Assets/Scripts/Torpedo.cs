@@ -475,6 +475,10 @@ public class Torpedo : MonoBehaviour
 	//---------------------------------------------------------
 	void OnCollisionEnter(Collision collision) 
 	{
+		if(_destructionTriggered)
+		{
+			return;
+		}
 		destroy();
 		
 		// If in flight for over 200m, may cause damage
