@@ -185,6 +185,8 @@ public class IJNDestroyer : Ship
 		updateAdditionalParticles();
 
 		if (_isSinking) {
+			_startFiringTracerBullets = false;
+			fireTracerBullet();
 			return;
 		}
 
@@ -256,7 +258,7 @@ public class IJNDestroyer : Ship
 			   
             estimatedPosition.setHeadingToDestroyer(submarineAngleBetween);
 
-            if (estimatedPosition.isSpotted() && estimatedPosition.getDetectionChance() > 20)
+            if (estimatedPosition.isSpotted() && estimatedPosition.getDetectionChance() > 20 && _currentNumberOfAttackRuns < _numberOfAttackRuns)
             {
 				_lostContactToSubmarine = false;
 				_currentNumberOfAttackRuns = 1;
@@ -425,7 +427,7 @@ public class IJNDestroyer : Ship
 			_isHuntingSubmarine = false;
 
 			if (_originalVelocity > -0.1f) {
-				submarineDistance = (int)(19.12948f * Vector3.Distance(_originalPositionPivot, submarinePosition));
+				submarineDistance = (int)(19.12948f * Vector3.Distance(_originalPositionPivot, transform.position));
 				if (submarineDistance > 100 && !_reachedOriginalPositionAgain) {
 					Vector3 vectorToSub = _originalPositionPivot - transform.position;
 					Vector3 destroyerForward = transform.forward;
@@ -452,7 +454,7 @@ public class IJNDestroyer : Ship
 						setVelocity(_originalVelocity);
 					}
 					
-					float angleBetween = transform.rotation.eulerAngles.y - _originalHeading;
+					float angleBetween = (transform.rotation.eulerAngles.y - _originalHeading + 540.0f) % 360.0f - 180.0f;
 					
 					if (Mathf.Abs(angleBetween) > 0.5f) {
 						_currentRudder = Mathf.Sign(angleBetween);

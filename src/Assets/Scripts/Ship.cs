@@ -114,12 +114,13 @@ public class Ship : MonoBehaviour
 
 	public void load(GameDataShip gdship)
 	{
+		float maxVelocity = _maxVelocity;
 		initialize();
 		transform.position = gdship._ShipsManagerShipPosition;
 		transform.eulerAngles = gdship._ShipsManagerShipRotation;
-		_smoke1StartTime = gdship._ShipsManagerShipSmoke1StartTime;
-		_fire2StartTime = gdship._ShipsManagerShipFire2StartTime;
-		_fire3StartTime = gdship._ShipsManagerShipFire3StartTime;
+		_smoke1StartTime = Mathf.Clamp(gdship._ShipsManagerShipSmoke1StartTime, -1f, Time.realtimeSinceStartup);
+		_fire2StartTime = Mathf.Clamp(gdship._ShipsManagerShipFire2StartTime, -1f, Time.realtimeSinceStartup);
+		_fire3StartTime = Mathf.Clamp(gdship._ShipsManagerShipFire3StartTime, -1f, Time.realtimeSinceStartup);
 		_hitsCount = gdship._ShipsManagerShipHitsCount;
 		_id = gdship._ShipsManagerShipId;
 		_class = gdship._ShipsManagerShipClass;
@@ -139,7 +140,8 @@ public class Ship : MonoBehaviour
 		_hitPosition3 = gdship._ShipsManagerShipHitPosition3;
 		_rudder = gdship._ShipsManagerShipRudder;
 		_currentRudder = gdship._ShipsManagerShipCurrentRudder;
-		_maxVelocity = gdship._ShipsManagerShipMaxVelocity;
+		_maxVelocity = maxVelocity;
+		_maxPossibleVelocity = gdship._ShipsManagerShipMaxVelocity;
 		_rudderThrust = gdship._ShipsManagerShipRudderThrust;
 		_newVelocity = gdship._ShipsManagerShipNewVelocity;
 		_currentVelocity = gdship._ShipsManagerShipCurrentVelocity;
@@ -206,7 +208,7 @@ public class Ship : MonoBehaviour
 		result._ShipsManagerShipHitPosition3 = _hitPosition3;
 		result._ShipsManagerShipRudder = _rudder;
 		result._ShipsManagerShipCurrentRudder = _currentRudder;
-		result._ShipsManagerShipMaxVelocity = _maxVelocity;
+		result._ShipsManagerShipMaxVelocity = _maxPossibleVelocity;
 		result._ShipsManagerShipRudderThrust = _rudderThrust;
 		result._ShipsManagerShipNewVelocity = _newVelocity;
 		result._ShipsManagerShipCurrentVelocity = _currentVelocity;
@@ -642,7 +644,7 @@ public class Ship : MonoBehaviour
 						{
 							GameData._instance._sunkenWarshipsLastPatrolEasy++;
 							GameData._instance._sunkenWarshipsOverallEasy++;
-							GameData._instance._sunkenWarshipsTonnageSummaryEasy++;
+							GameData._instance._sunkenWarshipsSummaryEasy++;
 							GameData._instance._sunkenWarshipsTonnageLastPatrolEasy += _tons;
 							GameData._instance._sunkenWarshipsTonnageOverallEasy += _tons;
 							GameData._instance._sunkenWarshipsTonnageSummaryEasy += _tons;
@@ -655,7 +657,7 @@ public class Ship : MonoBehaviour
 					{
 						GameData._instance._sunkenMerchantsLastPatrolEasy++;
 						GameData._instance._sunkenMerchantsOverallEasy++;
-						GameData._instance._sunkenMerchantsTonnageSummaryEasy++;
+						GameData._instance._sunkenMerchantsSummaryEasy++;
 						GameData._instance._sunkenMerchantsTonnageLastPatrolEasy += _tons;
 						GameData._instance._sunkenMerchantsTonnageOverallEasy += _tons;
 						GameData._instance._sunkenMerchantsTonnageSummaryEasy += _tons;
@@ -670,7 +672,7 @@ public class Ship : MonoBehaviour
 						{
 							GameData._instance._sunkenWarshipsLastPatrolMedium++;
 							GameData._instance._sunkenWarshipsOverallMedium++;
-							GameData._instance._sunkenWarshipsTonnageSummaryMedium++;
+							GameData._instance._sunkenWarshipsSummaryMedium++;
 							GameData._instance._sunkenWarshipsTonnageLastPatrolMedium += _tons;
 							GameData._instance._sunkenWarshipsTonnageOverallMedium += _tons;
 							GameData._instance._sunkenWarshipsTonnageSummaryMedium += _tons;
@@ -683,7 +685,7 @@ public class Ship : MonoBehaviour
 					{
 						GameData._instance._sunkenMerchantsLastPatrolMedium++;
 						GameData._instance._sunkenMerchantsOverallMedium++;
-						GameData._instance._sunkenMerchantsTonnageSummaryMedium++;
+						GameData._instance._sunkenMerchantsSummaryMedium++;
 						GameData._instance._sunkenMerchantsTonnageLastPatrolMedium += _tons;
 						GameData._instance._sunkenMerchantsTonnageOverallMedium += _tons;
 						GameData._instance._sunkenMerchantsTonnageSummaryMedium += _tons;
@@ -698,7 +700,7 @@ public class Ship : MonoBehaviour
 						{
 							GameData._instance._sunkenWarshipsLastPatrolHard++;
 							GameData._instance._sunkenWarshipsOverallHard++;
-							GameData._instance._sunkenWarshipsTonnageSummaryHard++;
+							GameData._instance._sunkenWarshipsSummaryHard++;
 							GameData._instance._sunkenWarshipsTonnageLastPatrolHard += _tons;
 							GameData._instance._sunkenWarshipsTonnageOverallHard += _tons;
 							GameData._instance._sunkenWarshipsTonnageSummaryHard += _tons;
@@ -711,7 +713,7 @@ public class Ship : MonoBehaviour
 					{
 						GameData._instance._sunkenMerchantsLastPatrolHard++;
 						GameData._instance._sunkenMerchantsOverallHard++;
-						GameData._instance._sunkenMerchantsTonnageSummaryHard++;
+						GameData._instance._sunkenMerchantsSummaryHard++;
 						GameData._instance._sunkenMerchantsTonnageLastPatrolHard += _tons;
 						GameData._instance._sunkenMerchantsTonnageOverallHard += _tons;
 						GameData._instance._sunkenMerchantsTonnageSummaryHard += _tons;
@@ -1298,7 +1300,7 @@ public class Ship : MonoBehaviour
                     vector6.x = (vector6.x + x) * (float)Screen.height / 720f;
                     vector6.y = (vector6.y + y) * (float)Screen.height / 720f;
                     Vector3 vector7 = new Vector3((float)Screen.width / 2f + vector6.x + dX, (float)Screen.height / 2f + vector6.y + dY, 3.25f);
-                    if (vector7.x >= 0f && vector7.x <= 1280f && vector7.y >= 0f && vector7.y <= 720f)
+                    if (vector7.x >= 0f && vector7.x <= (float)Screen.width && vector7.y >= 0f && vector7.y <= (float)Screen.height)
                     {
                         _trackLineShips.points3.Add(_tk2dcamera.ScreenToWorldPoint(vector7));
                     }
