@@ -218,7 +218,7 @@ namespace UnityEngine
             return MoveTowards(current, current + delta, maxDelta);
         }
 
-        static float DeltaAngle(float current, float target)
+        public static float DeltaAngle(float current, float target)
         {
             float d = (target - current) % 360f;
             if (d < 0f) d += 360f;

@@ -422,7 +422,7 @@ public class IJNLightCruiser : Ship
 						setVelocity(_originalVelocity);
 					}
 
-	    			float deltaHeading = (base.transform.rotation.eulerAngles.y - _originalHeading + 540f) % 360f - 180f;
+	    			float deltaHeading = Mathf.DeltaAngle(_originalHeading, base.transform.rotation.eulerAngles.y);
     				if (Mathf.Abs(deltaHeading) > 000.5f)
 	    			{
 	   	    			_currentRudder = Mathf.Sign(deltaHeading);

@@ -454,7 +454,7 @@ public class IJNDestroyer : Ship
 						setVelocity(_originalVelocity);
 					}
 					
-					float angleBetween = (transform.rotation.eulerAngles.y - _originalHeading + 540.0f) % 360.0f - 180.0f;
+					float angleBetween = Mathf.DeltaAngle(_originalHeading, transform.rotation.eulerAngles.y);
 					
 					if (Mathf.Abs(angleBetween) > 0.5f) {
 						_currentRudder = Mathf.Sign(angleBetween);
