@@ -283,7 +283,7 @@ namespace Host
             System.Type[] aft = { typeof(TorpedoPanelAFT1), typeof(TorpedoPanelAFT2), typeof(TorpedoPanelAFT3), typeof(TorpedoPanelAFT4) };
             for (int i = 0; i < aft.Length; i++)
                 Sprite("Torpedo Panel AFT " + (i + 1), -360f + 40f * (i + 1), 300f, null, aft[i]);
-            GameObject messages = Obj("Status Messages");
+            Obj("Status Messages");
         }
 
         // The buttons of the HUD, each where its hit box meets no other.
