@@ -80,7 +80,7 @@ public class BattleTests
 
         IJNDestroyer destroyer = TestGame.Find<IJNDestroyer>("IJN Destroyer(Clone)");
         // the training battle's destroyer lies 22 km off: bring it 1.5 km ahead, bow on
-        destroyer.setMapPosition(Sub.getMapPosition() + Utils.localToMapCoordinates(new Vector2(0f, -1500f / 19.12948f), Vector2.zero));
+        destroyer.setMapPosition(Sub.getMapPosition() + Utils.localToMapCoordinates(new Vector2(0f, -1500f / Constants.UNIT_TO_YARD), Vector2.zero));
 
         float highestShell = 0f;
         for (int s = 0; s < 60 && Sub.getHullPercent() == 100f; s++)
@@ -108,7 +108,7 @@ public class BattleTests
         for (int f = 0; f < 300 && !estimate.isSpotted(); f++)
             TestGame.Play("wait 0.03");
         Assert.True(estimate.isSpotted());
-        destroyer.setMapPosition(Sub.getMapPosition() + Utils.localToMapCoordinates(new Vector2(0f, -30000f / 19.12948f), Vector2.zero));
+        destroyer.setMapPosition(Sub.getMapPosition() + Utils.localToMapCoordinates(new Vector2(0f, -30000f / Constants.UNIT_TO_YARD), Vector2.zero));
         estimate.setDistanceFromDestroyer(30000);
         TestGame.Play("wait 1");
         Assert.False(estimate.isSpotted());
