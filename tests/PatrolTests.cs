@@ -108,7 +108,7 @@ public class PatrolTests
         WaitFor(StateManager.State.GAME_PATROL_SHIP_SPOTTED);
 
         Vector2 contact = Sub.getMapPosition();
-        Assert.True(Mathf.Abs(contact.x - 430f) > 100f || Mathf.Abs(contact.y + 18f) > 100f);
+        Assert.True(Mathf.Abs(contact.x - Constants.MIDWAY_POSITION_X) > 100f || Mathf.Abs(contact.y - Constants.MIDWAY_POSITION_Y) > 100f);
         Assert.True(Mathf.Abs(contact.x - 284.1f) > 100f || Mathf.Abs(contact.y + 195.05f) > 100f);
         Assert.Equal(1, Clock.getTimeWarp());
         Assert.NotEmpty(Ships.getShipsList());
