@@ -109,7 +109,7 @@ public class PatrolTests
 
         Vector2 contact = Sub.getMapPosition();
         Assert.True(Mathf.Abs(contact.x - Constants.MIDWAY_POSITION_X) > 100f || Mathf.Abs(contact.y - Constants.MIDWAY_POSITION_Y) > 100f);
-        Assert.True(Mathf.Abs(contact.x - 284.1f) > 100f || Mathf.Abs(contact.y + 195.05f) > 100f);
+        Assert.True(Mathf.Abs(contact.x - Constants.WAKE_POSITION_X) > 100f || Mathf.Abs(contact.y - Constants.WAKE_POSITION_Y) > 100f);
         Assert.Equal(1, Clock.getTimeWarp());
         Assert.NotEmpty(Ships.getShipsList());
     }
