@@ -32,7 +32,7 @@ public class ButtonMapUndo : MonoBehaviour {
 		Vector2 sector = _submarine.getCurrentSector();
 		bool detailMap = _submarine.isInDetailMap();
 		if (!detailMap || _viewStateManager.getCurrentState() != ViewStateManager.State.MapView ||
-		    (sector.x == 4.0f && sector.y == 0.0f)) {
+		    (sector.x == Constants.MIDWAY_SECTOR_X && sector.y == Constants.MIDWAY_SECTOR_Y)) {
 			gameObject.GetComponent<Renderer>().enabled = false;
 			return;
 		} else {

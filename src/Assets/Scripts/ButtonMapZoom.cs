@@ -31,7 +31,7 @@ public class ButtonMapZoom : MonoBehaviour {
 		
 		// hide the zoom button in certain conditions.
 		if (_viewStateManager.getCurrentState() != ViewStateManager.State.MapView ||
-		    (sector.x == 4.0f && sector.y == 0.0f)) {
+		    (sector.x == Constants.MIDWAY_SECTOR_X && sector.y == Constants.MIDWAY_SECTOR_Y)) {
 			gameObject.GetComponent<Renderer>().enabled = false;
 			return;
 		} else {
