@@ -218,7 +218,7 @@ public class IJNDestroyer : Ship
 
             enemyPosition = new Vector3(destroyerPos2D.x, 0, destroyerPos2D.y);
             submarinePosition = new Vector3(translatedPos.x, 0, translatedPos.y);
-			submarineDistance = (int)(19.12948f * Vector3.Distance(enemyPosition, submarinePosition));
+			submarineDistance = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(enemyPosition, submarinePosition));
 
 		}
 		else
@@ -228,7 +228,7 @@ public class IJNDestroyer : Ship
             enemyPosition = estimatedPosition.getLastKnownRealPosition();
 			submarinePosition = transform.position;
 
-			submarineDistance = (int)(19.12948f * Vector3.Distance(enemyPosition, submarinePosition));
+			submarineDistance = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(enemyPosition, submarinePosition));
 
 		}
 
@@ -286,7 +286,7 @@ public class IJNDestroyer : Ship
 			Vector3 submarineMapPos = _submarine.getLocalPosition();
 			submarineMapPos.y = 0;
 
-			float distanceToSubmarine = 19.12948f * Vector3.Distance(submarineMapPos, transform.position);
+			float distanceToSubmarine = Constants.UNIT_TO_YARD * Vector3.Distance(submarineMapPos, transform.position);
 			if (distanceToSubmarine <  1000 && _submarine.isBridgeUnderWater() && _depthCharges > 0) {
 
 				_timePassedSinceLastPing += timeWarp * Time.deltaTime;
@@ -427,7 +427,7 @@ public class IJNDestroyer : Ship
 			_isHuntingSubmarine = false;
 
 			if (_originalVelocity > -0.1f) {
-				submarineDistance = (int)(19.12948f * Vector3.Distance(_originalPositionPivot, transform.position));
+				submarineDistance = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(_originalPositionPivot, transform.position));
 				if (submarineDistance > 100 && !_reachedOriginalPositionAgain) {
 					Vector3 vectorToSub = _originalPositionPivot - transform.position;
 					Vector3 destroyerForward = transform.forward;
@@ -520,7 +520,7 @@ public class IJNDestroyer : Ship
 		float angleGunToSub = Mathf.Abs(Vector3.Angle(enemyToSubVector, gunVector)-180);
 		float angleDir = -Utils.angleDirection(gunVector, enemyToSubVector, transform.up);
         
-        int distanceToSubmarine = (int)(19.12948f * Vector3.Distance(submarinePos, enemyPos));
+        int distanceToSubmarine = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(submarinePos, enemyPos));
         
         // PITCH
         
@@ -557,7 +557,7 @@ public class IJNDestroyer : Ship
         Ship closestShip = _shipsManager.getClosestShipToSubmarine(_id);
         if (closestShip != null)
         {
-            int distance = (int) (19.12948f*Vector3.Distance(_submarine.transform.position, closestShip.transform.position));
+            int distance = (int) (Constants.UNIT_TO_YARD*Vector3.Distance(_submarine.transform.position, closestShip.transform.position));
             if (distance < 200) {
                 lineOfSight = false;
             }

@@ -98,13 +98,13 @@ public class IJNKaidaiSubmarine : Ship
 			
 			submarinePosition = new Vector3(submarinePositionMap.x, 0.0f, submarinePositionMap.y);
 			ourPosition = new Vector3(ourPositionMap.x, 0.0f, ourPositionMap.y);
-			distance = (int) (19.12948f * Vector3.Distance(submarinePosition, ourPosition));
+			distance = (int) (Constants.UNIT_TO_YARD * Vector3.Distance(submarinePosition, ourPosition));
 		}
 		else
 		{
 			submarinePosition = posFix.getLastKnownRealPosition();
 			ourPosition = transform.position; // set actual position
-			distance = (int) (19.12948f * Vector3.Distance(submarinePosition, ourPosition));
+			distance = (int) (Constants.UNIT_TO_YARD * Vector3.Distance(submarinePosition, ourPosition));
 		}
 
 		if (distance < 60 && _viewStateManager.getCurrentState() == ViewStateManager.State.PeriscopeView && // sub has been rammed 
@@ -193,7 +193,7 @@ public class IJNKaidaiSubmarine : Ship
 		float deltaAngle = Mathf.Abs(Vector3.Angle(directionToSubmarine, gunOrientation) - 180);
 		float gunRotationDirection = -Utils.angleDirection(gunOrientation, directionToSubmarine, transform.up);
 		
-		int distanceToSubmarine = (int) (19.12948f * Vector3.Distance(submarinePosition, shipPosition));
+		int distanceToSubmarine = (int) (Constants.UNIT_TO_YARD * Vector3.Distance(submarinePosition, shipPosition));
 		
 		if (distanceToSubmarine < 2600)
 		{
@@ -231,7 +231,7 @@ public class IJNKaidaiSubmarine : Ship
 		Ship closestShip = _shipsManager.getClosestShipToSubmarine(_id);
 		if (closestShip != null)
 		{
-			int targetDistance = (int) (19.12948f * Vector3.Distance(_submarine.transform.position, closestShip.transform.position));
+			int targetDistance = (int) (Constants.UNIT_TO_YARD * Vector3.Distance(_submarine.transform.position, closestShip.transform.position));
 			if (targetDistance < 200)
 			{
 				clearAngle = false;
