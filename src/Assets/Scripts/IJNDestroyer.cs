@@ -272,7 +272,7 @@ public class IJNDestroyer : Ship
 			if (_originalVelocity < 0.0f) {
 				_originalVelocity = getSetVelocity();
 				_originalHeading = transform.rotation.eulerAngles.y;
-				_originalHeadingVector = transform.TransformDirection(-Vector3.forward * _originalVelocity * 0.029410243f);
+				_originalHeadingVector = transform.TransformDirection(-Vector3.forward * _originalVelocity * Constants.KNOTS_TO_UNIT_PER_SECOND);
 				_originalPositionPivot = transform.position;
 				_reachedOriginalPositionAgain = false;
 			}
