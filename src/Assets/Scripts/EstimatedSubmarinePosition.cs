@@ -81,10 +81,10 @@ public class EstimatedSubmarinePosition
 
                 switch (visibility)
                 {
-                    case Weather.Visibility.poor: maxDistToSpotSub = 200.0f; break;
-                    case Weather.Visibility.fair: maxDistToSpotSub = 350.0f; break;
-                    case Weather.Visibility.good: maxDistToSpotSub = 500.0f; break;
-                    case Weather.Visibility.superb: maxDistToSpotSub = 1000.0f; break;
+                    case Weather.Visibility.poor: maxDistToSpotSub = Constants.VIS_POOR_PERISCOPE; break;
+                    case Weather.Visibility.fair: maxDistToSpotSub = Constants.VIS_FAIR_PERISCOPE; break;
+                    case Weather.Visibility.good: maxDistToSpotSub = Constants.VIS_GOOD_PERISCOPE; break;
+                    case Weather.Visibility.superb: maxDistToSpotSub = Constants.VIS_SUPERB_PERISCOPE; break;
                 }
 
                 Random.InitState((int)(Time.realtimeSinceStartup * 1000));
@@ -184,10 +184,10 @@ public class EstimatedSubmarinePosition
 
             switch (visibility)
             {
-                case Weather.Visibility.poor: maxDistToSpotSub = 1700.0f * headingFactor; break;
-                case Weather.Visibility.fair: maxDistToSpotSub = 2520.0f * headingFactor; break;
-                case Weather.Visibility.good: maxDistToSpotSub = 3820.0f * headingFactor; break;
-                case Weather.Visibility.superb: maxDistToSpotSub = 5120.0f * headingFactor; break;
+                case Weather.Visibility.poor: maxDistToSpotSub = Constants.VIS_POOR_END_ON * headingFactor; break;
+                case Weather.Visibility.fair: maxDistToSpotSub = Constants.VIS_FAIR_END_ON * headingFactor; break;
+                case Weather.Visibility.good: maxDistToSpotSub = Constants.VIS_GOOD_END_ON * headingFactor; break;
+                case Weather.Visibility.superb: maxDistToSpotSub = Constants.VIS_SUPERB_END_ON * headingFactor; break;
             }
 
             Random.InitState((int)(Time.realtimeSinceStartup * 1000));
