@@ -155,8 +155,8 @@ public class EstimatedSubmarinePosition
                         Vector2 distortionInWorldpos = new Vector2(Random.Range(-divergenceFactor, divergenceFactor), Random.Range(-divergenceFactor, divergenceFactor));
                         distortionInWorldpos *= engineFactor;
 
-                        _currentMapDeviation = 0.0030473869f * distortionInWorldpos;
-                        distortionInWorldpos /= 17.492f;
+                        _currentMapDeviation = Constants.UNITY_TO_MAP * distortionInWorldpos;
+                        distortionInWorldpos /= Constants.METER_PER_UNIT;
                         _currentRealDeviation = new Vector3(distortionInWorldpos.x, 0.0f, distortionInWorldpos.y);
 
                         _isSubCurrentlySpotted = true;
@@ -254,8 +254,8 @@ public class EstimatedSubmarinePosition
         Vector2 distortionInWorldpos = new Vector2(Random.Range(-divergenceFactor, divergenceFactor), Random.Range(-divergenceFactor, divergenceFactor));
         distortionInWorldpos *= Time.deltaTime;
 
-        _currentMapDeviation += 0.0030473869f * distortionInWorldpos;
-        distortionInWorldpos /= 17.492f;
+        _currentMapDeviation += Constants.UNITY_TO_MAP * distortionInWorldpos;
+        distortionInWorldpos /= Constants.METER_PER_UNIT;
         _currentRealDeviation += new Vector3(distortionInWorldpos.x, 0.0f, distortionInWorldpos.y);
     }
 }
