@@ -202,7 +202,7 @@ public class IJNDestroyer : Ship
 		bool detailMap = _submarine.isInDetailMap();
 		
 		Vector3 enemyPosition;
-		Vector3 submarinePosition;
+		Vector3 destroyerPosition;
 		int submarineDistance;
 
         EstimatedSubmarinePosition estimatedPosition = _submarine.getEstimatedPosition();
@@ -213,12 +213,12 @@ public class IJNDestroyer : Ship
             // is commanding).
 
             Vector2 submarinePos2D = estimatedPosition.getLastKnownMapPosition();
-			Vector2 destroyerPos2D = Vector2.zero;
+			Vector2 enemyPos2D = Vector2.zero;
             Vector2 translatedPos = Utils.mapToLocalCoordinates(_mapPos, submarinePos2D);
 
-            enemyPosition = new Vector3(destroyerPos2D.x, 0, destroyerPos2D.y);
-            submarinePosition = new Vector3(translatedPos.x, 0, translatedPos.y);
-			submarineDistance = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(enemyPosition, submarinePosition));
+            enemyPosition = new Vector3(enemyPos2D.x, 0, enemyPos2D.y);
+            destroyerPosition = new Vector3(translatedPos.x, 0, translatedPos.y);
+			submarineDistance = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(enemyPosition, destroyerPosition));
 
 		}
 		else
@@ -226,9 +226,9 @@ public class IJNDestroyer : Ship
             // Use the estimated position (even in komachi since this is really the ships position the player 
             // is commanding).
             enemyPosition = estimatedPosition.getLastKnownRealPosition();
-			submarinePosition = transform.position;
+			destroyerPosition = transform.position;
 
-			submarineDistance = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(enemyPosition, submarinePosition));
+			submarineDistance = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(enemyPosition, destroyerPosition));
 
 		}
 
@@ -243,16 +243,16 @@ public class IJNDestroyer : Ship
 
 		enemyPosition += _additionalDeviationForAttackRun;
 
-		if(_lostContactToSubmarine && isSubmarineInDetectionRange(enemyPosition, submarinePosition, submarineDistance))
+		if(_lostContactToSubmarine && isSubmarineInDetectionRange(enemyPosition, destroyerPosition, submarineDistance))
 		{
 
             estimatedPosition.setDistanceFromDestroyer(submarineDistance);
-            Vector3 vectorToSub = enemyPosition - submarinePosition;
+            Vector3 vectorToSub = enemyPosition - destroyerPosition;
 			Vector3 destroyerForward = transform.forward;
 			float angleBetween = Mathf.Abs(Vector3.Angle(vectorToSub, destroyerForward)-180);
 			float angleDir = Utils.angleDirection(destroyerForward, vectorToSub, transform.up);
 
-			Vector3 vectorToDestroyer = submarinePosition - enemyPosition;
+			Vector3 vectorToDestroyer = destroyerPosition - enemyPosition;
 			Vector3 submarineForward = _submarine.transform.forward;
 			float submarineAngleBetween = Mathf.Abs(Vector3.Angle(vectorToDestroyer, submarineForward)-180);
 			   
@@ -362,12 +362,12 @@ public class IJNDestroyer : Ship
 			}
 
             estimatedPosition.setDistanceFromDestroyer(submarineDistance);
-            Vector3 vectorToSub = enemyPosition - submarinePosition;
+            Vector3 vectorToSub = enemyPosition - destroyerPosition;
 			Vector3 destroyerForward = transform.forward;
 			float angleBetween = Mathf.Abs(Vector3.Angle(vectorToSub, destroyerForward)-180);
 			float angleDir = Utils.angleDirection(destroyerForward, vectorToSub, transform.up);
 
-			Vector3 vectorToDestroyer = submarinePosition - enemyPosition;
+			Vector3 vectorToDestroyer = destroyerPosition - enemyPosition;
 			Vector3 submarineForward = _submarine.transform.forward;
 			float submarineAngleBetween = Mathf.Abs(Vector3.Angle(vectorToDestroyer, submarineForward)-180);
             
