@@ -429,10 +429,10 @@ public class IJNDestroyer : Ship
 			if (_originalVelocity > -0.1f) {
 				submarineDistance = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(_originalPositionPivot, transform.position));
 				if (submarineDistance > 100 && !_reachedOriginalPositionAgain) {
-					Vector3 vectorToSub = _originalPositionPivot - transform.position;
+					Vector3 vectorToPivot = _originalPositionPivot - transform.position;
 					Vector3 destroyerForward = transform.forward;
-					float angleBetween = Mathf.Abs(Vector3.Angle(vectorToSub, destroyerForward)-180);
-					float angleDir = Utils.angleDirection(destroyerForward, vectorToSub, transform.up);
+					float angleBetween = Mathf.Abs(Vector3.Angle(vectorToPivot, destroyerForward)-180);
+					float angleDir = Utils.angleDirection(destroyerForward, vectorToPivot, transform.up);
 
 					setMaxVelocity();
 
