@@ -92,9 +92,9 @@ public class IJNKaidaiSubmarine : Ship
 		EstimatedSubmarinePosition posFix = _submarine.getEstimatedPosition();
 		if (isMapViewState && isSubmarineInDetailMap)
 		{
-			Vector2 otherShipSubmarineBelievesOurPos = posFix.getLastKnownMapPosition();
+			Vector2 estimatedSubmarineMapPos = posFix.getLastKnownMapPosition();
 			Vector2 submarinePositionMap = Vector2.zero;
-			Vector2 ourPositionMap = Utils.mapToLocalCoordinates(_mapPos, otherShipSubmarineBelievesOurPos);
+			Vector2 ourPositionMap = Utils.mapToLocalCoordinates(_mapPos, estimatedSubmarineMapPos);
 			
 			submarinePosition = new Vector3(submarinePositionMap.x, 0.0f, submarinePositionMap.y);
 			ourPosition = new Vector3(ourPositionMap.x, 0.0f, ourPositionMap.y);
