@@ -471,7 +471,7 @@ public class IJNDestroyer : Ship
         
         int avoidShipAction = avoidCollisionWithOtherShips();
         if(avoidShipAction != 0) {
-            _currentRudder = (float)avoidShipAction;
+            _currentRudder = avoidShipAction;
         }
 
 		float propellerSpeed = 10.0f * _newVelocity / _maxVelocity;

@@ -279,11 +279,11 @@ public class IJNKaidaiSubmarine : Ship
 		ViewStateManager.State viewState = _viewStateManager.getCurrentState();
 		if (viewState != ViewStateManager.State.MapView)
 		{
-			_gunMuzzleFireInstance = (GameObject) GameObject.Instantiate(_gunMuzzleFire);
+			_gunMuzzleFireInstance = GameObject.Instantiate(_gunMuzzleFire);
 			Vector3 muzzleFlashPosition = new Vector3(_gunMuzzleFirePosition.position.x, _gunMuzzleFirePosition.position.y, _gunMuzzleFirePosition.position.z); 
 			_gunMuzzleFireInstance.transform.position = muzzleFlashPosition;
 	
-			_gunMuzzleFireSmokeInstance = (ParticleSystem) ParticleSystem.Instantiate(_gunMuzzleFireSmoke);
+			_gunMuzzleFireSmokeInstance = ParticleSystem.Instantiate(_gunMuzzleFireSmoke);
 			_gunMuzzleFireSmokeInstance.transform.position = muzzleFlashPosition;
 			_gunMuzzleFireSmokeInstance.Play();
 	
