@@ -57,7 +57,7 @@ public class LogViewButtonEngageYes : MonoBehaviour
 			//Pixels offsets of the button:
 			Vector3 b = _tk2dCamera.WorldToScreenPoint(transform.position);
 			
-			float scalor = (float) Screen.height / 720.0F;	
+			float scalor = Screen.height / 720.0F;	
 			float ox = (_mousePressedX - b.x) / scalor;
 			float oy = (_mousePressedY - b.y) / scalor;
 			float diff = 30.0F;
@@ -75,15 +75,15 @@ public class LogViewButtonEngageYes : MonoBehaviour
 			//Mouse released:
 
 			_mousePressed = false;
-			float x = (float) Input.mousePosition.x;
-			float y = (float) Input.mousePosition.y;	
+			float x = Input.mousePosition.x;
+			float y = Input.mousePosition.y;	
 			
 			//Check whether pressed on the button and released on the button:
 			
 			//Pixels offsets of the button:
 			Vector3 b = _tk2dCamera.WorldToScreenPoint(transform.position);
 			
-			float scalor = (float) Screen.height / 720.0F;
+			float scalor = Screen.height / 720.0F;
 			float ox = (x - b.x) / scalor;
 			float oy = (y - b.y) / scalor;
 			float diff = 30.0F;
