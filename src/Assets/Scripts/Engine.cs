@@ -109,7 +109,7 @@ public class Engine
                 maxThrust = 0.0f;
             }
 
-            float effectFactor = (float)_systems.getNumberOfWorkingDieselEngines() / 4.0f;
+            float effectFactor = _systems.getNumberOfWorkingDieselEngines() / 4.0f;
             maxThrust *= effectFactor;
         }
         
@@ -272,7 +272,7 @@ public class Engine
             {
                 if (_systems.getBatteriesStatus() == Systems.Status.OK || _systems.getBatteriesStatus() == Systems.Status.REPAIRED)
                 {
-                    float effectFactor = (float)_systems.getNumberOfWorkingDieselEngines() / 4.0f;
+                    float effectFactor = _systems.getNumberOfWorkingDieselEngines() / 4.0f;
 
                     if (_batteryPercent < 80.0f)
                     {
@@ -320,7 +320,7 @@ public class Engine
             {
                 if (_systems.getBatteriesStatus() == Systems.Status.OK || _systems.getBatteriesStatus() == Systems.Status.REPAIRED)
                 {
-                    float effectFactor = (float)_systems.getNumberOfWorkingDieselEngines() / 4.0f;
+                    float effectFactor = _systems.getNumberOfWorkingDieselEngines() / 4.0f;
 
                     if (_batteryPercent < 80.0f)
                     {
@@ -340,12 +340,12 @@ public class Engine
             int absTele = Mathf.Abs(_engineTelegraph);
             if (absTele == 0)//Im Leerlauf, um für Lichter/Funk/Winkelmesstieren Strom zu erzeugen.
             {
-                float effectFactor = (float)_systems.getNumberOfWorkingDieselEngines() / 4.0f;
+                float effectFactor = _systems.getNumberOfWorkingDieselEngines() / 4.0f;
                 _dieselOil -= (int)(_passedTime * 22.2f * effectFactor);
             }
             else
             {
-                float effectFactor = (float)_systems.getNumberOfWorkingDieselEngines() / 4.0f;
+                float effectFactor = _systems.getNumberOfWorkingDieselEngines() / 4.0f;
 
                 switch (absTele)
                 {

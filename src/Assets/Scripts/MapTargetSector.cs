@@ -58,7 +58,7 @@ public class MapTargetSector : MonoBehaviour
         else
         {
             int deltaTimeMiliseconds = ((int)(deltaTimeSeconds * 1000)) % 1000;
-            float color = 1f - (((float)deltaTimeMiliseconds) / 2000f);
+            float color = 1f - (deltaTimeMiliseconds / 2000f);
             _sprite.color = new Color(1f, 1f, 1f, color);
         }
 
