@@ -58,8 +58,8 @@ public class PatrolArea : MonoBehaviour
         // Calculate color
         int miliSeconds = ((int)(Time.time * 1000)) % 1000;
         float angle = 360f * (miliSeconds / 1000f) / 2f;
-        float xz = Mathf.Sin((angle * Mathf.PI) / 180f) / 4f;
-        byte colorComponent = (byte)(255 * (0.75f + xz));
+        float pulse = Mathf.Sin((angle * Mathf.PI) / 180f) / 4f;
+        byte colorComponent = (byte)(255 * (0.75f + pulse));
 
         if (_line != null)
         {
