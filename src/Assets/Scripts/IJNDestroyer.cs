@@ -202,7 +202,7 @@ public class IJNDestroyer : Ship
 		bool detailMap = _submarine.isInDetailMap();
 		
 		Vector3 enemyPosition;
-		Vector3 submarinePosition;
+		Vector3 destroyerPosition;
 		int submarineDistance;
 
         EstimatedSubmarinePosition estimatedPosition = _submarine.getEstimatedPosition();
@@ -213,12 +213,12 @@ public class IJNDestroyer : Ship
             // is commanding).
 
             Vector2 submarinePos2D = estimatedPosition.getLastKnownMapPosition();
-			Vector2 destroyerPos2D = Vector2.zero;
+			Vector2 enemyPos2D = Vector2.zero;
             Vector2 translatedPos = Utils.mapToLocalCoordinates(_mapPos, submarinePos2D);
 
-            enemyPosition = new Vector3(destroyerPos2D.x, 0, destroyerPos2D.y);
-            submarinePosition = new Vector3(translatedPos.x, 0, translatedPos.y);
-			submarineDistance = (int)(19.12948f * Vector3.Distance(enemyPosition, submarinePosition));
+            enemyPosition = new Vector3(enemyPos2D.x, 0, enemyPos2D.y);
+            destroyerPosition = new Vector3(translatedPos.x, 0, translatedPos.y);
+			submarineDistance = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(enemyPosition, destroyerPosition));
 
 		}
 		else
@@ -226,9 +226,9 @@ public class IJNDestroyer : Ship
             // Use the estimated position (even in komachi since this is really the ships position the player 
             // is commanding).
             enemyPosition = estimatedPosition.getLastKnownRealPosition();
-			submarinePosition = transform.position;
+			destroyerPosition = transform.position;
 
-			submarineDistance = (int)(19.12948f * Vector3.Distance(enemyPosition, submarinePosition));
+			submarineDistance = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(enemyPosition, destroyerPosition));
 
 		}
 
@@ -243,16 +243,16 @@ public class IJNDestroyer : Ship
 
 		enemyPosition += _additionalDeviationForAttackRun;
 
-		if(_lostContactToSubmarine && isSubmarineInDetectionRange(enemyPosition, submarinePosition, submarineDistance))
+		if(_lostContactToSubmarine && isSubmarineInDetectionRange(enemyPosition, destroyerPosition, submarineDistance))
 		{
 
             estimatedPosition.setDistanceFromDestroyer(submarineDistance);
-            Vector3 vectorToSub = enemyPosition - submarinePosition;
+            Vector3 vectorToSub = enemyPosition - destroyerPosition;
 			Vector3 destroyerForward = transform.forward;
 			float angleBetween = Mathf.Abs(Vector3.Angle(vectorToSub, destroyerForward)-180);
 			float angleDir = Utils.angleDirection(destroyerForward, vectorToSub, transform.up);
 
-			Vector3 vectorToDestroyer = submarinePosition - enemyPosition;
+			Vector3 vectorToDestroyer = destroyerPosition - enemyPosition;
 			Vector3 submarineForward = _submarine.transform.forward;
 			float submarineAngleBetween = Mathf.Abs(Vector3.Angle(vectorToDestroyer, submarineForward)-180);
 			   
@@ -272,7 +272,7 @@ public class IJNDestroyer : Ship
 			if (_originalVelocity < 0.0f) {
 				_originalVelocity = getSetVelocity();
 				_originalHeading = transform.rotation.eulerAngles.y;
-				_originalHeadingVector = transform.TransformDirection(-Vector3.forward * _originalVelocity * 0.029410243f);
+				_originalHeadingVector = transform.TransformDirection(-Vector3.forward * _originalVelocity * Constants.KNOTS_TO_UNIT_PER_SECOND);
 				_originalPositionPivot = transform.position;
 				_reachedOriginalPositionAgain = false;
 			}
@@ -286,7 +286,7 @@ public class IJNDestroyer : Ship
 			Vector3 submarineMapPos = _submarine.getLocalPosition();
 			submarineMapPos.y = 0;
 
-			float distanceToSubmarine = 19.12948f * Vector3.Distance(submarineMapPos, transform.position);
+			float distanceToSubmarine = Constants.UNIT_TO_YARD * Vector3.Distance(submarineMapPos, transform.position);
 			if (distanceToSubmarine <  1000 && _submarine.isBridgeUnderWater() && _depthCharges > 0) {
 
 				_timePassedSinceLastPing += timeWarp * Time.deltaTime;
@@ -362,12 +362,12 @@ public class IJNDestroyer : Ship
 			}
 
             estimatedPosition.setDistanceFromDestroyer(submarineDistance);
-            Vector3 vectorToSub = enemyPosition - submarinePosition;
+            Vector3 vectorToSub = enemyPosition - destroyerPosition;
 			Vector3 destroyerForward = transform.forward;
 			float angleBetween = Mathf.Abs(Vector3.Angle(vectorToSub, destroyerForward)-180);
 			float angleDir = Utils.angleDirection(destroyerForward, vectorToSub, transform.up);
 
-			Vector3 vectorToDestroyer = submarinePosition - enemyPosition;
+			Vector3 vectorToDestroyer = destroyerPosition - enemyPosition;
 			Vector3 submarineForward = _submarine.transform.forward;
 			float submarineAngleBetween = Mathf.Abs(Vector3.Angle(vectorToDestroyer, submarineForward)-180);
             
@@ -427,12 +427,12 @@ public class IJNDestroyer : Ship
 			_isHuntingSubmarine = false;
 
 			if (_originalVelocity > -0.1f) {
-				submarineDistance = (int)(19.12948f * Vector3.Distance(_originalPositionPivot, transform.position));
+				submarineDistance = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(_originalPositionPivot, transform.position));
 				if (submarineDistance > 100 && !_reachedOriginalPositionAgain) {
-					Vector3 vectorToSub = _originalPositionPivot - transform.position;
+					Vector3 vectorToPivot = _originalPositionPivot - transform.position;
 					Vector3 destroyerForward = transform.forward;
-					float angleBetween = Mathf.Abs(Vector3.Angle(vectorToSub, destroyerForward)-180);
-					float angleDir = Utils.angleDirection(destroyerForward, vectorToSub, transform.up);
+					float angleBetween = Mathf.Abs(Vector3.Angle(vectorToPivot, destroyerForward)-180);
+					float angleDir = Utils.angleDirection(destroyerForward, vectorToPivot, transform.up);
 
 					setMaxVelocity();
 
@@ -471,7 +471,7 @@ public class IJNDestroyer : Ship
         
         int avoidShipAction = avoidCollisionWithOtherShips();
         if(avoidShipAction != 0) {
-            _currentRudder = (float)avoidShipAction;
+            _currentRudder = avoidShipAction;
         }
 
 		float propellerSpeed = 10.0f * _newVelocity / _maxVelocity;
@@ -520,7 +520,7 @@ public class IJNDestroyer : Ship
 		float angleGunToSub = Mathf.Abs(Vector3.Angle(enemyToSubVector, gunVector)-180);
 		float angleDir = -Utils.angleDirection(gunVector, enemyToSubVector, transform.up);
         
-        int distanceToSubmarine = (int)(19.12948f * Vector3.Distance(submarinePos, enemyPos));
+        int distanceToSubmarine = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(submarinePos, enemyPos));
         
         // PITCH
         
@@ -557,7 +557,7 @@ public class IJNDestroyer : Ship
         Ship closestShip = _shipsManager.getClosestShipToSubmarine(_id);
         if (closestShip != null)
         {
-            int distance = (int) (19.12948f*Vector3.Distance(_submarine.transform.position, closestShip.transform.position));
+            int distance = (int) (Constants.UNIT_TO_YARD*Vector3.Distance(_submarine.transform.position, closestShip.transform.position));
             if (distance < 200) {
                 lineOfSight = false;
             }
