@@ -62,11 +62,11 @@ public class ButtonMenu : MonoBehaviour {
 		else if(_mousePressed && Input.GetMouseButton(0))
 		{
 			Vector3 button_pos = _tk2dCamera.WorldToScreenPoint( transform.position );
-			float button_ratio = Screen.height / 720.0f;
-			float button2_ratio = (_mousePressedX - button_pos.x) / button_ratio;
-			float button2_ratio2 = (_mousePressedY - button_pos.y) / button_ratio;
+			float scale = Screen.height / 720.0f;
+			float pressedX = (_mousePressedX - button_pos.x) / scale;
+			float pressedY = (_mousePressedY - button_pos.y) / scale;
 			
-			if(Mathf.Abs(button2_ratio) > 35 || Mathf.Abs(button2_ratio2) > 25)
+			if(Mathf.Abs(pressedX) > 35 || Mathf.Abs(pressedY) > 25)
 				return;
 			
 			_sprite.SetSprite("button_menu_p");
@@ -79,13 +79,13 @@ public class ButtonMenu : MonoBehaviour {
 			float inputMousePosY = Input.mousePosition.y;
 			
 			Vector3 button_pos = _tk2dCamera.WorldToScreenPoint( transform.position );
-			float button_ratio = Screen.height / 720.0f;
-			float button2_ratio = (_mousePressedX - button_pos.x) / button_ratio;
-			float button2_ratio2 = (_mousePressedY - button_pos.y) / button_ratio;
-			float button3_ratio = (inputMousePosX - button_pos.x) / button_ratio;
-			float button3_ratio2 = (inputMousePosY - button_pos.y) / button_ratio;
+			float scale = Screen.height / 720.0f;
+			float pressedX = (_mousePressedX - button_pos.x) / scale;
+			float pressedY = (_mousePressedY - button_pos.y) / scale;
+			float releasedX = (inputMousePosX - button_pos.x) / scale;
+			float releasedY = (inputMousePosY - button_pos.y) / scale;
 			
-			if(Mathf.Abs(button3_ratio) > 35 || Mathf.Abs(button3_ratio2) > 25 || Mathf.Abs(button2_ratio) > 35 || Mathf.Abs(button2_ratio2) > 25)
+			if(Mathf.Abs(releasedX) > 35 || Mathf.Abs(releasedY) > 25 || Mathf.Abs(pressedX) > 35 || Mathf.Abs(pressedY) > 25)
 				return;
 			
 			_dialogManager.requestState(DialogManager.State.MENU_IN_GAME);

@@ -75,12 +75,12 @@ public class ButtonPeriscopeDepth : MonoBehaviour {
 		else if(_mousePressed && Input.GetMouseButton(0))
 		{
 			Vector3 button_pos = _tk2dCamera.WorldToScreenPoint( transform.position );
-			float button_ratio = Screen.height / 720.0f;
-			float button2_ratio = (_mousePressedX - button_pos.x) / button_ratio;
-			float button2_ratio2 = (_mousePressedY - button_pos.y) / button_ratio;
+			float scale = Screen.height / 720.0f;
+			float pressedX = (_mousePressedX - button_pos.x) / scale;
+			float pressedY = (_mousePressedY - button_pos.y) / scale;
 			
 			// too far away from button center, so ignore
-			if(Mathf.Abs(button2_ratio) > 32 || Mathf.Abs(button2_ratio2) > 32)
+			if(Mathf.Abs(pressedX) > 32 || Mathf.Abs(pressedY) > 32)
 				return;
 			
 			_sprite.SetSprite("periscope_depth_button_p");
@@ -93,14 +93,14 @@ public class ButtonPeriscopeDepth : MonoBehaviour {
 			float inputMousePosY = Input.mousePosition.y;
 			
 			Vector3 button_pos = _tk2dCamera.WorldToScreenPoint( transform.position );
-			float button_ratio = Screen.height / 720.0f;
-			float button2_ratio = (_mousePressedX - button_pos.x) / button_ratio;
-			float button2_ratio2 = (_mousePressedY - button_pos.y) / button_ratio;
-			float button3_ratio = (inputMousePosX - button_pos.x) / button_ratio;
-			float button3_ratio2 = (inputMousePosY - button_pos.y) / button_ratio;
+			float scale = Screen.height / 720.0f;
+			float pressedX = (_mousePressedX - button_pos.x) / scale;
+			float pressedY = (_mousePressedY - button_pos.y) / scale;
+			float releasedX = (inputMousePosX - button_pos.x) / scale;
+			float releasedY = (inputMousePosY - button_pos.y) / scale;
 			
 			// mouse was not pressed and/or not released inside the button, ignore
-			if(Mathf.Abs(button3_ratio) > 32 || Mathf.Abs(button3_ratio2) > 32 || Mathf.Abs(button2_ratio) > 32 || Mathf.Abs(button2_ratio2) > 32)
+			if(Mathf.Abs(releasedX) > 32 || Mathf.Abs(releasedY) > 32 || Mathf.Abs(pressedX) > 32 || Mathf.Abs(pressedY) > 32)
 				return;
 			
 			_submarine._depthTarget.setPeriscopeDepth();

@@ -51,13 +51,13 @@ public class ButtonPeriscopeLeft : MonoBehaviour {
 				float inputMousePosY = Input.mousePosition.y;
 				
 				Vector3 button_pos = _camera.WorldToScreenPoint( transform.position );
-				float button_ratio = Screen.height / 720.0f;
-				float button2_ratio = (inputMousePosX - button_pos.x) / button_ratio;
-				float button2_ratio2 = (inputMousePosY - button_pos.y) / button_ratio;
+				float scale = Screen.height / 720.0f;
+				float mouseX = (inputMousePosX - button_pos.x) / scale;
+				float mouseY = (inputMousePosY - button_pos.y) / scale;
 				
 				// ignore button click because click was not in valid area
 				
-				if(button2_ratio < -190 || button2_ratio > 40 || Mathf.Abs(button2_ratio2) > 40)
+				if(mouseX < -190 || mouseX > 40 || Mathf.Abs(mouseY) > 40)
 				{
 					_mousePressedInsideValidArea = false;
 				}
@@ -89,13 +89,13 @@ public class ButtonPeriscopeLeft : MonoBehaviour {
 				
 				Vector3 button_pos = _camera.WorldToScreenPoint( transform.position );
 
-				float button_ratio = Screen.height / 720.0f;
-				float button2_ratio = (inputMousePosX - button_pos.x) / button_ratio;
-				float button2_ratio2 = (inputMousePosY - button_pos.y) / button_ratio;
+				float scale = Screen.height / 720.0f;
+				float mouseX = (inputMousePosX - button_pos.x) / scale;
+				float mouseY = (inputMousePosY - button_pos.y) / scale;
 				
 				// ignore button click because click was not in valid area
 				
-				if(button2_ratio < -190 || button2_ratio > 40 || Mathf.Abs(button2_ratio2) > 40)
+				if(mouseX < -190 || mouseX > 40 || Mathf.Abs(mouseY) > 40)
 				{
 					_turnPeriscopeSoundStarted = false;
 					_turnPeriscopeSound.Stop();
