@@ -16,9 +16,9 @@ public class GunAmmunition : MonoBehaviour
 
 	void Update ()
 	{
-		int _uint;
-		_uint = _submarine.getGunAmmunition();
-		_text.text = String.Format("x {0:D}", _uint);
+		int _ammunition;
+		_ammunition = _submarine.getGunAmmunition();
+		_text.text = String.Format("x {0:D}", _ammunition);
 		_text.Commit();
 	}
 }
