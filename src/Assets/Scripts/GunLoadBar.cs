@@ -15,8 +15,8 @@ public class GunLoadBar : MonoBehaviour
 
 	void Update ()
 	{
-		float _width = _submarine.getTimeSinceGunFired();
-		float _scale = _width / 5f;
+		float _timeSinceFired = _submarine.getTimeSinceGunFired();
+		float _scale = _timeSinceFired / 5f;
 		_scale = Mathf.Clamp(_scale, 0.0f, 1.0f);
 		_sprite.scale = new Vector3(_scale, 1, 1);
 	}
