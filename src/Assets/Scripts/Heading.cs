@@ -33,9 +33,9 @@ public class Heading : MonoBehaviour
 		ViewStateManager.State _viewState = _viewStateManager.getCurrentState();
 		bool _gunViewSet = (_viewState == ViewStateManager.State.GunView ? true : false);
 		bool _periscopeViewSet = (_viewState == ViewStateManager.State.PeriscopeView ? true : false);
-		bool _uzoViewViewSet = (_viewState == ViewStateManager.State.UZOView ? true : false);
+		bool _uzoViewSet = (_viewState == ViewStateManager.State.UZOView ? true : false);
 
-		if (_gunViewSet == false && _periscopeViewSet == false && _uzoViewViewSet == false)
+		if (_gunViewSet == false && _periscopeViewSet == false && _uzoViewSet == false)
 		{
 			GetComponent<Renderer>().enabled = false;
 			return;
@@ -58,7 +58,7 @@ public class Heading : MonoBehaviour
 		{
 			_angle = _periscopeCamera.transform.localEulerAngles.y + 180;
 		}
-		else if (_uzoViewViewSet == true)
+		else if (_uzoViewSet == true)
 		{
 			_angle = _uzoCamera.transform.localEulerAngles.y + 180;
 		}
@@ -74,7 +74,7 @@ public class Heading : MonoBehaviour
 		{
 			_y = -180f;
 		}
-		else if (_uzoViewViewSet == true)
+		else if (_uzoViewSet == true)
 		{
 			_y = -280f;
 		}
