@@ -104,28 +104,28 @@ public class InnerCamera : MonoBehaviour
 
 	float limitAngle(float pitch = 0f)
 	{
-		float _smlPitch = transform.eulerAngles.x + pitch;
+		float _angle = transform.eulerAngles.x + pitch;
 
-		if (_smlPitch >= 0f && _smlPitch < 80f)
+		if (_angle >= 0f && _angle < 80f)
 		{
 			return pitch;
 		}
 
-		if (_smlPitch > 280f)
+		if (_angle > 280f)
 		{
 			return pitch;
 		}
 
-		if (_smlPitch < 0f)
+		if (_angle < 0f)
 		{
 			return pitch;
 		}
 
-		if (_smlPitch < 180f)
+		if (_angle < 180f)
 		{
 			pitch = 80f - transform.eulerAngles.x;
 		}
-		else if (_smlPitch < 280f)
+		else if (_angle < 280f)
 		{
 			pitch = 280f - transform.eulerAngles.x;
 		}
@@ -137,15 +137,15 @@ public class InnerCamera : MonoBehaviour
 
 	float limitAngle(bool isUnderWater, float pitch = 0f)
 	{
-		float _smlPitch = transform.eulerAngles.x + pitch;
+		float _angle = transform.eulerAngles.x + pitch;
 
 		if (isUnderWater)
 		{
-			if (_smlPitch < 1f)
+			if (_angle < 1f)
 			{
 				pitch = 1f - transform.eulerAngles.x;
 			}
-			else if (_smlPitch > 80f)
+			else if (_angle > 80f)
 			{
 				pitch = 80f - transform.eulerAngles.x;
 			}
@@ -154,11 +154,11 @@ public class InnerCamera : MonoBehaviour
 		{
 			float _y = 355 + 35.714287f*_submarine.transform.position.y;
 
-			if (_smlPitch < 300f)
+			if (_angle < 300f)
 			{
 				pitch = 300f - transform.eulerAngles.x;
 			}
-			else if (_smlPitch > _y)
+			else if (_angle > _y)
 			{
 				pitch = _y - transform.eulerAngles.x;
 			}
