@@ -152,15 +152,15 @@ public class InnerCamera : MonoBehaviour
 		}
 		else
 		{
-			float _y = 355 + 35.714287f*_submarine.transform.position.y;
+			float _maxAngle = 355 + 35.714287f*_submarine.transform.position.y;
 
 			if (_angle < 300f)
 			{
 				pitch = 300f - transform.eulerAngles.x;
 			}
-			else if (_angle > _y)
+			else if (_angle > _maxAngle)
 			{
-				pitch = _y - transform.eulerAngles.x;
+				pitch = _maxAngle - transform.eulerAngles.x;
 			}
 	  }
 
