@@ -93,8 +93,8 @@ public class TargetLeadAngle : MonoBehaviour
             _sprite.SetSprite("target_arrow_yellow");
 
             //crappy re-implementation of the lame flashing effect they used in the original game
-            int x2 = (int) (Time.time * 1000) % 500;
-            if (x2 < 250)
+            int flashPhase = (int) (Time.time * 1000) % 500;
+            if (flashPhase < 250)
             {
                 gameObject.GetComponent<Renderer>().enabled = true;
             }
