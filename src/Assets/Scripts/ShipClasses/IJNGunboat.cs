@@ -92,7 +92,7 @@ public class IJNGunboat : Ship
 
     EstimatedSubmarinePosition submarinePosition = _submarine.getEstimatedPosition();
     Vector3 subPosition, myPosition;
-    int subDistanceInMeters;
+    int subDistanceInYards;
     if (isMapView && isDetailMap)
     {
       // map view
@@ -102,7 +102,7 @@ public class IJNGunboat : Ship
       subPosition = new Vector3(subZeroPosition.x, 0.0f, subZeroPosition.y);
       myPosition = new Vector3(subPositionInLocalCoordinates.x, 0.0f, subPositionInLocalCoordinates.y);
 
-      subDistanceInMeters = (int)(19.12948f*Vector3.Distance(subPosition, myPosition)); // hack: rough estimation of distance
+      subDistanceInYards = (int)(19.12948f*Vector3.Distance(subPosition, myPosition)); // hack: rough estimation of distance
     }
     else
     {
@@ -110,11 +110,11 @@ public class IJNGunboat : Ship
       subPosition = submarinePosition.getLastKnownRealPosition();
       myPosition = transform.position;
 
-      subDistanceInMeters = (int)(19.12948f*Vector3.Distance(subPosition, myPosition));
+      subDistanceInYards = (int)(19.12948f*Vector3.Distance(subPosition, myPosition));
     }
     
     // conning tower wrecked when ship is near
-    if (subDistanceInMeters < 60 && viewState == ViewStateManager.State.PeriscopeView && _submarine.getSystems().getConningTowerStatus() != Systems.Status.WRECKED)
+    if (subDistanceInYards < 60 && viewState == ViewStateManager.State.PeriscopeView && _submarine.getSystems().getConningTowerStatus() != Systems.Status.WRECKED)
     {
       _submarine.getSystems().setConningTowerStatus(Systems.Status.WRECKED);
       _submarine.movePeriscopeDown(false);
@@ -126,7 +126,7 @@ public class IJNGunboat : Ship
     {
       _isHuntingSubmarine = false;
     }
-    else if (isSubmarineInDetectionRange(subPosition, myPosition, subDistanceInMeters))
+    else if (isSubmarineInDetectionRange(subPosition, myPosition, subDistanceInYards))
     {
       // calculate the angle between the ship's forward vector and the vector to the submarine
       _isHuntingSubmarine = true;
@@ -141,7 +141,7 @@ public class IJNGunboat : Ship
       // now start a new attack run (more time and less speed needed for this)
       if (!_newAttackRunPreparationStarted && _newAttackRunPreparationFinished)
       {
-        if (subDistanceInMeters < 500)
+        if (subDistanceInYards < 500)
         {
           _newAttackRunPreparationStarted = true;
           _newAttackRunPreparationFinished = false;
@@ -150,7 +150,7 @@ public class IJNGunboat : Ship
       
       if (_newAttackRunPreparationStarted)
       {
-        if (subDistanceInMeters > 500)
+        if (subDistanceInYards > 500)
         {
           UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000));
           UnityEngine.Random.Range(0.0f, 0.0f);
@@ -237,9 +237,9 @@ public class IJNGunboat : Ship
     Ship closestFriendlyShip = _shipsManager.getClosestShipToSubmarine(_id);
     if (closestFriendlyShip != null)
     {
-      int subDistanceInMeters = (int)(19.12948f*Vector3.Distance(_submarine.transform.position, closestFriendlyShip.transform.position));
+      int subDistanceInYards = (int)(19.12948f*Vector3.Distance(_submarine.transform.position, closestFriendlyShip.transform.position));
       
-      if (subDistanceInMeters < 200)
+      if (subDistanceInYards < 200)
       {
         isSubVisible = false;
       }
