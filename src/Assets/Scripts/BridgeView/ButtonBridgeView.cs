@@ -20,7 +20,7 @@ public class ButtonBridgeView : MonoBehaviour
 		_viewStateManager = GameObject.Find("ViewStateManager").GetComponent<ViewStateManager>();
 		_dialogManager = GameObject.Find("DialogManager").GetComponent<DialogManager>();
 		
-		_tk2dCamera = (Camera)GameObject.Find("tk2dCamera").GetComponent<Camera>();
+		_tk2dCamera = GameObject.Find("tk2dCamera").GetComponent<Camera>();
 		_sprite = GetComponent<tk2dSprite>();
 		
 		_mousePressed = false;

@@ -19,7 +19,7 @@ public class ButtonGunFire : MonoBehaviour
 		_mousePressed = false;
 		
 		_submarine = GameObject.Find("us_balao").GetComponent<Submarine>();
-		_tk2dCamera = (Camera)GameObject.Find("tk2dCamera").GetComponent<Camera>();
+		_tk2dCamera = GameObject.Find("tk2dCamera").GetComponent<Camera>();
 		_viewStateManager = GameObject.Find("ViewStateManager").GetComponent<ViewStateManager>();
 		_dialogManager = GameObject.Find("DialogManager").GetComponent<DialogManager>();
 	}

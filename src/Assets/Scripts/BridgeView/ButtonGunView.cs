@@ -16,7 +16,7 @@ public class ButtonGunView : MonoBehaviour
 	{
 		_submarine = GameObject.Find("us_balao").GetComponent<Submarine>();
 		_viewStateManager = GameObject.Find("ViewStateManager").GetComponent<ViewStateManager>();
-		_tk2dCamera = (Camera)GameObject.Find("tk2dCamera").GetComponent<Camera>();
+		_tk2dCamera = GameObject.Find("tk2dCamera").GetComponent<Camera>();
 		_sprite = GetComponent<tk2dSprite>();
 		
 		_mousePressed = false;
