@@ -30,7 +30,7 @@ public class TargetInfo : MonoBehaviour
 
             //for the torpedo timer
             int targetDistanceAtLaunch = _submarine.getLastTorpedoFireDistanceToTarget();
-            if (targetDistanceAtLaunch > 0 && (bool) _submarine.getLastTorpedo())
+            if (targetDistanceAtLaunch > 0 && _submarine.getLastTorpedo())
             {
                 float fireTime = _submarine.getLastTorpedoFireTime();
                 float travelTime = targetDistanceAtLaunch / 23.664423f;
