@@ -55,7 +55,7 @@ public class BridgeCamera : MonoBehaviour {
 		float yaw = 0.0f;
 		
 		if (Input.GetMouseButton(0)) {
-			float aspectRatio = Screen.height/720.0f;
+			float aspectRatio = Screen.height/Constants.SCREEN_Y;
 			float currentMouseX = Input.mousePosition.x / aspectRatio;
 			float currentMouseY = Input.mousePosition.y / aspectRatio;
 			

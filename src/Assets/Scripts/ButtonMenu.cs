@@ -62,7 +62,7 @@ public class ButtonMenu : MonoBehaviour {
 		else if(_mousePressed && Input.GetMouseButton(0))
 		{
 			Vector3 button_pos = _tk2dCamera.WorldToScreenPoint( transform.position );
-			float scale = Screen.height / 720.0f;
+			float scale = Screen.height / Constants.SCREEN_Y;
 			float pressedX = (_mousePressedX - button_pos.x) / scale;
 			float pressedY = (_mousePressedY - button_pos.y) / scale;
 			
@@ -79,7 +79,7 @@ public class ButtonMenu : MonoBehaviour {
 			float inputMousePosY = Input.mousePosition.y;
 			
 			Vector3 button_pos = _tk2dCamera.WorldToScreenPoint( transform.position );
-			float scale = Screen.height / 720.0f;
+			float scale = Screen.height / Constants.SCREEN_Y;
 			float pressedX = (_mousePressedX - button_pos.x) / scale;
 			float pressedY = (_mousePressedY - button_pos.y) / scale;
 			float releasedX = (inputMousePosX - button_pos.x) / scale;

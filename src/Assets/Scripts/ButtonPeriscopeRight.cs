@@ -51,7 +51,7 @@ public class ButtonPeriscopeRight : MonoBehaviour {
 				float inputMousePosY = Input.mousePosition.y;
 				
 				Vector3 button_pos = _camera.WorldToScreenPoint( transform.position );
-				float scale = Screen.height / 720.0f;
+				float scale = Screen.height / Constants.SCREEN_Y;
 				float mouseX = (inputMousePosX - button_pos.x) / scale;
 				float mouseY = (inputMousePosY - button_pos.y) / scale;
 				
@@ -89,7 +89,7 @@ public class ButtonPeriscopeRight : MonoBehaviour {
 				
 				Vector3 button_pos = _camera.WorldToScreenPoint( transform.position );
 
-				float scale = Screen.height / 720.0f;
+				float scale = Screen.height / Constants.SCREEN_Y;
 				float mouseX = (inputMousePosX - button_pos.x) / scale;
 				float mouseY = (inputMousePosY - button_pos.y) / scale;
 				

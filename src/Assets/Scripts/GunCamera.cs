@@ -75,7 +75,7 @@ public class GunCamera : MonoBehaviour
 
 		if (Input.GetMouseButton(0))
 		{
-			float _scale = Screen.height / 720f;
+			float _scale = Screen.height / Constants.SCREEN_Y;
 
 			float _mouseX = Input.mousePosition.x / _scale;
 			float _mouseY = Input.mousePosition.y / _scale;

@@ -23,7 +23,7 @@ public class Heading : MonoBehaviour
 		_sprite = GetComponent<tk2dClippedSprite>();
 		_anchor = _sprite.GetComponent<tk2dCameraAnchor>();
 		_todSkyLight = GameObject.FindWithTag("Sky Dome Light").GetComponent<Light>();
-    _scale = Screen.height / 720f; // wird so zu Beginn der Skriptes EINMALIG gesetzt
+    _scale = Screen.height / Constants.SCREEN_Y; // wird so zu Beginn der Skriptes EINMALIG gesetzt
 	}
 
 	//---------------------------------------

@@ -62,7 +62,7 @@ public class SystemAFTTorpedosText : MonoBehaviour {
 			{
 				_mousePressed = false;
 				Vector3 screenPos = _tk2dCamera.WorldToScreenPoint(transform.position);
-				float scale = Screen.height/720.0f;
+				float scale = Screen.height/Constants.SCREEN_Y;
 				float mouseScreenPos_x = (Input.mousePosition.x - screenPos.x)/scale;
 				float mouseScreenPos_y = (Input.mousePosition.y - screenPos.y)/scale;
 				if(Mathf.Abs(mouseScreenPos_x) < 70.0f && Mathf.Abs(mouseScreenPos_y) < 30.0f)

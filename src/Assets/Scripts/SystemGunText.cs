@@ -49,7 +49,7 @@ public class SystemGunText : MonoBehaviour
                 //rect is 140x60 centered on this object
                 //check if mouse is inside the area
                 Vector3 pos = _tk2dCamera.WorldToScreenPoint(this.transform.position); //not tk2dCamera.worldToPixel due to difference in y coordinate
-                float scale = Screen.height / 720f;
+                float scale = Screen.height / Constants.SCREEN_Y;
                 float x = (Input.mousePosition.x - pos.x) / scale;
                 float y = (Input.mousePosition.y - pos.y) / scale;
 

@@ -18,7 +18,7 @@ public class TargetLeadAngle : MonoBehaviour
         gameObject.GetComponent<Renderer>().enabled = false; //make invisible
 
         _submarine = GameObject.Find("us_balao").GetComponent<Submarine>();
-        _scale = Screen.height/ 720f;
+        _scale = Screen.height/ Constants.SCREEN_Y;
         _screenCenter = (float) Screen.width/2/_scale;
         _sprite = GetComponent<tk2dSprite>();
         _arrowAnchor = _sprite.GetComponent<tk2dCameraAnchor>(); //this hsould be moved through screenToWorld2D mapping, for now I'll just move it on the y axis by -32

@@ -54,7 +54,7 @@ public class ButtonGunFire : MonoBehaviour
 		else if(_mousePressed && Input.GetMouseButton(0)) 
 		{
 			Vector3 guiScreenPos = _tk2dCamera.WorldToScreenPoint(transform.position);
-			float aspectRatio = Screen.height/720.0f;
+			float aspectRatio = Screen.height/Constants.SCREEN_Y;
 			float tmpMousePressedX = (_mousePressedX - guiScreenPos.x) / aspectRatio;
 			float tmpMousePressedY = (_mousePressedY - guiScreenPos.y) / aspectRatio;
 				
@@ -74,7 +74,7 @@ public class ButtonGunFire : MonoBehaviour
 			float mouseReleasedY = Input.mousePosition.y;
 				
 			Vector3 guiScreenPos = _tk2dCamera.WorldToScreenPoint(transform.position);
-			float aspectRatio = Screen.height/720.0f;
+			float aspectRatio = Screen.height/Constants.SCREEN_Y;
 			float tmpMousePressedX = (_mousePressedX - guiScreenPos.x) / aspectRatio;
 			float tmpMousePressedY = (_mousePressedY - guiScreenPos.y) / aspectRatio;
 			float tmpMouseReleasedX = (mouseReleasedX - guiScreenPos.x) / aspectRatio;
