@@ -16,7 +16,7 @@ public class GunLoadBar : MonoBehaviour
 	void Update ()
 	{
 		float _timeSinceFired = _submarine.getTimeSinceGunFired();
-		float _scale = _timeSinceFired / 5f;
+		float _scale = _timeSinceFired / Constants.GUN_RELOAD_TIME;
 		_scale = Mathf.Clamp(_scale, 0.0f, 1.0f);
 		_sprite.scale = new Vector3(_scale, 1, 1);
 	}
