@@ -17,7 +17,7 @@ public class TargetInfo : MonoBehaviour
         if (target)
         {
             //distance, in nautical miles (http://en.wikipedia.org/wiki/Nautical_mile#Metres), in yards (http://en.wikipedia.org/wiki/Yard)
-            int dist = (int)(Vector3.Distance(_submarine.transform.position, target.position) * 17.492f * 1.093613f);
+            int dist = (int)(Vector3.Distance(_submarine.transform.position, target.position) * Constants.METER_PER_UNIT * Constants.METER_TO_YARD);
 
             //speed, in knots (http://en.wikipedia.org/wiki/Knot_%28unit%29)
             int speed = (int)(34.00172f * Mathf.Sqrt(target.GetComponent<Rigidbody>().velocity.x * target.GetComponent<Rigidbody>().velocity.x + target.GetComponent<Rigidbody>().velocity.z * target.GetComponent<Rigidbody>().velocity.z));
