@@ -55,7 +55,7 @@ public class TargetLeadAngle : MonoBehaviour
         Ship targetShip = target.gameObject.GetComponent<Ship>();
 
         //distance, in nautical miles (http://en.wikipedia.org/wiki/Nautical_mile#Metres), in yards (http://en.wikipedia.org/wiki/Yard)
-        int dist = (int)(6277.34f * Vector2.Distance(_submarine.getMapPosition(), targetShip.getMapPosition()));
+        int dist = (int)(Constants.MAP_YARD_PER_PIXEL * Vector2.Distance(_submarine.getMapPosition(), targetShip.getMapPosition()));
 
         int speed = (int)targetShip.getVelocity();
 
