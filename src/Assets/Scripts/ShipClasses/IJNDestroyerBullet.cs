@@ -94,7 +94,7 @@ public class IJNDestroyerBullet : MonoBehaviour
   {
     if (!_destructionTriggered)
     {
-      int distance = (int)(19.12948f*Vector2.Distance(new Vector2(transform.position.x, transform.position.z), new Vector2(_submarine.transform.position.x, _submarine.transform.position.z)));
+      int distance = (int)(Constants.UNIT_TO_YARD*Vector2.Distance(new Vector2(transform.position.x, transform.position.z), new Vector2(_submarine.transform.position.x, _submarine.transform.position.z)));
       _submarine.setLastDestroyerBulletDistanceFromSub(distance);
 
       // hide the shell, no other destroy actions yet so we don't have to Instantitate stuff all the time (smoother game play)

@@ -102,7 +102,7 @@ public class IJNGunboat : Ship
       subPosition = new Vector3(subZeroPosition.x, 0.0f, subZeroPosition.y);
       myPosition = new Vector3(subPositionInLocalCoordinates.x, 0.0f, subPositionInLocalCoordinates.y);
 
-      subDistanceInYards = (int)(19.12948f*Vector3.Distance(subPosition, myPosition)); // hack: rough estimation of distance
+      subDistanceInYards = (int)(Constants.UNIT_TO_YARD*Vector3.Distance(subPosition, myPosition)); // hack: rough estimation of distance
     }
     else
     {
@@ -110,7 +110,7 @@ public class IJNGunboat : Ship
       subPosition = submarinePosition.getLastKnownRealPosition();
       myPosition = transform.position;
 
-      subDistanceInYards = (int)(19.12948f*Vector3.Distance(subPosition, myPosition));
+      subDistanceInYards = (int)(Constants.UNIT_TO_YARD*Vector3.Distance(subPosition, myPosition));
     }
     
     // conning tower wrecked when ship is near
@@ -194,7 +194,7 @@ public class IJNGunboat : Ship
     float angle = Mathf.Abs(Vector3.Angle(directionOfSub, forward)-180);
     // don't use the y-position of the guns here (0 is roughly water line)
     float signedAngle = -Utils.angleDirection(forward, directionOfSub, transform.up);
-    int distance = (int)(19.12948f*Vector3.Distance(subPosition, myPosition));
+    int distance = (int)(Constants.UNIT_TO_YARD*Vector3.Distance(subPosition, myPosition));
     if (distance < 2600)
     {
       // found out by ingame tests
@@ -237,7 +237,7 @@ public class IJNGunboat : Ship
     Ship closestFriendlyShip = _shipsManager.getClosestShipToSubmarine(_id);
     if (closestFriendlyShip != null)
     {
-      int subDistanceInYards = (int)(19.12948f*Vector3.Distance(_submarine.transform.position, closestFriendlyShip.transform.position));
+      int subDistanceInYards = (int)(Constants.UNIT_TO_YARD*Vector3.Distance(_submarine.transform.position, closestFriendlyShip.transform.position));
       
       if (subDistanceInYards < 200)
       {
