@@ -7,7 +7,7 @@ public class Version : MonoBehaviour
 	void Start()
 	{
 		_text = GetComponent<tk2dTextMesh>();
-		_text.text = "v.1.2.0.105";
+		_text.text = Constants.VERSION;
 		_text.Commit();
 	}
 }
