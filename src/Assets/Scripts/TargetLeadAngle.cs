@@ -18,7 +18,7 @@ public class TargetLeadAngle : MonoBehaviour
         gameObject.GetComponent<Renderer>().enabled = false; //make invisible
 
         _submarine = GameObject.Find("us_balao").GetComponent<Submarine>();
-        _scale = (float) Screen.height/ 720f;
+        _scale = Screen.height/ Constants.SCREEN_Y;
         _screenCenter = (float) Screen.width/2/_scale;
         _sprite = GetComponent<tk2dSprite>();
         _arrowAnchor = _sprite.GetComponent<tk2dCameraAnchor>(); //this hsould be moved through screenToWorld2D mapping, for now I'll just move it on the y axis by -32
@@ -55,7 +55,7 @@ public class TargetLeadAngle : MonoBehaviour
         Ship targetShip = target.gameObject.GetComponent<Ship>();
 
         //distance, in nautical miles (http://en.wikipedia.org/wiki/Nautical_mile#Metres), in yards (http://en.wikipedia.org/wiki/Yard)
-        int dist = (int)(6277.34f * Vector2.Distance(_submarine.getMapPosition(), targetShip.getMapPosition()));
+        int dist = (int)(Constants.MAP_YARD_PER_PIXEL * Vector2.Distance(_submarine.getMapPosition(), targetShip.getMapPosition()));
 
         int speed = (int)targetShip.getVelocity();
 
@@ -93,8 +93,8 @@ public class TargetLeadAngle : MonoBehaviour
             _sprite.SetSprite("target_arrow_yellow");
 
             //crappy re-implementation of the lame flashing effect they used in the original game
-            int x2 = (int) (Time.time * 1000) % 500;
-            if (x2 < 250)
+            int flashPhase = (int) (Time.time * 1000) % 500;
+            if (flashPhase < 250)
             {
                 gameObject.GetComponent<Renderer>().enabled = true;
             }
