@@ -246,9 +246,9 @@ public class Torpedo : MonoBehaviour
 		float timeWarp = _session.getTimeWarp();
 		
 		// start torpedo	
-		GetComponent<Rigidbody>().velocity = transform.TransformDirection(-Vector3.forward * 1.3528712f * timeWarp);
+		GetComponent<Rigidbody>().velocity = transform.TransformDirection(-Vector3.forward * Constants.TORPEDO_SPEED_UNIT * timeWarp);
 		
-		float runSpeed = Time.fixedDeltaTime * 46.0f * 0.5626028f * timeWarp;
+		float runSpeed = Time.fixedDeltaTime * Constants.TORPEDO_SPEED * Constants.KNOTS_TO_YARD_PER_SECOND * timeWarp;
 		_runningDistance += runSpeed;
 		
 		if(_targetPivot && _solutionFound)
@@ -258,7 +258,7 @@ public class Torpedo : MonoBehaviour
 			float targetAngle = System.Math.Abs(Vector3.Angle(targetDir, torpedoDir) - 180.0f);
 	
 			// calculate distance to target
-			float distanceToTarget = Vector3.Distance(transform.position, _targetPivot.transform.position) * 17.492f;
+			float distanceToTarget = Vector3.Distance(transform.position, _targetPivot.transform.position) * Constants.METER_PER_UNIT;
 			if(distanceToTarget < 100.0f)
 			{
 				if(distanceToTarget > _lastDistToTarget)
@@ -388,7 +388,7 @@ public class Torpedo : MonoBehaviour
 		}
 		
 		// Check at which position we are
-		if(_runningDistance > 4100)
+		if(_runningDistance > Constants.TORPEDO_MAX_DISTANCE)
 		{
 			destroy();
 		}
@@ -452,8 +452,8 @@ public class Torpedo : MonoBehaviour
 	
 			float subMapFinalX = subMapPos.x;
 			float subMapFinalY = subMapPos.y;
-			finalPos.x = (subMapFinalX * Screen.height) / 720.0f;
-			finalPos.y = (subMapFinalY * Screen.height) / 720.0f;
+			finalPos.x = (subMapFinalX * Screen.height) / Constants.SCREEN_Y;
+			finalPos.y = (subMapFinalY * Screen.height) / Constants.SCREEN_Y;
 				
 			Vector3 finalCamPos = new Vector3((Screen.width / 2.0f) + finalPos.x + shakeX, (Screen.height / 2.0f) + finalPos.y + shakeY, 3.25f);
 			Vector3 centerCamPos = new Vector3((Screen.width / 2.0f), (Screen.height / 2.0f), 3.25f);
@@ -482,7 +482,7 @@ public class Torpedo : MonoBehaviour
 		destroy();
 		
 		// If in flight for over 200m, may cause damage
-		if(_runningDistance > 200)
+		if(_runningDistance > Constants.TORPEDO_SAFETY_DISTANCE)
 		{
 			Ship hitShip = collision.collider.GetComponent<Ship>();
 			GameObject hittedObject = collision.gameObject;
@@ -519,7 +519,7 @@ public class Torpedo : MonoBehaviour
 			_bubbles.Stop();
 			
 			// If in flight for over 200m
- 			if(_runningDistance > 200)			
+ 			if(_runningDistance > Constants.TORPEDO_SAFETY_DISTANCE)			
 			{
 				// Explosion within zoom-in?
 				ViewStateManager.State currentState = _viewStateManager.getCurrentState();
@@ -602,7 +602,7 @@ public class Torpedo : MonoBehaviour
 		float A = D.sqrMagnitude;
 		float B = Cross1.sqrMagnitude;
 		
-		float speedSpeed = 1.8302604f;
+		float speedSpeed = Constants.TORPEDO_SPEED_UNIT_SQ;
 		float discrim = speedSpeed * A - B;
 		
 		if(discrim >= 0)
