@@ -191,7 +191,7 @@ public class TorpedoTubes : MonoBehaviour {
 		{
 			if( !_isFWDReady[i] )
 			{
-				if( _torpedosFWD > 0 && ( Time.time - _fwdStartTime[i] ) > 180.0f )
+				if( _torpedosFWD > 0 && ( Time.time - _fwdStartTime[i] ) > Constants.TORPEDO_RELOAD_TIME )
 				{
 					--_torpedosFWD;
 					_isFWDReady[i] = true;
@@ -209,7 +209,7 @@ public class TorpedoTubes : MonoBehaviour {
 		{
 			if( !_isAFTReady[i] )
 			{
-				if( _torpedosAFT > 0 && ( Time.time - _aftStartTime[i] ) > 180.0f )
+				if( _torpedosAFT > 0 && ( Time.time - _aftStartTime[i] ) > Constants.TORPEDO_RELOAD_TIME )
 				{
 					--_torpedosAFT;
 					_isAFTReady[i] = true;
@@ -292,7 +292,7 @@ public class TorpedoTubes : MonoBehaviour {
 				torp.setTarget(_currentTarget, leadAngle, tube);
 				
 				if(_currentTarget) {
-					_lastTorpedoDistToTarget = (int)(Vector3.Distance(_submarine.transform.position,_currentTarget.position)*17.492f);
+					_lastTorpedoDistToTarget = (int)(Vector3.Distance(_submarine.transform.position,_currentTarget.position)*Constants.METER_PER_UNIT);
 					_lastTorpedoTimeToTarget = torp.getTimeToTarget();
 				}
 				else {
@@ -362,7 +362,7 @@ public class TorpedoTubes : MonoBehaviour {
 				torp.setTarget(_currentTarget, leadAngle, (tube+6));
 					
 				if(_currentTarget) {
-					_lastTorpedoDistToTarget = (int)(Vector3.Distance(_submarine.transform.position,_currentTarget.position)*17.492f);
+					_lastTorpedoDistToTarget = (int)(Vector3.Distance(_submarine.transform.position,_currentTarget.position)*Constants.METER_PER_UNIT);
 					_lastTorpedoTimeToTarget = torp.getTimeToTarget();
 				}
 				else {
