@@ -95,7 +95,7 @@ public class TorpedoFireButton : MonoBehaviour
 				Vector3 buttonCoords = _camera.WorldToScreenPoint(transform.position);
 				
 				// Calculate button area
-				float invFactor = Screen.height / 720.0f;
+				float invFactor = Screen.height / Constants.SCREEN_Y;
 				float buttonDeltaX = (mouseX - buttonCoords.x) / invFactor;
 				float buttonDeltaY = (mouseY - buttonCoords.y) / invFactor;
 
@@ -108,7 +108,7 @@ public class TorpedoFireButton : MonoBehaviour
 						// Lead angle
 						UnityEngine.Random.InitState((int)((Time.realtimeSinceStartup) * 1000.0f));
 						float leadAngle = UnityEngine.Random.Range((float)0.0, (float)0.0);
-						leadAngle = UnityEngine.Random.Range(-0.5f, 0.5f);
+						leadAngle = UnityEngine.Random.Range(-Constants.TORPEDO_DEVIATION, Constants.TORPEDO_DEVIATION);
 						_submarine.setTargetLeadAngle(leadAngle);
 					
 						// Fire
@@ -135,7 +135,7 @@ public class TorpedoFireButton : MonoBehaviour
 				Vector3 buttonCoords = _camera.WorldToScreenPoint(transform.position);
 				
 				// Calculate button area
-				float invFactor = Screen.height / 720.0f;
+				float invFactor = Screen.height / Constants.SCREEN_Y;
 				float buttonDeltaX = (mouseX - buttonCoords.x) / invFactor;
 				float buttonDeltaY = (mouseY - buttonCoords.y) / invFactor;
 
