@@ -50,14 +50,14 @@ public class TorpedoFireButton : MonoBehaviour
 		}
 		
 		// cache torpedo preparedness
-		Boolean isSomeFWDReady = false;
+		Boolean isSomeTubeReady = false;
 		if(_submarine.useFWDTorpedos())
 		{
 			for(int i=0; i<6; i++)
 			{
 				if(_submarine.isFWDReady(i))
 				{
-					isSomeFWDReady = true;
+					isSomeTubeReady = true;
 					break;
 				}
 			}
@@ -68,7 +68,7 @@ public class TorpedoFireButton : MonoBehaviour
 			{
 				if(_submarine.isAFTReady(i))
 				{
-					isSomeFWDReady = true;
+					isSomeTubeReady = true;
 					break;
 				}
 			}
@@ -103,7 +103,7 @@ public class TorpedoFireButton : MonoBehaviour
 				if(Mathf.Abs(buttonDeltaX) <= 50 && Mathf.Abs(buttonDeltaY) <= 50)
 				{
 					// Fire a torpedo if possible
-					if(timeSinceLastShot > 1.0f && isSomeFWDReady)
+					if(timeSinceLastShot > 1.0f && isSomeTubeReady)
 					{
 						// Lead angle
 						UnityEngine.Random.InitState((int)((Time.realtimeSinceStartup) * 1000.0f));
