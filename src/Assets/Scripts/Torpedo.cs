@@ -420,8 +420,8 @@ public class Torpedo : MonoBehaviour
 		
 		for (int i=0; i < numParticlesAlive; i++)
 		{
-			float upSpeed = 0.0f;
-			_foamParticles[i].position = new Vector3(_foamParticles[i].position.x, upSpeed, _foamParticles[i].position.z);
+			float surfaceY = 0.0f;
+			_foamParticles[i].position = new Vector3(_foamParticles[i].position.x, surfaceY, _foamParticles[i].position.z);
 		}
 		
 		// Apply the particle changes to the Particle System
