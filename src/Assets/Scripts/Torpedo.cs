@@ -591,9 +591,7 @@ public class Torpedo : MonoBehaviour
 		Vector3 P2 = _target.position - leadDelta;
 		Vector3 D = P2 - P1;
 		
-		Vector3 result = P2;
-		
-		Vector3 T1 = result;
+		Vector3 T1 = P2;
 		
 		Vector3 T2 = _target.GetComponent<Rigidbody>().velocity;
 		
