@@ -153,13 +153,13 @@ public class MainCamera : MonoBehaviour
 				{
 					_hideParticlesPlane.SetActive(true);
 				}
-				float function = _todSkyDirectionalLight.intensity;
+				float lightIntensity = _todSkyDirectionalLight.intensity;
 				float depth = _submarine.transform.position.y;
 				if (depth < -4.0f)
 				{
 					depth = -4.0f;
 				}
-				float factor = ((5.0f + depth) / 4.0f) * function;
+				float factor = ((5.0f + depth) / 4.0f) * lightIntensity;
 				factor = Mathf.Clamp(factor, 0.1f, 0.8f);
 				_todCamera.enabled = false;
 				_camera.backgroundColor = new Color(factor * 0.1f, factor * 0.55f, factor * 0.75f, 1.0f);
@@ -170,7 +170,7 @@ public class MainCamera : MonoBehaviour
 				RenderSettings.fogEndDistance = 15.0f;
 				RenderSettings.fog = true;
 				float factor2 = factor / 1.2f;
-				if (function > 0.2f)
+				if (lightIntensity > 0.2f)
 				{
 					_submarine.setCausticsMaterial(factor2);
 				}
