@@ -263,7 +263,7 @@ public class MainCamera : MonoBehaviour
 		// MOUSE CONTROL (left and right mouse button)
 		if (!isPeriscope && Input.GetMouseButton(0))
 		{
-			float ratio = Screen.height / 720.0f;
+			float ratio = Screen.height / Constants.SCREEN_Y;
 			float mousePositionX = Input.mousePosition.x / ratio;
 			float mousePositionY = Input.mousePosition.y / ratio;
 			if (!_mousePressed)

@@ -42,11 +42,11 @@ public class Map : MonoBehaviour {
 
         VectorLine.SetCamera3D(_tk2dCamera);
         Color32 black = new Color32((byte)0, (byte)0, (byte)0, (byte)255);
-        float offset = 48.0f * Screen.height / 720.0f;
-        float offsetLine = 16.0f * Screen.height / 720.0f;
-        float scaleRectTop = 10.0f * Screen.height / 720.0f;
-        float scaleLineY = 12.0f * Screen.height / 720.0f;
-        float scaleRectBottom = 14.0f * Screen.height / 720.0f;
+        float offset = 48.0f * Screen.height / Constants.SCREEN_Y;
+        float offsetLine = 16.0f * Screen.height / Constants.SCREEN_Y;
+        float scaleRectTop = 10.0f * Screen.height / Constants.SCREEN_Y;
+        float scaleLineY = 12.0f * Screen.height / Constants.SCREEN_Y;
+        float scaleRectBottom = 14.0f * Screen.height / Constants.SCREEN_Y;
         List<Vector3> points = new List<Vector3>();
 
         _scaleRect = new VectorLine("Scale Rect", points, 1.0f, LineType.Continuous);
@@ -170,7 +170,7 @@ public class Map : MonoBehaviour {
             float scaleX = Input.mousePosition.x;
             float scaleY = Input.mousePosition.y;
             Vector3 mapPosOnScreen = _tk2dCamera.WorldToScreenPoint(transform.position);
-            float scale = Screen.height / 720.0f;
+            float scale = Screen.height / Constants.SCREEN_Y;
             _grid = new Vector2((scaleX - mapPosOnScreen.x) / scale, (scaleY - mapPosOnScreen.y) / scale);
 
             // Wenn die X-Koordinate außerhalb der Navigationskarte liegt, dann keine Bewegung ausführen.

@@ -617,8 +617,8 @@ public class MapDetail : MonoBehaviour {
 						wpSpriteAnchor.AnchorCamera = this._tk2dCamera;
 						wpSpriteAnchor.AnchorOffsetPixels = pos + new Vector2(shakeOffsetX, shakeOffsetY);
 						
-						float px = pos.x * Screen.height / 720;
-						float py = pos.y * Screen.height / 720;
+						float px = pos.x * Screen.height / Constants.SCREEN_Y;
+						float py = pos.y * Screen.height / Constants.SCREEN_Y;
 						this._line.points3.Add(this._tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + px + shakeOffsetX, Screen.height / 2f + py + shakeOffsetY, 3.25f)));
 					}
 				}
@@ -631,8 +631,8 @@ public class MapDetail : MonoBehaviour {
 			Vector2 v = (Vector2)trackPoints[i];
 			Vector2 pos = this._currentZoom * Utils.mapToDetailMapCoordinates(v, subPosition);
 			
-			float px = pos.x * Screen.height / 720;
-			float py = pos.y * Screen.height / 720;
+			float px = pos.x * Screen.height / Constants.SCREEN_Y;
+			float py = pos.y * Screen.height / Constants.SCREEN_Y;
 			this._trackLineSub.points3.Add(this._tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + px + shakeOffsetX, Screen.height / 2f + py + shakeOffsetY, 3.25f)));
 		}
 
@@ -667,7 +667,7 @@ public class MapDetail : MonoBehaviour {
 			
 			Vector3 tk2dpos = this._tk2dCamera.WorldToScreenPoint(this.transform.position);
 			
-			float scaledPixelsScreen = (float)(Screen.height) / 720f;
+			float scaledPixelsScreen = (float)(Screen.height) / Constants.SCREEN_Y;
 			float vutTapX = (tx - tk2dpos.x) / scaledPixelsScreen; // so x = +-nnn
 			float vutTapY = (ty - tk2dpos.y) / scaledPixelsScreen; // so x = +-nnn
 			
@@ -817,12 +817,12 @@ public class MapDetail : MonoBehaviour {
 		this._circle12TextRightGO.GetComponent<Renderer>().enabled = true;
 		this._circle12TextBottomGO.GetComponent<Renderer>().enabled = true;
 
-		float longLegth =  this._currentZoom * 111 * Screen.height / 720 + shakeOffsetX;
-		float shortLegth =  this._currentZoom * 37 * Screen.height / 720 + shakeOffsetX;
+		float longLegth =  this._currentZoom * 111 * Screen.height / Constants.SCREEN_Y + shakeOffsetX;
+		float shortLegth =  this._currentZoom * 37 * Screen.height / Constants.SCREEN_Y + shakeOffsetX;
 
-		float topLine = 644f * Screen.height / 720f + shakeOffsetY;
-		float scaleLineLowerY = 642f * Screen.height / 720f + shakeOffsetY;
-		float bottomLine = 640f * Screen.height / 720f + shakeOffsetY;
+		float topLine = 644f * Screen.height / Constants.SCREEN_Y + shakeOffsetY;
+		float scaleLineLowerY = 642f * Screen.height / Constants.SCREEN_Y + shakeOffsetY;
+		float bottomLine = 640f * Screen.height / Constants.SCREEN_Y + shakeOffsetY;
 
 		this._scaleRect.points3.Add(this._tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f - longLegth, topLine, 3.2f)));
 		this._scaleRect.points3.Add(this._tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + longLegth, topLine, 3.2f)));
@@ -852,8 +852,8 @@ public class MapDetail : MonoBehaviour {
 		Vector2 subKnownPosition = subPosObj.getLastKnownMapPosition();
 		Vector2 pos = this._currentZoom * Utils.mapToDetailMapCoordinates(subKnownPosition, this._submarine.getMapPosition());
 		
-		float px = pos.x * Screen.height / 720f;
-		float py = pos.y * Screen.height / 720f;
+		float px = pos.x * Screen.height / Constants.SCREEN_Y;
+		float py = pos.y * Screen.height / Constants.SCREEN_Y;
 
 		// estimated position
 		this._estimatedSubCircle = new VectorLine("Estimated Sub Position", this._estimatedSubCirclePoints, 2.0f, LineType.Continuous);
@@ -974,8 +974,8 @@ public class MapDetail : MonoBehaviour {
 			mappedSubHeading = this._submarine.transform.eulerAngles.y - 270;
 			keyDirection = new Vector2(-Mathf.Sin(mappedSubHeading * Mathf.Deg2Rad),
 			                                   -Mathf.Cos(mappedSubHeading * Mathf.Deg2Rad)); // reverse
-			Vector2 extraLineMarkPerpendMovementVector = ((10 * this._currentZoom) * keyDirection) * Screen.height / 720;
-			Vector2 twoPixVector = extraLineMarkPerpendMovementVector / ((float)Screen.height / 720f);
+			Vector2 extraLineMarkPerpendMovementVector = ((10 * this._currentZoom) * keyDirection) * Screen.height / Constants.SCREEN_Y;
+			Vector2 twoPixVector = extraLineMarkPerpendMovementVector / ((float)Screen.height / Constants.SCREEN_Y);
 
 			// start position
 			this._subExtrapolationLine.points3.Add(this._tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f, Screen.height / 2f, 3.25f)));
@@ -983,8 +983,8 @@ public class MapDetail : MonoBehaviour {
 				Vector2 distanceVector = i * movementVector;
 				Vector2 extraLinePosition = this._currentZoom * Utils.mapToDetailMapCoordinates(distanceVector, Vector2.zero); 
 
-				float px1 = extraLinePosition.x * Screen.height / 720;
-				float py1 = extraLinePosition.y * Screen.height / 720;
+				float px1 = extraLinePosition.x * Screen.height / Constants.SCREEN_Y;
+				float py1 = extraLinePosition.y * Screen.height / Constants.SCREEN_Y;
 
 				// lines
 				this._subExtrapolationLine.points3.Add(this._tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + px1, Screen.height / 2f + py1, 3.25f)));
