@@ -667,7 +667,7 @@ public class MapDetail : MonoBehaviour {
 			
 			Vector3 tk2dpos = this._tk2dCamera.WorldToScreenPoint(this.transform.position);
 			
-			float scaledPixelsScreen = (float)(Screen.height) / Constants.SCREEN_Y;
+			float scaledPixelsScreen = Screen.height / Constants.SCREEN_Y;
 			float vutTapX = (tx - tk2dpos.x) / scaledPixelsScreen; // so x = +-nnn
 			float vutTapY = (ty - tk2dpos.y) / scaledPixelsScreen; // so x = +-nnn
 			
@@ -975,7 +975,7 @@ public class MapDetail : MonoBehaviour {
 			keyDirection = new Vector2(-Mathf.Sin(mappedSubHeading * Mathf.Deg2Rad),
 			                                   -Mathf.Cos(mappedSubHeading * Mathf.Deg2Rad)); // reverse
 			Vector2 extraLineMarkPerpendMovementVector = ((10 * this._currentZoom) * keyDirection) * Screen.height / Constants.SCREEN_Y;
-			Vector2 twoPixVector = extraLineMarkPerpendMovementVector / ((float)Screen.height / Constants.SCREEN_Y);
+			Vector2 twoPixVector = extraLineMarkPerpendMovementVector / (Screen.height / Constants.SCREEN_Y);
 
 			// start position
 			this._subExtrapolationLine.points3.Add(this._tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f, Screen.height / 2f, 3.25f)));
