@@ -668,35 +668,35 @@ public class MapDetail : MonoBehaviour {
 			Vector3 tk2dpos = this._tk2dCamera.WorldToScreenPoint(this.transform.position);
 			
 			float scaledPixelsScreen = Screen.height / Constants.SCREEN_Y;
-			float vutTapX = (tx - tk2dpos.x) / scaledPixelsScreen; // so x = +-nnn
-			float vutTapY = (ty - tk2dpos.y) / scaledPixelsScreen; // so x = +-nnn
+			float tapX = (tx - tk2dpos.x) / scaledPixelsScreen; // so x = +-nnn
+			float tapY = (ty - tk2dpos.y) / scaledPixelsScreen; // so x = +-nnn
 			
 			// check only where should be map, not scale, not text about last telegram
 			// not top limit
-			if (vutTapY > 230) {
+			if (tapY > 230) {
 				return;
 			}
 			
-			if (vutTapX > 340 && vutTapY > 90) {
+			if (tapX > 340 && tapY > 90) {
 				return;
 			}
 			
-			if (vutTapX > 220 && vutTapY < -60) {
+			if (tapX > 220 && tapY < -60) {
 				return;
 			}
 			
-			if (vutTapX > -45 && vutTapY < -225) {
+			if (tapX > -45 && tapY < -225) {
 				return;
 			}
 			
-			if (vutTapX < -290 && vutTapY < -90) {
+			if (tapX < -290 && tapY < -90) {
 				return;
 			}
 			
 			this._mouseClickCounter++;
 			
 			if (this._mouseClickCounter > 1) {
-				Vector2 pos = new Vector2(vutTapX, vutTapY) / this._currentZoom;
+				Vector2 pos = new Vector2(tapX, tapY) / this._currentZoom;
 
 				this._submarine.setCurrentDetailMapPoint(pos);
 
