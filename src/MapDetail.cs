@@ -539,10 +539,10 @@ public class MapDetail : MonoBehaviour {
 
 			if (Input.GetAxis("Mouse ScrollWheel") != 0) {
 				if (Input.GetAxis("Mouse ScrollWheel") < 0) {
-					this._targetZoom = Mathf.Clamp(this._targetZoom - 0.1f, 0.3f, 5.0f);
+					this._targetZoom = Mathf.Clamp(this._targetZoom - 0.1f, Constants.MAP_MIN_ZOOM, Constants.MAP_MAX_ZOOM);
 				}
 				else {
-					this._targetZoom = Mathf.Clamp(this._targetZoom + 0.1f, 0.3f, 5.0f);
+					this._targetZoom = Mathf.Clamp(this._targetZoom + 0.1f, Constants.MAP_MIN_ZOOM, Constants.MAP_MAX_ZOOM);
 				}
 			}
 			
@@ -966,7 +966,7 @@ public class MapDetail : MonoBehaviour {
 			Vector2 keyDirection = new Vector2(-Mathf.Sin(mappedSubHeading * Mathf.Deg2Rad),
 			                                   -Mathf.Cos(mappedSubHeading * Mathf.Deg2Rad)); // reverse
 
-			Vector2 movementVector = keyDirection * 4.0f * this._submarine.getTelegraph() * 1.852f / 5.74f / 12;
+			Vector2 movementVector = keyDirection * 4.0f * this._submarine.getTelegraph() * Constants.KNOTS_TO_KMH / Constants.MAP_KM_PER_PIXEL / 12;
 			if (opMode == Engine.OperationMode.BATTERY) {
 				movementVector *= 0.43f;
 			}
