@@ -167,11 +167,11 @@ public class Map : MonoBehaviour {
 
         if (!_mousePressed && Input.GetMouseButton(0)) {
             _mousePressed = true;
-            float scaleX = Input.mousePosition.x;
-            float scaleY = Input.mousePosition.y;
+            float mouseX = Input.mousePosition.x;
+            float mouseY = Input.mousePosition.y;
             Vector3 mapPosOnScreen = _tk2dCamera.WorldToScreenPoint(transform.position);
             float scale = Screen.height / Constants.SCREEN_Y;
-            _grid = new Vector2((scaleX - mapPosOnScreen.x) / scale, (scaleY - mapPosOnScreen.y) / scale);
+            _grid = new Vector2((mouseX - mapPosOnScreen.x) / scale, (mouseY - mapPosOnScreen.y) / scale);
 
             // Wenn die X-Koordinate außerhalb der Navigationskarte liegt, dann keine Bewegung ausführen.
             // Die y-Koordinate prüfen wir in setTargetSector weil wir hier noch nicht alle y-Koordinaten
