@@ -36,7 +36,7 @@ public class Map : MonoBehaviour {
         gameObject.GetComponent<Renderer>().enabled = false;
 
         _midway = GameObject.FindWithTag("Midway");
-        _midwayPosOnMap = new Vector2(430.0f, -18.0f);
+        _midwayPosOnMap = new Vector2(Constants.MIDWAY_POSITION_X, Constants.MIDWAY_POSITION_Y);
 
         _stateManager = GameObject.Find("StateManager").GetComponent<StateManager>();
 
@@ -156,7 +156,7 @@ public class Map : MonoBehaviour {
                 _midway.SetActive(true);
             }
             if (_session.getTimeWarp() > 1) {
-                Vector2 mapStep = (_midwayPosOnMap - subPos)*1000.0f*5.74f/17.492f;
+                Vector2 mapStep = (_midwayPosOnMap - subPos)*1000.0f*Constants.MAP_KM_PER_PIXEL/Constants.METER_PER_UNIT;
                 _midway.transform.position = new Vector3(mapStep.x, 0.0f, mapStep.y);
             }
         }
