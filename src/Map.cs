@@ -41,7 +41,7 @@ public class Map : MonoBehaviour {
         _stateManager = GameObject.Find("StateManager").GetComponent<StateManager>();
 
         VectorLine.SetCamera3D(_tk2dCamera);
-        Color32 black = new Color32((byte)0, (byte)0, (byte)0, (byte)255);
+        Color32 black = new Color32(0, 0, 0, 255);
         float offset = 48.0f * Screen.height / Constants.SCREEN_Y;
         float offsetLine = 16.0f * Screen.height / Constants.SCREEN_Y;
         float scaleRectTop = 10.0f * Screen.height / Constants.SCREEN_Y;
@@ -64,9 +64,9 @@ public class Map : MonoBehaviour {
 
         _scaleLine = new VectorLine("Scale Line", new List<Vector3>(), 5.0f, LineType.Continuous);
         List<Color32> colors = new List<Color32>();
-        colors.Add(new Color32((byte)0, (byte)0, (byte)0, (byte)255));
-        colors.Add(new Color32((byte)255, (byte)255, (byte)255, (byte)255));
-        colors.Add(new Color32((byte)0, (byte)0, (byte)0, (byte)255));
+        colors.Add(new Color32(0, 0, 0, 255));
+        colors.Add(new Color32(255, 255, 255, 255));
+        colors.Add(new Color32(0, 0, 0, 255));
         _scaleLine.points3.Add(_tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2.0f - offset, scaleLineY,
             3.25f)));
         _scaleLine.points3.Add(_tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2.0f - offsetLine, scaleLineY,
