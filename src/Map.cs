@@ -201,183 +201,183 @@ public class Map : MonoBehaviour {
     private Constants.ISLAND checkForIslandAndValidateCoordinate() {
         Constants.ISLAND retVal = Constants.ISLAND.NONE;
 
-        if (_grid.x > 277.0f && _grid.x < 291.0f && _grid.y > -202.0f && _grid.y < -188.0f) {
-            if (_grid.x > 277.0f) {
-                _grid.x = 277.0f;
+        if (_grid.x > Constants.ISL_WAKE_X_MIN && _grid.x < Constants.ISL_WAKE_X_MAX && _grid.y > Constants.ISL_WAKE_Y_MIN && _grid.y < Constants.ISL_WAKE_Y_MAX) {
+            if (_grid.x > Constants.ISL_WAKE_X_MIN) {
+                _grid.x = Constants.ISL_WAKE_X_MIN;
             }
-            if (_grid.x < 291.0f) {
-                _grid.x = 291.0f;
+            if (_grid.x < Constants.ISL_WAKE_X_MAX) {
+                _grid.x = Constants.ISL_WAKE_X_MAX;
             }
-            if (_grid.y > -202.0f) {
-                _grid.y = -202.0f;
+            if (_grid.y > Constants.ISL_WAKE_Y_MIN) {
+                _grid.y = Constants.ISL_WAKE_Y_MIN;
             }
-            if (_grid.y < -188.0f) {
-                _grid.y = -188.0f;
+            if (_grid.y < Constants.ISL_WAKE_Y_MAX) {
+                _grid.y = Constants.ISL_WAKE_Y_MAX;
             }
             retVal = Constants.ISLAND.WAKE;
         }
-        else if (_grid.x > 372.0f && _grid.x < 390.0f && _grid.y > -358.0f && _grid.y < -340.0f) {
-            if (_grid.x > 372.0f) {
-                _grid.x = 372.0f;
+        else if (_grid.x > Constants.ISL_TARAWA_X_MIN && _grid.x < Constants.ISL_TARAWA_X_MAX && _grid.y > Constants.ISL_TARAWA_Y_MIN && _grid.y < Constants.ISL_TARAWA_Y_MAX) {
+            if (_grid.x > Constants.ISL_TARAWA_X_MIN) {
+                _grid.x = Constants.ISL_TARAWA_X_MIN;
             }
-            if (_grid.x < 390.0f) {
-                _grid.x = 390.0f;
+            if (_grid.x < Constants.ISL_TARAWA_X_MAX) {
+                _grid.x = Constants.ISL_TARAWA_X_MAX;
             }
-            if (_grid.y > -358.0f) {
-                _grid.y = -358.0f;
+            if (_grid.y > Constants.ISL_TARAWA_Y_MIN) {
+                _grid.y = Constants.ISL_TARAWA_Y_MIN;
             }
-            if (_grid.y < -340.0f) {
-                _grid.y = -340.0f;
+            if (_grid.y < Constants.ISL_TARAWA_Y_MAX) {
+                _grid.y = Constants.ISL_TARAWA_Y_MAX;
             }
             retVal = Constants.ISLAND.TARAWA;
         }
-        else if (_grid.x > 31.0f && _grid.x < 45.0f && _grid.y > -131.0f && _grid.y < -131.0f + 20.0f) {
-            if (_grid.x > 31.0f) {
-                _grid.x = 31.0f;
+        else if (_grid.x > Constants.ISL_MARCUS_X_MIN && _grid.x < Constants.ISL_MARCUS_X_MAX && _grid.y > Constants.ISL_MARCUS_Y_MIN && _grid.y < Constants.ISL_MARCUS_Y_MAX) {
+            if (_grid.x > Constants.ISL_MARCUS_X_MIN) {
+                _grid.x = Constants.ISL_MARCUS_X_MIN;
             }
-            if (_grid.x < 45.0f) {
-                _grid.x = 45.0f;
+            if (_grid.x < Constants.ISL_MARCUS_X_MAX) {
+                _grid.x = Constants.ISL_MARCUS_X_MAX;
             }
-            if (_grid.y > -131.0f) {
-                _grid.y = -131.0f;
+            if (_grid.y > Constants.ISL_MARCUS_Y_MIN) {
+                _grid.y = Constants.ISL_MARCUS_Y_MIN;
             }
-            if (_grid.y < -111.0f) {
-                _grid.y = -111.0f;
+            if (_grid.y < Constants.ISL_MARCUS_Y_MAX) {
+                _grid.y = Constants.ISL_MARCUS_Y_MAX;
             }
             retVal = Constants.ISLAND.MARCUS;
         }
-        else if (_grid.x > -101.0f && _grid.x < -89.0f && _grid.y > -85.0f && _grid.y < -73.0f) {
-            if (_grid.x > -101.0f) {
-                _grid.x = -101.0f;
+        else if (_grid.x > Constants.ISL_VOLCANO_X_MIN && _grid.x < Constants.ISL_VOLCANO_X_MAX && _grid.y > Constants.ISL_VOLCANO_Y_MIN && _grid.y < Constants.ISL_VOLCANO_Y_MAX) {
+            if (_grid.x > Constants.ISL_VOLCANO_X_MIN) {
+                _grid.x = Constants.ISL_VOLCANO_X_MIN;
             }
-            if (_grid.x < -89.0f) {
-                _grid.x = -89.0f;
+            if (_grid.x < Constants.ISL_VOLCANO_X_MAX) {
+                _grid.x = Constants.ISL_VOLCANO_X_MAX;
             }
-            if (_grid.y > -85.0f) {
-                _grid.y = -85.0f;
+            if (_grid.y > Constants.ISL_VOLCANO_Y_MIN) {
+                _grid.y = Constants.ISL_VOLCANO_Y_MIN;
             }
-            if (_grid.y < -73.0f) {
-                _grid.y = -73.0f;
+            if (_grid.y < Constants.ISL_VOLCANO_Y_MAX) {
+                _grid.y = Constants.ISL_VOLCANO_Y_MAX;
             }
             retVal = Constants.ISLAND.VOLCANO;
         }
-        else if (_grid.x > -80.0f && _grid.x < -80.0f + 16.0f && _grid.y > -235.0f && _grid.y < -235.0f + 16.0f) {
-            if (_grid.x > -80.0f) {
-                _grid.x = -80.0f;
+        else if (_grid.x > Constants.ISL_SAIPAN_X_MIN && _grid.x < Constants.ISL_SAIPAN_X_MAX && _grid.y > Constants.ISL_SAIPAN_Y_MIN && _grid.y < Constants.ISL_SAIPAN_Y_MAX) {
+            if (_grid.x > Constants.ISL_SAIPAN_X_MIN) {
+                _grid.x = Constants.ISL_SAIPAN_X_MIN;
             }
-            if (_grid.x < -64.0f) {
-                _grid.x = -64.0f;
+            if (_grid.x < Constants.ISL_SAIPAN_X_MAX) {
+                _grid.x = Constants.ISL_SAIPAN_X_MAX;
             }
-            if (_grid.y > -235.0f) {
-                _grid.y = -235.0f;
+            if (_grid.y > Constants.ISL_SAIPAN_Y_MIN) {
+                _grid.y = Constants.ISL_SAIPAN_Y_MIN;
             }
-            if (_grid.y < -219.0f) {
-                _grid.y = -219.0f;
+            if (_grid.y < Constants.ISL_SAIPAN_Y_MAX) {
+                _grid.y = Constants.ISL_SAIPAN_Y_MAX;
             }
             retVal = Constants.ISLAND.SAIPAN;
         }
-        else if (_grid.x > -114.0f && _grid.x < -90.0f && _grid.y > -321.0f && _grid.y < -293.0f) {
-            if (_grid.x > -114.0f) {
-                _grid.x = -114.0f;
+        else if (_grid.x > Constants.ISL_GUAM_X_MIN && _grid.x < Constants.ISL_GUAM_X_MAX && _grid.y > Constants.ISL_GUAM_Y_MIN && _grid.y < Constants.ISL_GUAM_Y_MAX) {
+            if (_grid.x > Constants.ISL_GUAM_X_MIN) {
+                _grid.x = Constants.ISL_GUAM_X_MIN;
             }
-            if (_grid.x < -90.0f) {
-                _grid.x = -90.0f;
+            if (_grid.x < Constants.ISL_GUAM_X_MAX) {
+                _grid.x = Constants.ISL_GUAM_X_MAX;
             }
-            if (_grid.y > -321.0f) {
-                _grid.y = -321.0f;
+            if (_grid.y > Constants.ISL_GUAM_Y_MIN) {
+                _grid.y = Constants.ISL_GUAM_Y_MIN;
             }
-            if (_grid.y < -293.0f) {
-                _grid.y = -293.0f;
+            if (_grid.y < Constants.ISL_GUAM_Y_MAX) {
+                _grid.y = Constants.ISL_GUAM_Y_MAX;
             }
             retVal = Constants.ISLAND.GUAM;
         }
-        else if (_grid.x > -170.0f && _grid.x < -170.0f + 12.0f && _grid.y > -121.0f && _grid.y < -121.0f + 12.0f) {
-            if (_grid.x > -170.0f) {
-                _grid.x = -170.0f;
+        else if (_grid.x > Constants.ISL_IWO_JIMA_X_MIN && _grid.x < Constants.ISL_IWO_JIMA_X_MAX && _grid.y > Constants.ISL_IWO_JIMA_Y_MIN && _grid.y < Constants.ISL_IWO_JIMA_Y_MAX) {
+            if (_grid.x > Constants.ISL_IWO_JIMA_X_MIN) {
+                _grid.x = Constants.ISL_IWO_JIMA_X_MIN;
             }
-            if (_grid.x < -158.0f) {
-                _grid.x = -158.0f;
+            if (_grid.x < Constants.ISL_IWO_JIMA_X_MAX) {
+                _grid.x = Constants.ISL_IWO_JIMA_X_MAX;
             }
-            if (_grid.y > -121.0f) {
-                _grid.y = -121.0f;
+            if (_grid.y > Constants.ISL_IWO_JIMA_Y_MIN) {
+                _grid.y = Constants.ISL_IWO_JIMA_Y_MIN;
             }
-            if (_grid.y < -109.0f) {
-                _grid.y = -109.0f;
+            if (_grid.y < Constants.ISL_IWO_JIMA_Y_MAX) {
+                _grid.y = Constants.ISL_IWO_JIMA_Y_MAX;
             }
             retVal = Constants.ISLAND.IWO_JIMA;
         }
-        else if (_grid.x > -212.0f && _grid.x < -212.0f + 12.0f && _grid.y > -12.0f && _grid.y < -12.0f + 12.0f) {
-            if (_grid.x > -212.0f) {
-                _grid.x = -212.0f;
+        else if (_grid.x > Constants.ISL_BONIN_X_MIN && _grid.x < Constants.ISL_BONIN_X_MAX && _grid.y > Constants.ISL_BONIN_Y_MIN && _grid.y < Constants.ISL_BONIN_Y_MAX) {
+            if (_grid.x > Constants.ISL_BONIN_X_MIN) {
+                _grid.x = Constants.ISL_BONIN_X_MIN;
             }
-            if (_grid.x < -200.0f) {
-                _grid.x = -200.0f;
+            if (_grid.x < Constants.ISL_BONIN_X_MAX) {
+                _grid.x = Constants.ISL_BONIN_X_MAX;
             }
-            if (_grid.y > -12.0f) {
-                _grid.y = -12.0f;
+            if (_grid.y > Constants.ISL_BONIN_Y_MIN) {
+                _grid.y = Constants.ISL_BONIN_Y_MIN;
             }
-            if (_grid.y < 0.0f) {
-                _grid.y = 0.0f;
+            if (_grid.y < Constants.ISL_BONIN_Y_MAX) {
+                _grid.y = Constants.ISL_BONIN_Y_MAX;
             }
             retVal = Constants.ISLAND.BONIN;
         }
-        else if (_grid.x > -384.0f && _grid.x < -384.0f + 14.0f && _grid.y > -125.0f && _grid.y < -125.0f + 26.0f) {
-            if (_grid.x > -384.0f) {
-                _grid.x = -384.0f;
+        else if (_grid.x > Constants.ISL_OKINAWA_X_MIN && _grid.x < Constants.ISL_OKINAWA_X_MAX && _grid.y > Constants.ISL_OKINAWA_Y_MIN && _grid.y < Constants.ISL_OKINAWA_Y_MAX) {
+            if (_grid.x > Constants.ISL_OKINAWA_X_MIN) {
+                _grid.x = Constants.ISL_OKINAWA_X_MIN;
             }
-            if (_grid.x < -370.0f) {
-                _grid.x = -370.0f;
+            if (_grid.x < Constants.ISL_OKINAWA_X_MAX) {
+                _grid.x = Constants.ISL_OKINAWA_X_MAX;
             }
-            if (_grid.y > -125.0f) {
-                _grid.y = -125.0f;
+            if (_grid.y > Constants.ISL_OKINAWA_Y_MIN) {
+                _grid.y = Constants.ISL_OKINAWA_Y_MIN;
             }
-            if (_grid.y < -99.0f) {
-                _grid.y = -99.0f;
+            if (_grid.y < Constants.ISL_OKINAWA_Y_MAX) {
+                _grid.y = Constants.ISL_OKINAWA_Y_MAX;
             }
             retVal = Constants.ISLAND.OKINAWA;
         }
-        else if (_grid.x > -422.0f && _grid.x < -422.0f + 22.0f && _grid.y > -354.0f && _grid.y < -354.0f + 50.0f) {
-            if (_grid.x > -422.0f) {
-                _grid.x = -422.0f;
+        else if (_grid.x > Constants.ISL_FORMOSA_X_MIN && _grid.x < Constants.ISL_FORMOSA_X_MAX && _grid.y > Constants.ISL_FORMOSA_Y_MIN && _grid.y < Constants.ISL_FORMOSA_Y_MAX) {
+            if (_grid.x > Constants.ISL_FORMOSA_X_MIN) {
+                _grid.x = Constants.ISL_FORMOSA_X_MIN;
             }
-            if (_grid.x < -400.0f) {
-                _grid.x = -400.0f;
+            if (_grid.x < Constants.ISL_FORMOSA_X_MAX) {
+                _grid.x = Constants.ISL_FORMOSA_X_MAX;
             }
-            if (_grid.y > -354.0f) {
-                _grid.y = -354.0f;
+            if (_grid.y > Constants.ISL_FORMOSA_Y_MIN) {
+                _grid.y = Constants.ISL_FORMOSA_Y_MIN;
             }
-            if (_grid.y < -304.0f) {
-                _grid.y = -304.0f;
+            if (_grid.y < Constants.ISL_FORMOSA_Y_MAX) {
+                _grid.y = Constants.ISL_FORMOSA_Y_MAX;
             }
             retVal = Constants.ISLAND.FORMOSA;
         }
-        else if (_grid.x > -333.0f && _grid.x < -333.0f + 26.0f && _grid.y > 9.0f && _grid.y < 9.0f + 40.0f) {
-            if (_grid.x > -333.0f) {
-                _grid.x = -333.0f;
+        else if (_grid.x > Constants.ISL_KYUSHU_X_MIN && _grid.x < Constants.ISL_KYUSHU_X_MAX && _grid.y > Constants.ISL_KYUSHU_Y_MIN && _grid.y < Constants.ISL_KYUSHU_Y_MAX) {
+            if (_grid.x > Constants.ISL_KYUSHU_X_MIN) {
+                _grid.x = Constants.ISL_KYUSHU_X_MIN;
             }
-            if (_grid.x < -307.0f) {
-                _grid.x = -307.0f;
+            if (_grid.x < Constants.ISL_KYUSHU_X_MAX) {
+                _grid.x = Constants.ISL_KYUSHU_X_MAX;
             }
-            if (_grid.y > 9.0f) {
-                _grid.y = 9.0f;
+            if (_grid.y > Constants.ISL_KYUSHU_Y_MIN) {
+                _grid.y = Constants.ISL_KYUSHU_Y_MIN;
             }
-            if (_grid.y < 49.0f) {
-                _grid.y = 49.0f;
+            if (_grid.y < Constants.ISL_KYUSHU_Y_MAX) {
+                _grid.y = Constants.ISL_KYUSHU_Y_MAX;
             }
             retVal = Constants.ISLAND.KYUSHU;
         }
-        else if (_grid.x > -336.0f && _grid.x < -336.0f + 70.0f && _grid.y > 49.0f && _grid.y < 49.0f + 100.0f) {
-            if (_grid.x > -336.0f) {
-                _grid.x = -336.0f;
+        else if (_grid.x > Constants.ISL_JAPAN_X_MIN && _grid.x < Constants.ISL_JAPAN_X_MAX && _grid.y > Constants.ISL_JAPAN_Y_MIN && _grid.y < Constants.ISL_JAPAN_Y_MAX) {
+            if (_grid.x > Constants.ISL_JAPAN_X_MIN) {
+                _grid.x = Constants.ISL_JAPAN_X_MIN;
             }
-            if (_grid.x < -266.0f) {
-                _grid.x = -266.0f;
+            if (_grid.x < Constants.ISL_JAPAN_X_MAX) {
+                _grid.x = Constants.ISL_JAPAN_X_MAX;
             }
-            if (_grid.y > 49.0f) {
-                _grid.y = 49.0f;
+            if (_grid.y > Constants.ISL_JAPAN_Y_MIN) {
+                _grid.y = Constants.ISL_JAPAN_Y_MIN;
             }
-            if (_grid.y < 149.0f) {
-                _grid.y = 149.0f;
+            if (_grid.y < Constants.ISL_JAPAN_Y_MAX) {
+                _grid.y = Constants.ISL_JAPAN_Y_MAX;
             }
             retVal = Constants.ISLAND.JAPAN;
         }
