@@ -153,13 +153,13 @@ public class MainCamera : MonoBehaviour
 				{
 					_hideParticlesPlane.SetActive(true);
 				}
-				float function = _todSkyDirectionalLight.intensity;
+				float lightIntensity = _todSkyDirectionalLight.intensity;
 				float depth = _submarine.transform.position.y;
 				if (depth < -4.0f)
 				{
 					depth = -4.0f;
 				}
-				float factor = ((5.0f + depth) / 4.0f) * function;
+				float factor = ((5.0f + depth) / 4.0f) * lightIntensity;
 				factor = Mathf.Clamp(factor, 0.1f, 0.8f);
 				_todCamera.enabled = false;
 				_camera.backgroundColor = new Color(factor * 0.1f, factor * 0.55f, factor * 0.75f, 1.0f);
@@ -170,7 +170,7 @@ public class MainCamera : MonoBehaviour
 				RenderSettings.fogEndDistance = 15.0f;
 				RenderSettings.fog = true;
 				float factor2 = factor / 1.2f;
-				if (function > 0.2f)
+				if (lightIntensity > 0.2f)
 				{
 					_submarine.setCausticsMaterial(factor2);
 				}
@@ -263,7 +263,7 @@ public class MainCamera : MonoBehaviour
 		// MOUSE CONTROL (left and right mouse button)
 		if (!isPeriscope && Input.GetMouseButton(0))
 		{
-			float ratio = Screen.height / 720.0f;
+			float ratio = Screen.height / Constants.SCREEN_Y;
 			float mousePositionX = Input.mousePosition.x / ratio;
 			float mousePositionY = Input.mousePosition.y / ratio;
 			if (!_mousePressed)

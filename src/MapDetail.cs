@@ -539,10 +539,10 @@ public class MapDetail : MonoBehaviour {
 
 			if (Input.GetAxis("Mouse ScrollWheel") != 0) {
 				if (Input.GetAxis("Mouse ScrollWheel") < 0) {
-					this._targetZoom = Mathf.Clamp(this._targetZoom - 0.1f, 0.3f, 5.0f);
+					this._targetZoom = Mathf.Clamp(this._targetZoom - 0.1f, Constants.MAP_MIN_ZOOM, Constants.MAP_MAX_ZOOM);
 				}
 				else {
-					this._targetZoom = Mathf.Clamp(this._targetZoom + 0.1f, 0.3f, 5.0f);
+					this._targetZoom = Mathf.Clamp(this._targetZoom + 0.1f, Constants.MAP_MIN_ZOOM, Constants.MAP_MAX_ZOOM);
 				}
 			}
 			
@@ -617,8 +617,8 @@ public class MapDetail : MonoBehaviour {
 						wpSpriteAnchor.AnchorCamera = this._tk2dCamera;
 						wpSpriteAnchor.AnchorOffsetPixels = pos + new Vector2(shakeOffsetX, shakeOffsetY);
 						
-						float px = pos.x * Screen.height / 720;
-						float py = pos.y * Screen.height / 720;
+						float px = pos.x * Screen.height / Constants.SCREEN_Y;
+						float py = pos.y * Screen.height / Constants.SCREEN_Y;
 						this._line.points3.Add(this._tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + px + shakeOffsetX, Screen.height / 2f + py + shakeOffsetY, 3.25f)));
 					}
 				}
@@ -631,8 +631,8 @@ public class MapDetail : MonoBehaviour {
 			Vector2 v = (Vector2)trackPoints[i];
 			Vector2 pos = this._currentZoom * Utils.mapToDetailMapCoordinates(v, subPosition);
 			
-			float px = pos.x * Screen.height / 720;
-			float py = pos.y * Screen.height / 720;
+			float px = pos.x * Screen.height / Constants.SCREEN_Y;
+			float py = pos.y * Screen.height / Constants.SCREEN_Y;
 			this._trackLineSub.points3.Add(this._tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + px + shakeOffsetX, Screen.height / 2f + py + shakeOffsetY, 3.25f)));
 		}
 
@@ -667,36 +667,36 @@ public class MapDetail : MonoBehaviour {
 			
 			Vector3 tk2dpos = this._tk2dCamera.WorldToScreenPoint(this.transform.position);
 			
-			float scaledPixelsScreen = (float)(Screen.height) / 720f;
-			float vutTapX = (tx - tk2dpos.x) / scaledPixelsScreen; // so x = +-nnn
-			float vutTapY = (ty - tk2dpos.y) / scaledPixelsScreen; // so x = +-nnn
+			float scaledPixelsScreen = Screen.height / Constants.SCREEN_Y;
+			float tapX = (tx - tk2dpos.x) / scaledPixelsScreen; // so x = +-nnn
+			float tapY = (ty - tk2dpos.y) / scaledPixelsScreen; // so x = +-nnn
 			
 			// check only where should be map, not scale, not text about last telegram
 			// not top limit
-			if (vutTapY > 230) {
+			if (tapY > 230) {
 				return;
 			}
 			
-			if (vutTapX > 340 && vutTapY > 90) {
+			if (tapX > 340 && tapY > 90) {
 				return;
 			}
 			
-			if (vutTapX > 220 && vutTapY < -60) {
+			if (tapX > 220 && tapY < -60) {
 				return;
 			}
 			
-			if (vutTapX > -45 && vutTapY < -225) {
+			if (tapX > -45 && tapY < -225) {
 				return;
 			}
 			
-			if (vutTapX < -290 && vutTapY < -90) {
+			if (tapX < -290 && tapY < -90) {
 				return;
 			}
 			
 			this._mouseClickCounter++;
 			
 			if (this._mouseClickCounter > 1) {
-				Vector2 pos = new Vector2(vutTapX, vutTapY) / this._currentZoom;
+				Vector2 pos = new Vector2(tapX, tapY) / this._currentZoom;
 
 				this._submarine.setCurrentDetailMapPoint(pos);
 
@@ -817,12 +817,12 @@ public class MapDetail : MonoBehaviour {
 		this._circle12TextRightGO.GetComponent<Renderer>().enabled = true;
 		this._circle12TextBottomGO.GetComponent<Renderer>().enabled = true;
 
-		float longLegth =  this._currentZoom * 111 * Screen.height / 720 + shakeOffsetX;
-		float shortLegth =  this._currentZoom * 37 * Screen.height / 720 + shakeOffsetX;
+		float longLegth =  this._currentZoom * 111 * Screen.height / Constants.SCREEN_Y + shakeOffsetX;
+		float shortLegth =  this._currentZoom * 37 * Screen.height / Constants.SCREEN_Y + shakeOffsetX;
 
-		float topLine = 644f * Screen.height / 720f + shakeOffsetY;
-		float scaleLineLowerY = 642f * Screen.height / 720f + shakeOffsetY;
-		float bottomLine = 640f * Screen.height / 720f + shakeOffsetY;
+		float topLine = 644f * Screen.height / Constants.SCREEN_Y + shakeOffsetY;
+		float scaleLineLowerY = 642f * Screen.height / Constants.SCREEN_Y + shakeOffsetY;
+		float bottomLine = 640f * Screen.height / Constants.SCREEN_Y + shakeOffsetY;
 
 		this._scaleRect.points3.Add(this._tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f - longLegth, topLine, 3.2f)));
 		this._scaleRect.points3.Add(this._tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + longLegth, topLine, 3.2f)));
@@ -852,8 +852,8 @@ public class MapDetail : MonoBehaviour {
 		Vector2 subKnownPosition = subPosObj.getLastKnownMapPosition();
 		Vector2 pos = this._currentZoom * Utils.mapToDetailMapCoordinates(subKnownPosition, this._submarine.getMapPosition());
 		
-		float px = pos.x * Screen.height / 720f;
-		float py = pos.y * Screen.height / 720f;
+		float px = pos.x * Screen.height / Constants.SCREEN_Y;
+		float py = pos.y * Screen.height / Constants.SCREEN_Y;
 
 		// estimated position
 		this._estimatedSubCircle = new VectorLine("Estimated Sub Position", this._estimatedSubCirclePoints, 2.0f, LineType.Continuous);
@@ -966,7 +966,7 @@ public class MapDetail : MonoBehaviour {
 			Vector2 keyDirection = new Vector2(-Mathf.Sin(mappedSubHeading * Mathf.Deg2Rad),
 			                                   -Mathf.Cos(mappedSubHeading * Mathf.Deg2Rad)); // reverse
 
-			Vector2 movementVector = keyDirection * 4.0f * this._submarine.getTelegraph() * 1.852f / 5.74f / 12;
+			Vector2 movementVector = keyDirection * 4.0f * this._submarine.getTelegraph() * Constants.KNOTS_TO_KMH / Constants.MAP_KM_PER_PIXEL / 12;
 			if (opMode == Engine.OperationMode.BATTERY) {
 				movementVector *= 0.43f;
 			}
@@ -974,8 +974,8 @@ public class MapDetail : MonoBehaviour {
 			mappedSubHeading = this._submarine.transform.eulerAngles.y - 270;
 			keyDirection = new Vector2(-Mathf.Sin(mappedSubHeading * Mathf.Deg2Rad),
 			                                   -Mathf.Cos(mappedSubHeading * Mathf.Deg2Rad)); // reverse
-			Vector2 extraLineMarkPerpendMovementVector = ((10 * this._currentZoom) * keyDirection) * Screen.height / 720;
-			Vector2 twoPixVector = extraLineMarkPerpendMovementVector / ((float)Screen.height / 720f);
+			Vector2 extraLineMarkPerpendMovementVector = ((10 * this._currentZoom) * keyDirection) * Screen.height / Constants.SCREEN_Y;
+			Vector2 twoPixVector = extraLineMarkPerpendMovementVector / (Screen.height / Constants.SCREEN_Y);
 
 			// start position
 			this._subExtrapolationLine.points3.Add(this._tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f, Screen.height / 2f, 3.25f)));
@@ -983,8 +983,8 @@ public class MapDetail : MonoBehaviour {
 				Vector2 distanceVector = i * movementVector;
 				Vector2 extraLinePosition = this._currentZoom * Utils.mapToDetailMapCoordinates(distanceVector, Vector2.zero); 
 
-				float px1 = extraLinePosition.x * Screen.height / 720;
-				float py1 = extraLinePosition.y * Screen.height / 720;
+				float px1 = extraLinePosition.x * Screen.height / Constants.SCREEN_Y;
+				float py1 = extraLinePosition.y * Screen.height / Constants.SCREEN_Y;
 
 				// lines
 				this._subExtrapolationLine.points3.Add(this._tk2dCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + px1, Screen.height / 2f + py1, 3.25f)));

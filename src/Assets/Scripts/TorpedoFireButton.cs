@@ -50,14 +50,14 @@ public class TorpedoFireButton : MonoBehaviour
 		}
 		
 		// cache torpedo preparedness
-		Boolean isSomeFWDReady = false;
+		Boolean isSomeTubeReady = false;
 		if(_submarine.useFWDTorpedos())
 		{
 			for(int i=0; i<6; i++)
 			{
 				if(_submarine.isFWDReady(i))
 				{
-					isSomeFWDReady = true;
+					isSomeTubeReady = true;
 					break;
 				}
 			}
@@ -68,7 +68,7 @@ public class TorpedoFireButton : MonoBehaviour
 			{
 				if(_submarine.isAFTReady(i))
 				{
-					isSomeFWDReady = true;
+					isSomeTubeReady = true;
 					break;
 				}
 			}
@@ -95,7 +95,7 @@ public class TorpedoFireButton : MonoBehaviour
 				Vector3 buttonCoords = _camera.WorldToScreenPoint(transform.position);
 				
 				// Calculate button area
-				float invFactor = Screen.height / 720.0f;
+				float invFactor = Screen.height / Constants.SCREEN_Y;
 				float buttonDeltaX = (mouseX - buttonCoords.x) / invFactor;
 				float buttonDeltaY = (mouseY - buttonCoords.y) / invFactor;
 
@@ -103,12 +103,12 @@ public class TorpedoFireButton : MonoBehaviour
 				if(Mathf.Abs(buttonDeltaX) <= 50 && Mathf.Abs(buttonDeltaY) <= 50)
 				{
 					// Fire a torpedo if possible
-					if(timeSinceLastShot > 1.0f && isSomeFWDReady)
+					if(timeSinceLastShot > 1.0f && isSomeTubeReady)
 					{
 						// Lead angle
 						UnityEngine.Random.InitState((int)((Time.realtimeSinceStartup) * 1000.0f));
 						float leadAngle = UnityEngine.Random.Range((float)0.0, (float)0.0);
-						leadAngle = UnityEngine.Random.Range(-0.5f, 0.5f);
+						leadAngle = UnityEngine.Random.Range(-Constants.TORPEDO_DEVIATION, Constants.TORPEDO_DEVIATION);
 						_submarine.setTargetLeadAngle(leadAngle);
 					
 						// Fire
@@ -135,7 +135,7 @@ public class TorpedoFireButton : MonoBehaviour
 				Vector3 buttonCoords = _camera.WorldToScreenPoint(transform.position);
 				
 				// Calculate button area
-				float invFactor = Screen.height / 720.0f;
+				float invFactor = Screen.height / Constants.SCREEN_Y;
 				float buttonDeltaX = (mouseX - buttonCoords.x) / invFactor;
 				float buttonDeltaY = (mouseY - buttonCoords.y) / invFactor;
 
