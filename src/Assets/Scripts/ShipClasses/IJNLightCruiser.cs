@@ -188,13 +188,13 @@ public class IJNLightCruiser : Ship
     		submPosition = new Vector3(submMapPosition.x, 0f, submMapPosition.y);
    			currentPosition = new Vector3(submMapPositionTransform.x, 0f, submMapPositionTransform.y);
 
-    		distanceFromSubmarine = (int)(19.12948f * Vector3.Distance(submPosition, currentPosition));
+    		distanceFromSubmarine = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(submPosition, currentPosition));
 	    }
     	else
     	{
     		submPosition = estimatedPosition.getLastKnownRealPosition();
 	    	currentPosition = base.transform.position;
-    		distanceFromSubmarine = (int)(19.12948f * Vector3.Distance(submPosition, currentPosition));
+    		distanceFromSubmarine = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(submPosition, currentPosition));
 	    }
 
 		fireTracerBullet();
@@ -243,7 +243,7 @@ public class IJNLightCruiser : Ship
 	    	{
 	    		_originalVelocity = getSetVelocity();
 	    		_originalHeading = base.transform.rotation.eulerAngles.y;
-				_originalHeadingVector = transform.TransformDirection(-Vector3.forward * _originalVelocity * 0.029410243f);
+				_originalHeadingVector = transform.TransformDirection(-Vector3.forward * _originalVelocity * Constants.KNOTS_TO_UNIT_PER_SECOND);
 				_originalPositionPivot = transform.position;
 
 				_reachedOriginalPositionAgain = false;
@@ -386,7 +386,7 @@ public class IJNLightCruiser : Ship
 			
 	    	if (_originalVelocity > -0.1f)
     		{
-   	   			distanceFromSubmarine = (int)(19.12948f * Vector3.Distance(_originalPositionPivot, base.transform.position));
+   	   			distanceFromSubmarine = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(_originalPositionPivot, base.transform.position));
  
 	   			if (distanceFromSubmarine > 100 && _reachedOriginalPositionAgain == false)
     			{
@@ -476,7 +476,7 @@ public class IJNLightCruiser : Ship
    		float angleToTarget = Mathf.Abs(Vector3.Angle(targetDirection, forward) - 180f);
    		float angleToTurn = -Utils.angleDirection(forward, targetDirection, transform.up);
 
-    	int distanceFromSubmarine = (int)(19.12948f * Vector3.Distance(submarinePosition, gunPosition));
+    	int distanceFromSubmarine = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(submarinePosition, gunPosition));
     	if (distanceFromSubmarine < 2600)
     	{
 	    	if (distanceFromSubmarine <  200) _gunPitch = 0f;
@@ -503,7 +503,7 @@ public class IJNLightCruiser : Ship
     	Ship closestShip = _shipsManager.getClosestShipToSubmarine(_id);
     	if (closestShip != null)
     	{
-    		int distanceToClosestShip = (int)(19.12948f * Vector3.Distance(_submarine.transform.position, closestShip.transform.position));
+    		int distanceToClosestShip = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(_submarine.transform.position, closestShip.transform.position));
     		if (distanceToClosestShip < 200)
     		{
     			shipBlocksView = false;
