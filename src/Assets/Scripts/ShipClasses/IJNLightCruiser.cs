@@ -553,22 +553,22 @@ public class IJNLightCruiser : Ship
     	ViewStateManager.State state = _viewStateManager.getCurrentState();
    		if (state != ViewStateManager.State.MapView)
    		{
-   			_gunMuzzleFireInstance1 = (GameObject)Instantiate(_gunMuzzleFire1);
+   			_gunMuzzleFireInstance1 = Instantiate(_gunMuzzleFire1);
    			Vector3 fire1 = new Vector3(_gunMuzzleFirePosition1.position.x, _gunMuzzleFirePosition1.position.y, _gunMuzzleFirePosition1.position.z);
    			_gunMuzzleFireInstance1.transform.position = fire1;
    			
-   			_gunMuzzleFireSmokeInstance1 = (ParticleSystem)Instantiate(_gunMuzzleFireSmoke1);
+   			_gunMuzzleFireSmokeInstance1 = Instantiate(_gunMuzzleFireSmoke1);
    			_gunMuzzleFireSmokeInstance1.transform.position = fire1;
    			_gunMuzzleFireSmokeInstance1.Play();
 
    			Destroy(_gunMuzzleFireInstance1, 2f);
    			Destroy(_gunMuzzleFireSmokeInstance1.gameObject, 3f);
 
-       		_gunMuzzleFireInstance2 = (GameObject)Instantiate(_gunMuzzleFire2);
+       		_gunMuzzleFireInstance2 = Instantiate(_gunMuzzleFire2);
    			Vector3 fire2 = new Vector3(_gunMuzzleFirePosition2.position.x, _gunMuzzleFirePosition2.position.y, _gunMuzzleFirePosition2.position.z);
    			_gunMuzzleFireInstance2.transform.position = fire2;
    			
-   			_gunMuzzleFireSmokeInstance2 = (ParticleSystem)Instantiate(_gunMuzzleFireSmoke2);
+   			_gunMuzzleFireSmokeInstance2 = Instantiate(_gunMuzzleFireSmoke2);
    			_gunMuzzleFireSmokeInstance2.transform.position = fire2;
    			_gunMuzzleFireSmokeInstance2.Play();
 
