@@ -488,7 +488,7 @@ public class IJNLightCruiser : Ship
 		_gunYaw1.Rotate(Vector3.up, angleToTurn * Time.deltaTime * 25f);
 		_gunYaw2.Rotate(Vector3.up, angleToTurn * Time.deltaTime * 25f);
 
-   		bool shipBlocksView = false;
+   		bool lineOfSight = false;
 
 	    Vector3 aheadShippos = base.transform.position;               		
 		Vector3 subHit = _submarine.transform.position;
@@ -497,7 +497,7 @@ public class IJNLightCruiser : Ship
 
         if (!Physics.Linecast(aheadStart, aheadEnd)) 
         {
-			shipBlocksView = true;
+			lineOfSight = true;
 		}
 		
     	Ship closestShip = _shipsManager.getClosestShipToSubmarine(_id);
@@ -506,22 +506,22 @@ public class IJNLightCruiser : Ship
     		int distanceToClosestShip = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(_submarine.transform.position, closestShip.transform.position));
     		if (distanceToClosestShip < 200)
     		{
-    			shipBlocksView = false;
+    			lineOfSight = false;
     		}
     	}
 
 		if (_submarine.isBridgeUnderWater() == true)
 		{
-			shipBlocksView = false;
+			lineOfSight = false;
 		}
 
 		float hullhitpoint = 100f * _hullHitpoints / _maxHullHitPoints;
 		if (hullhitpoint < 50f)
 		{
-			shipBlocksView = false;
+			lineOfSight = false;
 		}
 
-    	if (angleToTarget < 3f && distanceFromSubmarine > 100 && distanceFromSubmarine < 2600 && shipBlocksView == true)
+    	if (angleToTarget < 3f && distanceFromSubmarine > 100 && distanceFromSubmarine < 2600 && lineOfSight == true)
     	{
     		fireGuns();
     	}
