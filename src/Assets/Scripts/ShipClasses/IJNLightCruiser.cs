@@ -439,10 +439,10 @@ public class IJNLightCruiser : Ship
 
 		}
  
-    	int userBearingToDetectedShip = avoidCollisionWithOtherShips();
-		if (userBearingToDetectedShip != 0)
+    	int avoidShipAction = avoidCollisionWithOtherShips();
+		if (avoidShipAction != 0)
 		{
-			_currentRudder = userBearingToDetectedShip;
+			_currentRudder = avoidShipAction;
 		}
 
     	float rotation = (10f * _newVelocity) / _maxVelocity;
