@@ -62,7 +62,7 @@ public class SystemBatteriesText : MonoBehaviour
         _mousePressed = false;
 
         Vector3 center = _tk2dCamera.WorldToScreenPoint (this.transform.position);
-        float ratio = Screen.height / 720f;
+        float ratio = Screen.height / Constants.SCREEN_Y;
 
         float dx = (Input.mousePosition.x - center.x) / ratio;
         float dy = (Input.mousePosition.y - center.y) / ratio;

@@ -200,7 +200,7 @@ public class FreeCamera : MonoBehaviour
 
 		if(isPeriscopeView == false && Input.GetMouseButton(0))
 		{
-			float dpiFactor = Screen.height / 720.0f;
+			float dpiFactor = Screen.height / Constants.SCREEN_Y;
 			float mousePosX = Input.mousePosition.x / dpiFactor;
 			float mousePosY = Input.mousePosition.y / dpiFactor;
 			if(_mousePressed == false)

@@ -30,7 +30,7 @@ public class DialogButtonResume : MonoBehaviour {
             _mousePressedY = Input.mousePosition.y;
         } else if (_mousePressed && Input.GetMouseButton(0)) {
             Vector3 ep = _tk2dCamera.WorldToScreenPoint(transform.position);
-            float unitToPixelRatio = Screen.height / 720.0f;
+            float unitToPixelRatio = Screen.height / Constants.SCREEN_Y;
 
             float newMousePressedX = (_mousePressedX - ep.x) / unitToPixelRatio;
             float newMousePressedY = (_mousePressedY - ep.y) / unitToPixelRatio;
@@ -49,7 +49,7 @@ public class DialogButtonResume : MonoBehaviour {
             float newMousePressedY = Input.mousePosition.y;
 
             Vector3 center = _tk2dCamera.WorldToScreenPoint(transform.position);
-            float unitToPixelRatio = Screen.height / 720.0f;
+            float unitToPixelRatio = Screen.height / Constants.SCREEN_Y;
 
             float newMousePressedX1 = (_mousePressedX - center.x) / unitToPixelRatio;
             float newMousePressedY1 = (_mousePressedY - center.y) / unitToPixelRatio;

@@ -72,7 +72,7 @@ public class EngineTelegraph : MonoBehaviour {
             float newMousePressedY = Input.mousePosition.y;
 
             Vector3 center = _camera.WorldToScreenPoint(transform.position);
-            float unitToPixelRatio = Screen.height / 720.0f;
+            float unitToPixelRatio = Screen.height / Constants.SCREEN_Y;
 
             float newMousePressedX1 = (newMousePressedX - center.x) / unitToPixelRatio;
             float newMousePressedY1 = (newMousePressedY - center.y) / unitToPixelRatio;
@@ -94,7 +94,7 @@ public class EngineTelegraph : MonoBehaviour {
             float newMousePressedY = Input.mousePosition.y;
 
             Vector3 center = _camera.WorldToScreenPoint(transform.position);
-            float unitToPixelRatio = Screen.height / 720.0f;
+            float unitToPixelRatio = Screen.height / Constants.SCREEN_Y;
 
             float newMousePressedX1 = (newMousePressedX - center.x) / unitToPixelRatio;
             float newMousePressedY1 = (newMousePressedY - center.y) / unitToPixelRatio;
