@@ -19,8 +19,7 @@ public class SubmarineNames
         int dummy1 = UnityEngine.Random.Range(0, 0);
         int pos = UnityEngine.Random.Range(0, _names.Count);
 
-        string result = (string)_names[pos];
-        return result;
+        return (string)_names[pos];
     }
 
     private void init()
