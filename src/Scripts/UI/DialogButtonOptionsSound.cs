@@ -30,13 +30,13 @@ public class DialogButtonOptionsSound : MonoBehaviour {
             _mousePressedX = Input.mousePosition.x;
             _mousePressedY = Input.mousePosition.y;
         } else if (_mousePressed && Input.GetMouseButton(0)) {
-            Vector3 ep = _tk2dCamera.WorldToScreenPoint(transform.position);
+            Vector3 center = _tk2dCamera.WorldToScreenPoint(transform.position);
             float unitToPixelRatio = Screen.height / Constants.SCREEN_Y;
 
-            float newMousePressedX = (_mousePressedX - ep.x) / unitToPixelRatio;
-            float newMousePressedY = (_mousePressedY - ep.y) / unitToPixelRatio;
+            float correctedDownX = (_mousePressedX - center.x) / unitToPixelRatio;
+            float correctedDownY = (_mousePressedY - center.y) / unitToPixelRatio;
 
-            if (Mathf.Abs(newMousePressedX) > 35.0f || Mathf.Abs(newMousePressedY) > 35.0f) {
+            if (Mathf.Abs(correctedDownX) > 35.0f || Mathf.Abs(correctedDownY) > 35.0f) {
                 return;
             }
 
@@ -50,20 +50,20 @@ public class DialogButtonOptionsSound : MonoBehaviour {
             _mousePressed = false;
 
             // the mouse was released...
-            float newMousePressedX = Input.mousePosition.x;
-            float newMousePressedY = Input.mousePosition.y;
+            float mouseX = Input.mousePosition.x;
+            float mouseY = Input.mousePosition.y;
 
             Vector3 center = _tk2dCamera.WorldToScreenPoint(transform.position);
             float unitToPixelRatio = Screen.height / Constants.SCREEN_Y;
 
-            float newMousePressedX1 = (_mousePressedX - center.x) / unitToPixelRatio;
-            float newMousePressedY1 = (_mousePressedY - center.y) / unitToPixelRatio;
+            float correctedDownX = (_mousePressedX - center.x) / unitToPixelRatio;
+            float correctedDownY = (_mousePressedY - center.y) / unitToPixelRatio;
 
-            float newMousePressedX2 = (newMousePressedX - center.x) / unitToPixelRatio;
-            float newMousePressedY2 = (newMousePressedY - center.y) / unitToPixelRatio;
+            float correctedUpPositionX = (mouseX - center.x) / unitToPixelRatio;
+            float correctedUpPositionY = (mouseY - center.y) / unitToPixelRatio;
 
-            if (Mathf.Abs(newMousePressedX2) > 35.0f || Mathf.Abs(newMousePressedY2) > 35.0f ||
-                Mathf.Abs(newMousePressedX1) > 35.0f || Mathf.Abs(newMousePressedY1) > 35.0f) {
+            if (Mathf.Abs(correctedUpPositionX) > 35.0f || Mathf.Abs(correctedUpPositionY) > 35.0f ||
+                Mathf.Abs(correctedDownX) > 35.0f || Mathf.Abs(correctedDownY) > 35.0f) {
                 return;
             }
 

@@ -29,13 +29,13 @@ public class DialogButtonResume : MonoBehaviour {
             _mousePressedX = Input.mousePosition.x;
             _mousePressedY = Input.mousePosition.y;
         } else if (_mousePressed && Input.GetMouseButton(0)) {
-            Vector3 ep = _tk2dCamera.WorldToScreenPoint(transform.position);
+            Vector3 center = _tk2dCamera.WorldToScreenPoint(transform.position);
             float unitToPixelRatio = Screen.height / Constants.SCREEN_Y;
 
-            float newMousePressedX = (_mousePressedX - ep.x) / unitToPixelRatio;
-            float newMousePressedY = (_mousePressedY - ep.y) / unitToPixelRatio;
+            float correctedDownX = (_mousePressedX - center.x) / unitToPixelRatio;
+            float correctedDownY = (_mousePressedY - center.y) / unitToPixelRatio;
 
-            if (Mathf.Abs(newMousePressedX) > 128.0f || Mathf.Abs(newMousePressedY) > 50.0f) {
+            if (Mathf.Abs(correctedDownX) > 128.0f || Mathf.Abs(correctedDownY) > 50.0f) {
                 return;
             }
 
@@ -45,20 +45,20 @@ public class DialogButtonResume : MonoBehaviour {
             _mousePressed = false;
 
             // the mouse was released...
-            float newMousePressedX = Input.mousePosition.x;
-            float newMousePressedY = Input.mousePosition.y;
+            float mouseX = Input.mousePosition.x;
+            float mouseY = Input.mousePosition.y;
 
             Vector3 center = _tk2dCamera.WorldToScreenPoint(transform.position);
             float unitToPixelRatio = Screen.height / Constants.SCREEN_Y;
 
-            float newMousePressedX1 = (_mousePressedX - center.x) / unitToPixelRatio;
-            float newMousePressedY1 = (_mousePressedY - center.y) / unitToPixelRatio;
+            float correctedDownX = (_mousePressedX - center.x) / unitToPixelRatio;
+            float correctedDownY = (_mousePressedY - center.y) / unitToPixelRatio;
 
-            float newMousePressedX2 = (newMousePressedX - center.x) / unitToPixelRatio;
-            float newMousePressedY2 = (newMousePressedY - center.y) / unitToPixelRatio;
+            float correctedUpPositionX = (mouseX - center.x) / unitToPixelRatio;
+            float correctedUpPositionY = (mouseY - center.y) / unitToPixelRatio;
 
-            if (Mathf.Abs(newMousePressedX2) > 128.0f || Mathf.Abs(newMousePressedY2) > 50.0f ||
-                Mathf.Abs(newMousePressedX1) > 128.0f || Mathf.Abs(newMousePressedY1) > 50.0f) {
+            if (Mathf.Abs(correctedUpPositionX) > 128.0f || Mathf.Abs(correctedUpPositionY) > 50.0f ||
+                Mathf.Abs(correctedDownX) > 128.0f || Mathf.Abs(correctedDownY) > 50.0f) {
                 return;
             }
 
