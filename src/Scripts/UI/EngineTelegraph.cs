@@ -68,16 +68,16 @@ public class EngineTelegraph : MonoBehaviour {
 
         if (!_mousePressed && Input.GetMouseButton(0)) {
             _mousePressed = true;
-            float newMousePressedX = Input.mousePosition.x;
-            float newMousePressedY = Input.mousePosition.y;
+            float mouseX = Input.mousePosition.x;
+            float mouseY = Input.mousePosition.y;
 
             Vector3 center = _camera.WorldToScreenPoint(transform.position);
             float unitToPixelRatio = Screen.height / Constants.SCREEN_Y;
 
-            float newMousePressedX1 = (newMousePressedX - center.x) / unitToPixelRatio;
-            float newMousePressedY1 = (newMousePressedY - center.y) / unitToPixelRatio;
+            float correctedPositionX = (mouseX - center.x) / unitToPixelRatio;
+            float correctedPositionY = (mouseY - center.y) / unitToPixelRatio;
 
-            if (Mathf.Abs(newMousePressedX1) > 140.0f || Mathf.Abs(newMousePressedY1) > 140.0f) {
+            if (Mathf.Abs(correctedPositionX) > 140.0f || Mathf.Abs(correctedPositionY) > 140.0f) {
                 _mousePressedInsideValidArea = false;
             } else {
                 _mousePressedInsideValidArea = true;
@@ -90,20 +90,20 @@ public class EngineTelegraph : MonoBehaviour {
 
         if (_mousePressedInsideValidArea && Input.GetMouseButton(0)) {
             _submarine.setControlFocusActive(true);
-            float newMousePressedX = Input.mousePosition.x;
-            float newMousePressedY = Input.mousePosition.y;
+            float mouseX = Input.mousePosition.x;
+            float mouseY = Input.mousePosition.y;
 
             Vector3 center = _camera.WorldToScreenPoint(transform.position);
             float unitToPixelRatio = Screen.height / Constants.SCREEN_Y;
 
-            float newMousePressedX1 = (newMousePressedX - center.x) / unitToPixelRatio;
-            float newMousePressedY1 = (newMousePressedY - center.y) / unitToPixelRatio;
+            float correctedPositionX = (mouseX - center.x) / unitToPixelRatio;
+            float correctedPositionY = (mouseY - center.y) / unitToPixelRatio;
 
-            if (Mathf.Abs(newMousePressedX1) > 140.0f || Mathf.Abs(newMousePressedY1) > 140.0f) {
+            if (Mathf.Abs(correctedPositionX) > 140.0f || Mathf.Abs(correctedPositionY) > 140.0f) {
                 return;
             }
 
-            _telegraphAngle = -(Mathf.Atan2(newMousePressedX1, newMousePressedY1) * Mathf.Rad2Deg);
+            _telegraphAngle = -(Mathf.Atan2(correctedPositionX, correctedPositionY) * Mathf.Rad2Deg);
 
             if (_telegraphAngle > 90.0f) {
                 _telegraphAngle = 90.0f;
