@@ -60,9 +60,9 @@ public class EngineTelegraph : MonoBehaviour {
         }
 
         bool isMapView = (state == ViewStateManager.State.MapView);
-        bool iSuBoatInDetailMap = _submarine.isInDetailMap();
+        bool isInDetailMap = _submarine.isInDetailMap();
 
-        if (isMapView && !iSuBoatInDetailMap) {
+        if (isMapView && !isInDetailMap) {
             return;
         }
 

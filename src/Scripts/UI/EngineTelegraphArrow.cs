@@ -35,9 +35,9 @@ public class EngineTelegraphArrow : MonoBehaviour {
 
         bool isMapView = (state == ViewStateManager.State.MapView);
         bool isSystemView = (state == ViewStateManager.State.SystemView);
-        bool iSuBoatInDetailMap = _submarine.isInDetailMap();
+        bool isInDetailMap = _submarine.isInDetailMap();
 
-        if ((isMapView && !iSuBoatInDetailMap) || isSystemView) {
+        if ((isMapView && !isInDetailMap) || isSystemView) {
             gameObject.GetComponent<Renderer>().enabled = false;
         } else {
             if (!Globals._guiEnabled) {
@@ -57,7 +57,7 @@ public class EngineTelegraphArrow : MonoBehaviour {
             return;
         }
 
-        if (isMapView && !iSuBoatInDetailMap) {
+        if (isMapView && !isInDetailMap) {
             return;
         }
 
