@@ -188,13 +188,13 @@ public class IJNLightCruiser : Ship
     		submPosition = new Vector3(submMapPosition.x, 0f, submMapPosition.y);
    			currentPosition = new Vector3(submMapPositionTransform.x, 0f, submMapPositionTransform.y);
 
-    		distanceFromSubmarine = (int)(19.12948f * Vector3.Distance(submPosition, currentPosition));
+    		distanceFromSubmarine = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(submPosition, currentPosition));
 	    }
     	else
     	{
     		submPosition = estimatedPosition.getLastKnownRealPosition();
 	    	currentPosition = base.transform.position;
-    		distanceFromSubmarine = (int)(19.12948f * Vector3.Distance(submPosition, currentPosition));
+    		distanceFromSubmarine = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(submPosition, currentPosition));
 	    }
 
 		fireTracerBullet();
@@ -243,7 +243,7 @@ public class IJNLightCruiser : Ship
 	    	{
 	    		_originalVelocity = getSetVelocity();
 	    		_originalHeading = base.transform.rotation.eulerAngles.y;
-				_originalHeadingVector = transform.TransformDirection(-Vector3.forward * _originalVelocity * 0.029410243f);
+				_originalHeadingVector = transform.TransformDirection(-Vector3.forward * _originalVelocity * Constants.KNOTS_TO_UNIT_PER_SECOND);
 				_originalPositionPivot = transform.position;
 
 				_reachedOriginalPositionAgain = false;
@@ -386,7 +386,7 @@ public class IJNLightCruiser : Ship
 			
 	    	if (_originalVelocity > -0.1f)
     		{
-   	   			distanceFromSubmarine = (int)(19.12948f * Vector3.Distance(_originalPositionPivot, base.transform.position));
+   	   			distanceFromSubmarine = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(_originalPositionPivot, base.transform.position));
  
 	   			if (distanceFromSubmarine > 100 && _reachedOriginalPositionAgain == false)
     			{
@@ -439,10 +439,10 @@ public class IJNLightCruiser : Ship
 
 		}
  
-    	int userBearingToDetectedShip = avoidCollisionWithOtherShips();
-		if (userBearingToDetectedShip != 0)
+    	int avoidShipAction = avoidCollisionWithOtherShips();
+		if (avoidShipAction != 0)
 		{
-			_currentRudder = userBearingToDetectedShip;
+			_currentRudder = avoidShipAction;
 		}
 
     	float rotation = (10f * _newVelocity) / _maxVelocity;
@@ -476,7 +476,7 @@ public class IJNLightCruiser : Ship
    		float angleToTarget = Mathf.Abs(Vector3.Angle(targetDirection, forward) - 180f);
    		float angleToTurn = -Utils.angleDirection(forward, targetDirection, transform.up);
 
-    	int distanceFromSubmarine = (int)(19.12948f * Vector3.Distance(submarinePosition, gunPosition));
+    	int distanceFromSubmarine = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(submarinePosition, gunPosition));
     	if (distanceFromSubmarine < 2600)
     	{
 	    	if (distanceFromSubmarine <  200) _gunPitch = 0f;
@@ -488,7 +488,7 @@ public class IJNLightCruiser : Ship
 		_gunYaw1.Rotate(Vector3.up, angleToTurn * Time.deltaTime * 25f);
 		_gunYaw2.Rotate(Vector3.up, angleToTurn * Time.deltaTime * 25f);
 
-   		bool shipBlocksView = false;
+   		bool lineOfSight = false;
 
 	    Vector3 aheadShippos = base.transform.position;               		
 		Vector3 subHit = _submarine.transform.position;
@@ -497,31 +497,31 @@ public class IJNLightCruiser : Ship
 
         if (!Physics.Linecast(aheadStart, aheadEnd)) 
         {
-			shipBlocksView = true;
+			lineOfSight = true;
 		}
 		
     	Ship closestShip = _shipsManager.getClosestShipToSubmarine(_id);
     	if (closestShip != null)
     	{
-    		int distanceToClosestShip = (int)(19.12948f * Vector3.Distance(_submarine.transform.position, closestShip.transform.position));
+    		int distanceToClosestShip = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(_submarine.transform.position, closestShip.transform.position));
     		if (distanceToClosestShip < 200)
     		{
-    			shipBlocksView = false;
+    			lineOfSight = false;
     		}
     	}
 
 		if (_submarine.isBridgeUnderWater() == true)
 		{
-			shipBlocksView = false;
+			lineOfSight = false;
 		}
 
 		float hullhitpoint = 100f * _hullHitpoints / _maxHullHitPoints;
 		if (hullhitpoint < 50f)
 		{
-			shipBlocksView = false;
+			lineOfSight = false;
 		}
 
-    	if (angleToTarget < 3f && distanceFromSubmarine > 100 && distanceFromSubmarine < 2600 && shipBlocksView == true)
+    	if (angleToTarget < 3f && distanceFromSubmarine > 100 && distanceFromSubmarine < 2600 && lineOfSight == true)
     	{
     		fireGuns();
     	}
@@ -553,22 +553,22 @@ public class IJNLightCruiser : Ship
     	ViewStateManager.State state = _viewStateManager.getCurrentState();
    		if (state != ViewStateManager.State.MapView)
    		{
-   			_gunMuzzleFireInstance1 = (GameObject)Instantiate(_gunMuzzleFire1);
+   			_gunMuzzleFireInstance1 = Instantiate(_gunMuzzleFire1);
    			Vector3 fire1 = new Vector3(_gunMuzzleFirePosition1.position.x, _gunMuzzleFirePosition1.position.y, _gunMuzzleFirePosition1.position.z);
    			_gunMuzzleFireInstance1.transform.position = fire1;
    			
-   			_gunMuzzleFireSmokeInstance1 = (ParticleSystem)Instantiate(_gunMuzzleFireSmoke1);
+   			_gunMuzzleFireSmokeInstance1 = Instantiate(_gunMuzzleFireSmoke1);
    			_gunMuzzleFireSmokeInstance1.transform.position = fire1;
    			_gunMuzzleFireSmokeInstance1.Play();
 
    			Destroy(_gunMuzzleFireInstance1, 2f);
    			Destroy(_gunMuzzleFireSmokeInstance1.gameObject, 3f);
 
-       		_gunMuzzleFireInstance2 = (GameObject)Instantiate(_gunMuzzleFire2);
+       		_gunMuzzleFireInstance2 = Instantiate(_gunMuzzleFire2);
    			Vector3 fire2 = new Vector3(_gunMuzzleFirePosition2.position.x, _gunMuzzleFirePosition2.position.y, _gunMuzzleFirePosition2.position.z);
    			_gunMuzzleFireInstance2.transform.position = fire2;
    			
-   			_gunMuzzleFireSmokeInstance2 = (ParticleSystem)Instantiate(_gunMuzzleFireSmoke2);
+   			_gunMuzzleFireSmokeInstance2 = Instantiate(_gunMuzzleFireSmoke2);
    			_gunMuzzleFireSmokeInstance2.transform.position = fire2;
    			_gunMuzzleFireSmokeInstance2.Play();
 
