@@ -456,8 +456,8 @@ public class Ship : MonoBehaviour
 	{
 		StateManager.State currentState = _stateManager.getCurrentState();
 		StateManager.State requestedState = _stateManager.getRequestedState();
-		ViewStateManager.State currentState2 = _viewStateManager.getCurrentState();
-		if (currentState2 == ViewStateManager.State.LogView || currentState != StateManager.State.GAME_PATROL_ACTION || requestedState == StateManager.State.GAME_PATROL_GAME_OVER)
+		ViewStateManager.State viewState = _viewStateManager.getCurrentState();
+		if (viewState == ViewStateManager.State.LogView || currentState != StateManager.State.GAME_PATROL_ACTION || requestedState == StateManager.State.GAME_PATROL_GAME_OVER)
 		{
 			return;
 		}
@@ -490,8 +490,8 @@ public class Ship : MonoBehaviour
 
 		StateManager.State currentState = _stateManager.getCurrentState();
 		StateManager.State requestedState = _stateManager.getRequestedState();
-		ViewStateManager.State currentState2 = _viewStateManager.getCurrentState();
-		if (currentState2 == ViewStateManager.State.LogView || currentState != StateManager.State.GAME_PATROL_ACTION || requestedState == StateManager.State.GAME_PATROL_GAME_OVER)
+		ViewStateManager.State viewState = _viewStateManager.getCurrentState();
+		if (viewState == ViewStateManager.State.LogView || currentState != StateManager.State.GAME_PATROL_ACTION || requestedState == StateManager.State.GAME_PATROL_GAME_OVER)
 		{
 			if (_propellerSound.isPlaying)
 			{
@@ -501,18 +501,18 @@ public class Ship : MonoBehaviour
 		}
 		if ((int)_currentVelocity != (int)_newVelocity)
 		{
-			float num = (float)_session.getTimeWarp();
-			if ((double)num > 4000.0)
+			float timeWarp = (float)_session.getTimeWarp();
+			if ((double)timeWarp > 4000.0)
 			{
-				num = 1f;
+				timeWarp = 1f;
 			}
 			if (_newVelocity > _currentVelocity)
 			{
-				_currentVelocity += Time.deltaTime * num;
+				_currentVelocity += Time.deltaTime * timeWarp;
 			}
 			else
 			{
-				_currentVelocity -= Time.deltaTime * num;
+				_currentVelocity -= Time.deltaTime * timeWarp;
 			}
 		}
 		if (_smokeOnDeckInst1)
@@ -577,21 +577,21 @@ public class Ship : MonoBehaviour
 		updateParticles();
 		if (_bowCompartement < 0.15f && _centerCompartement < 0.15f && _tailCompartement < 0.15f)
 		{
-			float num2 = transform.localEulerAngles.z;
-			if (num2 > 180f)
+			float roll = transform.localEulerAngles.z;
+			if (roll > 180f)
 			{
-				num2 -= 360f;
+				roll -= 360f;
 			}
-			float num3 = Mathf.Pow(0.4f, Time.deltaTime);
-			num2 *= num3;
-			transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, num2);
-			float num4 = transform.localEulerAngles.x;
-			if (num4 > 180f)
+			float damping = Mathf.Pow(0.4f, Time.deltaTime);
+			roll *= damping;
+			transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, roll);
+			float pitch = transform.localEulerAngles.x;
+			if (pitch > 180f)
 			{
-				num4 -= 360f;
+				pitch -= 360f;
 			}
-			num4 *= num3;
-			transform.localEulerAngles = new Vector3(num4, transform.localEulerAngles.y, transform.localEulerAngles.z);
+			pitch *= damping;
+			transform.localEulerAngles = new Vector3(pitch, transform.localEulerAngles.y, transform.localEulerAngles.z);
 		}
 		if (_tailCompartement > 0.1f && transform.position.y > _yValue)
 		{
@@ -729,12 +729,12 @@ public class Ship : MonoBehaviour
 		{
 			return;
 		}
-		float num5 = 0f;
+		float trackPointDistance = 0f;
 		if (_trackPoints.Count > 0)
 		{
-			num5 = Vector2.Distance(_mapPos, (Vector2)_trackPoints[_trackPoints.Count - 1]);
+			trackPointDistance = Vector2.Distance(_mapPos, (Vector2)_trackPoints[_trackPoints.Count - 1]);
 		}
-		if (num5 > 0.05f)
+		if (trackPointDistance > 0.05f)
 		{
 			_trackPoints.Add(_mapPos);
 		}
@@ -744,16 +744,16 @@ public class Ship : MonoBehaviour
 		}
 		if (_avoidCollisions)
 		{
-			int num6 = avoidCollisionWithOtherShips();
-			if (num6 != 0)
+			int avoidRudder = avoidCollisionWithOtherShips();
+			if (avoidRudder != 0)
 			{
-				_currentRudder = (float)num6;
+				_currentRudder = (float)avoidRudder;
 			}
 		}
-		float num7 = 10f * _newVelocity / _maxVelocity;
+		float rps = 10f * _newVelocity / _maxVelocity;
 		if (_propeller1 != null)
 		{
-			_propeller1.Rotate(new Vector3(0f, 0f, num7));
+			_propeller1.Rotate(new Vector3(0f, 0f, rps));
 		}
 	}
     public int avoidCollisionWithOtherShips()
