@@ -809,8 +809,8 @@ public class Ship : MonoBehaviour
         }
         UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
 		UnityEngine.Random.Range(0f, 0f);
-		int num = UnityEngine.Random.Range(80, 121);
-		_hullHitpoints -= num;
+		int damage = UnityEngine.Random.Range(80, 121);
+		_hullHitpoints -= damage;
 		if (_hullHitpoints <= 0)
 		{
 			_hullHitpoints = 0;
@@ -818,13 +818,13 @@ public class Ship : MonoBehaviour
 		}
 		_hitsCount++;
 		_hitPosition = transform.InverseTransformPoint(pos);
-		float num2 = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
+		float hullPercent = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
 		if (_firstVelocityDecreaseAfterHit)
 		{
 			_firstVelocityDecreaseAfterHit = false;
 			decreaseVelocityByPercent(20f);
 		}
-		else if (num2 > 40f && num2 < 70f)
+		else if (hullPercent > 40f && hullPercent < 70f)
 		{
 			decreaseVelocityByPercent(30f);
 			if (_smoke1StartTime < 0f)
@@ -837,7 +837,7 @@ public class Ship : MonoBehaviour
 				_smoke1StartTime = Time.realtimeSinceStartup;
 			}
 		}
-		else if (num2 > 20f && num2 < 40f)
+		else if (hullPercent > 20f && hullPercent < 40f)
 		{
 			if (_fire2StartTime < 0f)
 			{
@@ -851,7 +851,7 @@ public class Ship : MonoBehaviour
 				_fire2StartTime = Time.realtimeSinceStartup;
 			}
 		}
-		else if (num2 < 20f && _fire3StartTime < 0f)
+		else if (hullPercent < 20f && _fire3StartTime < 0f)
 		{
 			decreaseVelocityByPercent(100f);
 			_hitPosition3 = _hitPosition;
@@ -885,8 +885,8 @@ public class Ship : MonoBehaviour
 		}
 		UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
 		UnityEngine.Random.Range(0f, 0f);
-		int num = UnityEngine.Random.Range(16, 26);
-		_hullHitpoints -= num;
+		int damage = UnityEngine.Random.Range(16, 26);
+		_hullHitpoints -= damage;
 		if (_hullHitpoints <= 0)
 		{
 			_hullHitpoints = 0;
@@ -895,13 +895,13 @@ public class Ship : MonoBehaviour
 		}
 		_hitsCount++;
 		_hitPosition = transform.InverseTransformPoint(pos);
-		float num2 = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
+		float hullPercent = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
 		if (_firstVelocityDecreaseAfterHit)
 		{
 			_firstVelocityDecreaseAfterHit = false;
 			decreaseVelocityByPercent(20f);
 		}
-		else if (num2 > 40f && num2 < 70f)
+		else if (hullPercent > 40f && hullPercent < 70f)
 		{
 			if (_smoke1StartTime < 0f)
 			{
@@ -914,7 +914,7 @@ public class Ship : MonoBehaviour
 				_smoke1StartTime = Time.realtimeSinceStartup;
 			}
 		}
-		else if (num2 > 20f && num2 < 40f)
+		else if (hullPercent > 20f && hullPercent < 40f)
 		{
 			if (_fire2StartTime < 0f)
 			{
@@ -928,7 +928,7 @@ public class Ship : MonoBehaviour
 				_fire2StartTime = Time.realtimeSinceStartup;
 			}
 		}
-		else if (num2 < 20f && _fire3StartTime < 0f)
+		else if (hullPercent < 20f && _fire3StartTime < 0f)
 		{
 			if (_hitPosition.z > 0.6f)
 			{
