@@ -1013,49 +1013,49 @@ public class Ship : MonoBehaviour
 	protected bool isSubmarineInDetectionRange(Vector3 subPos, Vector3 shipPos, int distance)
 	{
 		bool result = false;
-		Vector3 vector = shipPos - subPos;
+		Vector3 toShip = shipPos - subPos;
 		Vector3 forward = _submarine.transform.forward;
-		float num = Mathf.Abs(Vector3.Angle(vector, forward) - 180f);
-		float num2 = 1f + 2f * Mathf.Abs(num - 90f) / 90f;
+		float angleOffBow = Mathf.Abs(Vector3.Angle(toShip, forward) - 180f);
+		float aspectFactor = 1f + 2f * Mathf.Abs(angleOffBow - 90f) / 90f;
 		Weather.Visibility visibility = _weather.getVisibility();
 		if (_submarine.isBridgeUnderWater())
 		{
 			ViewStateManager.State currentState = _viewStateManager.getCurrentState();
 			if (currentState == ViewStateManager.State.PeriscopeView)
 			{
-				float num3 = 0f;
+				float periscopeRange = 0f;
 				switch (visibility)
 				{
 				case Weather.Visibility.poor:
-					num3 = 200f;
+					periscopeRange = 200f;
 					break;
 				case Weather.Visibility.fair:
-					num3 = 350f;
+					periscopeRange = 350f;
 					break;
 				case Weather.Visibility.good:
-					num3 = 500f;
+					periscopeRange = 500f;
 					break;
 				case Weather.Visibility.superb:
-					num3 = 1000f;
+					periscopeRange = 1000f;
 					break;
 				}
 				UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
 				UnityEngine.Random.Range(0f, 0f);
-				float num4 = UnityEngine.Random.Range(0.9f, 1.1f);
-				float num5 = 1f;
+				float randomFactor = UnityEngine.Random.Range(0.9f, 1.1f);
+				float difficultyFactor = 1f;
 				switch (Preferences._instance._difficulty)
 				{
 				case Preferences.Difficulty.EASY:
-					num5 = 0.75f;
+					difficultyFactor = 0.75f;
 					break;
 				case Preferences.Difficulty.MEDIUM:
-					num5 = 1f;
+					difficultyFactor = 1f;
 					break;
 				case Preferences.Difficulty.HARD:
-					num5 = 1.5f;
+					difficultyFactor = 1.5f;
 					break;
 				}
-				if ((float)distance < num3 * num4 * num5)
+				if ((float)distance < periscopeRange * randomFactor * difficultyFactor)
 				{
 					result = true;
 				}
@@ -1064,21 +1064,21 @@ public class Ship : MonoBehaviour
 			{
 				UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
 				UnityEngine.Random.Range(0f, 0f);
-				float num6 = UnityEngine.Random.Range(0.9f, 1.1f);
-				float num7 = 1f;
+				float randomFactor = UnityEngine.Random.Range(0.9f, 1.1f);
+				float difficultyFactor = 1f;
 				switch (Preferences._instance._difficulty)
 				{
 				case Preferences.Difficulty.EASY:
-					num7 = 0.75f;
+					difficultyFactor = 0.75f;
 					break;
 				case Preferences.Difficulty.MEDIUM:
-					num7 = 1f;
+					difficultyFactor = 1f;
 					break;
 				case Preferences.Difficulty.HARD:
-					num7 = 1.5f;
+					difficultyFactor = 1.5f;
 					break;
 				}
-				if ((float)distance < 585f * num2 * num6 * num7 && _submarine.hasFirstTorpedoHit())
+				if ((float)distance < 585f * aspectFactor * randomFactor * difficultyFactor && _submarine.hasFirstTorpedoHit())
 				{
 					result = true;
 				}
@@ -1086,39 +1086,39 @@ public class Ship : MonoBehaviour
 		}
 		else
 		{
-			float num8 = 0f;
+			float sightRange = 0f;
 			switch (visibility)
 			{
 			case Weather.Visibility.poor:
-				num8 = 1700f * num2;
+				sightRange = 1700f * aspectFactor;
 				break;
 			case Weather.Visibility.fair:
-				num8 = 2520f * num2;
+				sightRange = 2520f * aspectFactor;
 				break;
 			case Weather.Visibility.good:
-				num8 = 3820f * num2;
+				sightRange = 3820f * aspectFactor;
 				break;
 			case Weather.Visibility.superb:
-				num8 = 5120f * num2;
+				sightRange = 5120f * aspectFactor;
 				break;
 			}
 			UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
 			UnityEngine.Random.Range(0f, 0f);
-			float num9 = UnityEngine.Random.Range(0.9f, 1.1f);
-			float num10 = 1f;
+			float randomFactor = UnityEngine.Random.Range(0.9f, 1.1f);
+			float difficultyFactor = 1f;
 			switch (Preferences._instance._difficulty)
 			{
 			case Preferences.Difficulty.EASY:
-				num10 = 0.75f;
+				difficultyFactor = 0.75f;
 				break;
 			case Preferences.Difficulty.MEDIUM:
-				num10 = 1f;
+				difficultyFactor = 1f;
 				break;
 			case Preferences.Difficulty.HARD:
-				num10 = 1.5f;
+				difficultyFactor = 1.5f;
 				break;
 			}
-			if ((float)distance < num8 * num9 * num10)
+			if ((float)distance < sightRange * randomFactor * difficultyFactor)
 			{
 				result = true;
 			}
