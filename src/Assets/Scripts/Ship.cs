@@ -1147,21 +1147,21 @@ public class Ship : MonoBehaviour
 			return;
 		}
 		ViewStateManager.State currentState = _viewStateManager.getCurrentState();
-		bool flag = currentState == ViewStateManager.State.MapView;
-		bool flag2 = _submarine.isInDetailMap();
-		if (flag && flag2)
+		bool isMapView = currentState == ViewStateManager.State.MapView;
+		bool isInDetailMap = _submarine.isInDetailMap();
+		if (isMapView && isInDetailMap)
 		{
 			float dX = _screenShaker.getDX();
 			float dY = _screenShaker.getDY();
 			_mapIconPosition.GetComponent<Renderer>().enabled = true;
 			_trackLineShips.active = true;
-			float num = _submarine.getCurrentVisibilityDistance();
+			float visibilityDistance = _submarine.getCurrentVisibilityDistance();
 			if (_submarine.isUnderWater())
 			{
-				num = 1000f;
+				visibilityDistance = 1000f;
 			}
-			float num2 = 6277.34f * Vector2.Distance(_submarine.getMapPosition(), _mapPos);
-			if (num2 < num)
+			float distance = 6277.34f * Vector2.Distance(_submarine.getMapPosition(), _mapPos);
+			if (distance < visibilityDistance)
 			{
 				_lastKnownMapPos = _mapPos;
 				_lastKnownHeading = transform.eulerAngles.y;
@@ -1169,7 +1169,7 @@ public class Ship : MonoBehaviour
 			if (_currentVelocity > 1f)
 			{
 				_mapIconCourse.GetComponent<Renderer>().enabled = true;
-				if (Preferences._instance._showMapDriveExtrapolationLines && num2 < num)
+				if (Preferences._instance._showMapDriveExtrapolationLines && distance < visibilityDistance)
 				{
 					_shipExtraLine5mTextGO.GetComponent<Renderer>().enabled = true;
 					_shipExtraLine15mTextGO.GetComponent<Renderer>().enabled = true;
@@ -1179,7 +1179,7 @@ public class Ship : MonoBehaviour
 					_shipExtraLine2hTextGO.GetComponent<Renderer>().enabled = true;
 				}
 			}
-			if (num2 > num)
+			if (distance > visibilityDistance)
 			{
 				Color color = _mapIconPositionSprite.color;
 				color.a = 0.5f;
@@ -1223,63 +1223,63 @@ public class Ship : MonoBehaviour
 				}
 				_mapIconCourse.GetComponent<Renderer>().enabled = true;
 			}
-			tk2dSprite component = _mapIconPosition.GetComponent<tk2dSprite>();
-			tk2dCameraAnchor component2 = component.GetComponent<tk2dCameraAnchor>();
-			component2.AnchorCamera = _tk2dcamera;
-			component2.AnchorOffsetPixels = _currentMapZoom * _localDetailMapPos + new Vector2(dX, dY);
-			tk2dSprite component3 = _mapIconCourse.GetComponent<tk2dSprite>();
-			tk2dCameraAnchor component4 = component3.GetComponent<tk2dCameraAnchor>();
-			component4.AnchorCamera = _tk2dcamera;
-			component4.AnchorOffsetPixels = _currentMapZoom * _localDetailMapPos + new Vector2(dX, dY);
-			component3.transform.eulerAngles = new Vector3(0f, 0f, 180f - _lastKnownHeading);
-			Vector2 normalized = new Vector2(-Mathf.Sin(_lastKnownHeading * 0.0174532924f), -Mathf.Cos(_lastKnownHeading * 0.0174532924f));
-			Vector2 pos = normalized * _currentVelocity * 1.852f / 5.74f / 4f;
-			float num3 = base.transform.eulerAngles.y - 270f;
-			normalized = 10f * _currentMapZoom * new Vector2(-Mathf.Sin(num3 * 0.0174532924f), -Mathf.Cos(num3 * 0.0174532924f)) * (float)Screen.height / 720f;
-			Vector2 vector = normalized / ((float)Screen.height / 720f);
+			tk2dSprite positionSprite = _mapIconPosition.GetComponent<tk2dSprite>();
+			tk2dCameraAnchor positionAnchor = positionSprite.GetComponent<tk2dCameraAnchor>();
+			positionAnchor.AnchorCamera = _tk2dcamera;
+			positionAnchor.AnchorOffsetPixels = _currentMapZoom * _localDetailMapPos + new Vector2(dX, dY);
+			tk2dSprite courseSprite = _mapIconCourse.GetComponent<tk2dSprite>();
+			tk2dCameraAnchor courseAnchor = courseSprite.GetComponent<tk2dCameraAnchor>();
+			courseAnchor.AnchorCamera = _tk2dcamera;
+			courseAnchor.AnchorOffsetPixels = _currentMapZoom * _localDetailMapPos + new Vector2(dX, dY);
+			courseSprite.transform.eulerAngles = new Vector3(0f, 0f, 180f - _lastKnownHeading);
+			Vector2 direction = new Vector2(-Mathf.Sin(_lastKnownHeading * 0.0174532924f), -Mathf.Cos(_lastKnownHeading * 0.0174532924f));
+			Vector2 step = direction * _currentVelocity * 1.852f / 5.74f / 4f;
+			float tickAngle = base.transform.eulerAngles.y - 270f;
+			direction = 10f * _currentMapZoom * new Vector2(-Mathf.Sin(tickAngle * 0.0174532924f), -Mathf.Cos(tickAngle * 0.0174532924f)) * (float)Screen.height / 720f;
+			Vector2 tick = direction / ((float)Screen.height / 720f);
 			if (Preferences._instance._showMapDriveExtrapolationLines)
 			{
-				if (_currentVelocity > 1f && num2 < num)
+				if (_currentVelocity > 1f && distance < visibilityDistance)
 				{
 					for (int i = 0; i < 25; i++)
 					{
-						Vector2 vector2 = (float)i * pos;
-						Vector2 vector3 = _currentMapZoom * (_localDetailMapPos + Utils.mapToDetailMapCoordinates(vector2, Vector2.zero));
-						float dx = vector3.x * (float)Screen.height / 720f;
-						float dy = vector3.y * (float)Screen.height / 720f;
+						Vector2 mapOffset = (float)i * step;
+						Vector2 detailPos = _currentMapZoom * (_localDetailMapPos + Utils.mapToDetailMapCoordinates(mapOffset, Vector2.zero));
+						float dx = detailPos.x * (float)Screen.height / 720f;
+						float dy = detailPos.y * (float)Screen.height / 720f;
 						_shipExtrapolationLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx, (float)Screen.height / 2f + dy, 3.25f)));
 						if (i > 0)
 						{
 							if (i == 1 || i == 3 || i == 6 || i == 9 || i == 12 || i == 24)
 							{
-								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx - normalized.x, (float)Screen.height / 2f + dy - normalized.y, 3.25f)));
-								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx + normalized.x, (float)Screen.height / 2f + dy + normalized.y, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx - direction.x, (float)Screen.height / 2f + dy - direction.y, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx + direction.x, (float)Screen.height / 2f + dy + direction.y, 3.25f)));
 							}
 							else
 							{
-								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx - normalized.x / 2f, (float)Screen.height / 2f + dy - normalized.y / 2f, 3.25f)));
-								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx + normalized.x / 2f, (float)Screen.height / 2f + dy + normalized.y / 2f, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx - direction.x / 2f, (float)Screen.height / 2f + dy - direction.y / 2f, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx + direction.x / 2f, (float)Screen.height / 2f + dy + direction.y / 2f, 3.25f)));
 							}
 						}
 						switch (i)
 						{
 						case 1:
-							_shipExtraLine5mTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							_shipExtraLine5mTextAnchor.AnchorOffsetPixels = new Vector2(detailPos.x - 2f * tick.x, detailPos.y - 2f * tick.y);
 							continue;
 						case 3:
-							_shipExtraLine15mTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							_shipExtraLine15mTextAnchor.AnchorOffsetPixels = new Vector2(detailPos.x - 2f * tick.x, detailPos.y - 2f * tick.y);
 							continue;
 						case 6:
-							_shipExtraLine30mTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							_shipExtraLine30mTextAnchor.AnchorOffsetPixels = new Vector2(detailPos.x - 2f * tick.x, detailPos.y - 2f * tick.y);
 							continue;
 						case 9:
-							_shipExtraLine45mTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							_shipExtraLine45mTextAnchor.AnchorOffsetPixels = new Vector2(detailPos.x - 2f * tick.x, detailPos.y - 2f * tick.y);
 							continue;
 						case 12:
-							_shipExtraLine1hTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							_shipExtraLine1hTextAnchor.AnchorOffsetPixels = new Vector2(detailPos.x - 2f * tick.x, detailPos.y - 2f * tick.y);
 							continue;
 						case 24:
-							_shipExtraLine2hTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							_shipExtraLine2hTextAnchor.AnchorOffsetPixels = new Vector2(detailPos.x - 2f * tick.x, detailPos.y - 2f * tick.y);
 							continue;
 						}
 					}
@@ -1288,21 +1288,21 @@ public class Ship : MonoBehaviour
 				_shipExtrapolationMarksLine.SetColor(_lineColor);
 			}
 			_trackLineShips.points3.Clear();
-            if (num2 < num)
+            if (distance < visibilityDistance)
             {
                 for (int j = 0; j < _trackPoints.Count; j++)
                 {
-                    Vector2 vector4 = (Vector2)_trackPoints[j];
-                    Vector2 vector5 = _currentMapZoom * Utils.mapToDetailMapCoordinates(vector4, _mapPos);
-                    float x = vector5.x;
-                    float y = vector5.y;
-                    Vector2 vector6 = _currentMapZoom * _localDetailMapPos;
-                    vector6.x = (vector6.x + x) * (float)Screen.height / 720f;
-                    vector6.y = (vector6.y + y) * (float)Screen.height / 720f;
-                    Vector3 vector7 = new Vector3((float)Screen.width / 2f + vector6.x + dX, (float)Screen.height / 2f + vector6.y + dY, 3.25f);
-                    if (vector7.x >= 0f && vector7.x <= (float)Screen.width && vector7.y >= 0f && vector7.y <= (float)Screen.height)
+                    Vector2 trackPoint = (Vector2)_trackPoints[j];
+                    Vector2 trackOffset = _currentMapZoom * Utils.mapToDetailMapCoordinates(trackPoint, _mapPos);
+                    float x = trackOffset.x;
+                    float y = trackOffset.y;
+                    Vector2 screenOffset = _currentMapZoom * _localDetailMapPos;
+                    screenOffset.x = (screenOffset.x + x) * (float)Screen.height / 720f;
+                    screenOffset.y = (screenOffset.y + y) * (float)Screen.height / 720f;
+                    Vector3 screenPoint = new Vector3((float)Screen.width / 2f + screenOffset.x + dX, (float)Screen.height / 2f + screenOffset.y + dY, 3.25f);
+                    if (screenPoint.x >= 0f && screenPoint.x <= (float)Screen.width && screenPoint.y >= 0f && screenPoint.y <= (float)Screen.height)
                     {
-                        _trackLineShips.points3.Add(_tk2dcamera.ScreenToWorldPoint(vector7));
+                        _trackLineShips.points3.Add(_tk2dcamera.ScreenToWorldPoint(screenPoint));
                     }
                 }
             }
@@ -1321,9 +1321,9 @@ public class Ship : MonoBehaviour
 		}
 		Vector2 mapPosition = _submarine.getMapPosition();
 		ViewStateManager.State currentState = _viewStateManager.getCurrentState();
-		bool flag = currentState == ViewStateManager.State.MapView;
-		bool flag2 = _submarine.isInDetailMap();
-		if (flag && flag2)
+		bool isMapView = currentState == ViewStateManager.State.MapView;
+		bool isInDetailMap = _submarine.isInDetailMap();
+		if (isMapView && isInDetailMap)
 		{
 			_localDetailMapPos = Utils.mapToDetailMapCoordinates(_lastKnownMapPos, mapPosition);
 		}
