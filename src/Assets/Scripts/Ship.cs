@@ -1333,8 +1333,8 @@ public class Ship : MonoBehaviour
 	{
 		for (int i = 0; i < _trackPoints.Count; i++)
 		{
-			Vector2 vector = (Vector2)_trackPoints[i];
-			Vector2 value = vector + Utils.localToMapCoordinates(new Vector2(dx, dz), _submarine.getMapPosition());
+			Vector2 trackPoint = (Vector2)_trackPoints[i];
+			Vector2 value = trackPoint + Utils.localToMapCoordinates(new Vector2(dx, dz), _submarine.getMapPosition());
 			_trackPoints[i] = value;
 		}
 	}
@@ -1347,21 +1347,21 @@ public class Ship : MonoBehaviour
 
 	protected void applyMainThrust()
 	{
-		float num = (float)_session.getTimeWarp();
-		if ((double)num > 4000.0)
+		float timeWarp = (float)_session.getTimeWarp();
+		if ((double)timeWarp > 4000.0)
 		{
-			num = 1f;
+			timeWarp = 1f;
 		}
-		GetComponent<Rigidbody>().velocity = transform.TransformDirection(-Vector3.forward * _currentVelocity * num * 0.029410243f);
-		Vector2 a = new Vector2(transform.position.x, transform.position.z) - _lastLocalPosition;
+		GetComponent<Rigidbody>().velocity = transform.TransformDirection(-Vector3.forward * _currentVelocity * timeWarp * 0.029410243f);
+		Vector2 localStep = new Vector2(transform.position.x, transform.position.z) - _lastLocalPosition;
 		_lastLocalPosition = new Vector2(transform.position.x, transform.position.z);
-		_mapPos += Utils.localToMapCoordinates(a, Vector2.zero);
-		float num2 = _currentVelocity / 25f;
-		if (num2 < 0.25f)
+		_mapPos += Utils.localToMapCoordinates(localStep, Vector2.zero);
+		float turnFactor = _currentVelocity / 25f;
+		if (turnFactor < 0.25f)
 		{
-			num2 = 0.25f;
+			turnFactor = 0.25f;
 		}
-		transform.Rotate(0f, -3f * _currentRudder * num2 * num * Time.deltaTime, 0f);
+		transform.Rotate(0f, -3f * _currentRudder * turnFactor * timeWarp * Time.deltaTime, 0f);
 	}
 
 	protected void applyVerticalForce()
@@ -1370,10 +1370,10 @@ public class Ship : MonoBehaviour
 		{
 			return;
 		}
-		float num = (float)_session.getTimeWarp();
+		float timeWarp = (float)_session.getTimeWarp();
 		if (_floodBowCompartement)
 		{
-			_bowCompartement += 0.0005f * num;
+			_bowCompartement += 0.0005f * timeWarp;
 			if (_bowCompartement > 0.5f)
 			{
 				_newVelocity = 0f;
@@ -1392,36 +1392,36 @@ public class Ship : MonoBehaviour
 				}
 				force = _bowCompartement * 20f * Vector3.down;
 				transform.position = new Vector3(transform.position.x, _yValue, transform.position.z);
-				float num2 = transform.rotation.eulerAngles.x;
-				if (num2 > 180f)
+				float pitch = transform.rotation.eulerAngles.x;
+				if (pitch > 180f)
 				{
-					num2 -= 360f;
+					pitch -= 360f;
 				}
-				if (num2 > 2f)
+				if (pitch > 2f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
-				else if (num2 < -2f)
+				else if (pitch < -2f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(-2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
 			}
 			else if (_isSinking && (_tons > 15000 || _isSubmarine))
 			{
-				float num3 = transform.rotation.eulerAngles.x;
-				if (num3 > 180f)
+				float pitch = transform.rotation.eulerAngles.x;
+				if (pitch > 180f)
 				{
-					num3 -= 360f;
+					pitch -= 360f;
 				}
-				if (Mathf.Abs(num3) < 6.5f)
+				if (Mathf.Abs(pitch) < 6.5f)
 				{
 					force = _bowCompartement * 20f * Vector3.down;
 				}
-				if (num3 > 7f)
+				if (pitch > 7f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
-				else if (num3 < -7f)
+				else if (pitch < -7f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(-7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
@@ -1434,7 +1434,7 @@ public class Ship : MonoBehaviour
 		}
 		if (_floodCenterCompartement)
 		{
-			_centerCompartement += 0.0005f * num;
+			_centerCompartement += 0.0005f * timeWarp;
 			if (_centerCompartement > 1f)
 			{
 				_newVelocity = 0f;
@@ -1447,41 +1447,41 @@ public class Ship : MonoBehaviour
 					_centerCompartement = 0.25f;
 				}
 				transform.position = new Vector3(transform.position.x, _yValue, transform.position.z);
-				float num4 = transform.rotation.eulerAngles.x;
-				if (num4 > 180f)
+				float pitch = transform.rotation.eulerAngles.x;
+				if (pitch > 180f)
 				{
-					num4 -= 360f;
+					pitch -= 360f;
 				}
-				if (num4 > 2f)
+				if (pitch > 2f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
-				else if (num4 < -2f)
+				else if (pitch < -2f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(-2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
 			}
 			else if (_tons > 15000 || _isSubmarine)
 			{
-				float num5 = transform.rotation.eulerAngles.x;
-				if (num5 > 180f)
+				float pitch = transform.rotation.eulerAngles.x;
+				if (pitch > 180f)
 				{
-					num5 -= 360f;
+					pitch -= 360f;
 				}
-				if (num5 > 7f)
+				if (pitch > 7f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
-				else if (num5 < -7f)
+				else if (pitch < -7f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(-7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
 			}
-			transform.position = new Vector3(transform.position.x, transform.position.y - 0.01f * _centerCompartement * Time.deltaTime * num, transform.position.z);
+			transform.position = new Vector3(transform.position.x, transform.position.y - 0.01f * _centerCompartement * Time.deltaTime * timeWarp, transform.position.z);
 		}
 		if (_floodTailCompartement)
 		{
-			_tailCompartement += 0.0005f * num;
+			_tailCompartement += 0.0005f * timeWarp;
 			if (_tailCompartement > 0.5f)
 			{
 				_newVelocity = 0f;
@@ -1491,54 +1491,54 @@ public class Ship : MonoBehaviour
 				}
 				_floodCenterCompartement = true;
 			}
-			Vector3 force3 = Vector3.zero;
+			Vector3 force = Vector3.zero;
 			if (!_isSinking)
 			{
 				if (_tailCompartement > 0.25f)
 				{
 					_tailCompartement = 0.25f;
 				}
-				force3 = _tailCompartement * 20f * Vector3.down;
+				force = _tailCompartement * 20f * Vector3.down;
 				transform.position = new Vector3(transform.position.x, _yValue, transform.position.z);
-				float num6 = transform.rotation.eulerAngles.x;
-				if (num6 > 180f)
+				float pitch = transform.rotation.eulerAngles.x;
+				if (pitch > 180f)
 				{
-					num6 -= 360f;
+					pitch -= 360f;
 				}
-				if (num6 > 2f)
+				if (pitch > 2f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
-				else if (num6 < -2f)
+				else if (pitch < -2f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(-2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
 			}
 			else if (_isSinking && (_tons > 15000 || _isSubmarine))
 			{
-				float num7 = transform.rotation.eulerAngles.x;
-				if (num7 > 180f)
+				float pitch = transform.rotation.eulerAngles.x;
+				if (pitch > 180f)
 				{
-					num7 -= 360f;
+					pitch -= 360f;
 				}
-				if (Mathf.Abs(num7) < 6.5f)
+				if (Mathf.Abs(pitch) < 6.5f)
 				{
-					force3 = _tailCompartement * 20f * Vector3.down;
+					force = _tailCompartement * 20f * Vector3.down;
 				}
-				if (num7 > 7f)
+				if (pitch > 7f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
-				else if (num7 < -7f)
+				else if (pitch < -7f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(-7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
 			}
 			else if (_isSinking)
 			{
-				force3 = _tailCompartement * 20f * Vector3.down;
+				force = _tailCompartement * 20f * Vector3.down;
 			}
-			GetComponent<Rigidbody>().AddForceAtPosition(force3, _tail.position);
+			GetComponent<Rigidbody>().AddForceAtPosition(force, _tail.position);
 		}
 		if (!_isSinking)
 		{
@@ -1549,30 +1549,30 @@ public class Ship : MonoBehaviour
 			_newVelocity = 0f;
 			if (_hitPosition.x < 0f)
 			{
-				_zSinkingAngle += 0.02f * num;
+				_zSinkingAngle += 0.02f * timeWarp;
 			}
 			else
 			{
-				_zSinkingAngle -= 0.02f * num;
+				_zSinkingAngle -= 0.02f * timeWarp;
 			}
 		}
 		_zSinkingAngle = Mathf.Clamp(_zSinkingAngle, -30f, 30f);
 		if (_isSinking)
 		{
-			transform.position = new Vector3(transform.position.x, transform.position.y - 0.1f * Time.deltaTime * num, transform.position.z);
+			transform.position = new Vector3(transform.position.x, transform.position.y - 0.1f * Time.deltaTime * timeWarp, transform.position.z);
 		}
 	}
 
 	protected void computeRudderForce()
 	{
-		float num = _rudder - _currentRudder;
-		_currentRudder += num * Time.deltaTime / 2f;
+		float rudderDifference = _rudder - _currentRudder;
+		_currentRudder += rudderDifference * Time.deltaTime / 2f;
 	}
 
 	protected void addBuoyancy()
 	{
-		float num = 2f * Mathf.Sin(Time.realtimeSinceStartup);
-		transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, num);
+		float roll = 2f * Mathf.Sin(Time.realtimeSinceStartup);
+		transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, roll);
 	}
 
 	protected void updateParticles()
