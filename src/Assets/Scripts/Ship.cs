@@ -1578,8 +1578,8 @@ public class Ship : MonoBehaviour
 	protected void updateParticles()
 	{
 		ViewStateManager.State currentState = _viewStateManager.getCurrentState();
-		bool flag = currentState == ViewStateManager.State.MapView;
-		if (flag)
+		bool isMapView = currentState == ViewStateManager.State.MapView;
+		if (isMapView)
 		{
 			if (_particlesEnabled)
 			{
@@ -1657,47 +1657,47 @@ public class Ship : MonoBehaviour
 		{
 			_pipeSmoke.transform.eulerAngles = new Vector3(0f, _pipeSmoke.transform.eulerAngles.y, 0f);
 		}
-		float num = -base.transform.InverseTransformDirection(GetComponent<Rigidbody>().velocity).z;
-		float b = RenderSettings.ambientLight.b;
-		b = Mathf.Clamp(b, 0.25f, 1f);
-		float num2 = getVelocity() / 10f;
-		float num3 = getVelocity() / 15f;
-		num2 = Mathf.Clamp(num2, 0f, 1f);
-		num3 = Mathf.Clamp(num3, 0.1f, 1f) / 4f;
-		float a = num2 * b;
-		float num4 = Mathf.Abs(_currentVelocity / _maxVelocity);
-		num4 = Mathf.Clamp(num4, 0f, 1f) * b;
-		float num5 = 1f * b;
-		float num6 = 0f;
-		float num7 = Mathf.Clamp(_currentVelocity / _maxVelocity, -0.2f, 0.2f);
-		if (num7 < 0f)
+		float forwardVelocity = -base.transform.InverseTransformDirection(GetComponent<Rigidbody>().velocity).z;
+		float brightness = RenderSettings.ambientLight.b;
+		brightness = Mathf.Clamp(brightness, 0.25f, 1f);
+		float speedFactor = getVelocity() / 10f;
+		float bowWaveSpeed = getVelocity() / 15f;
+		speedFactor = Mathf.Clamp(speedFactor, 0f, 1f);
+		bowWaveSpeed = Mathf.Clamp(bowWaveSpeed, 0.1f, 1f) / 4f;
+		float bowWaveAlpha = speedFactor * brightness;
+		float tailWaveAlpha = Mathf.Abs(_currentVelocity / _maxVelocity);
+		tailWaveAlpha = Mathf.Clamp(tailWaveAlpha, 0f, 1f) * brightness;
+		float foamAlpha = 1f * brightness;
+		float bubblesTrailAlpha = 0f;
+		float bubblesSpeed = Mathf.Clamp(_currentVelocity / _maxVelocity, -0.2f, 0.2f);
+		if (bubblesSpeed < 0f)
 		{
-			num7 = Mathf.Clamp(num7 - 0.1f, -0.3f, -0.1f);
+			bubblesSpeed = Mathf.Clamp(bubblesSpeed - 0.1f, -0.3f, -0.1f);
 		}
 		else
 		{
-			num7 = Mathf.Clamp(num7 + 0.1f, 0.1f, 0.3f);
+			bubblesSpeed = Mathf.Clamp(bubblesSpeed + 0.1f, 0.1f, 0.3f);
 		}
 		if (_pipe != null)
 		{
-			float num8 = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
-			if (_pipe.position.y < 0f || num8 < 40f)
+			float hullPercent = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
+			if (_pipe.position.y < 0f || hullPercent < 40f)
 			{
 				_pipeSmoke.Stop();
 			}
 		}
-		if (num < 0f)
+		if (forwardVelocity < 0f)
 		{
-			a = 0f;
-			num4 = 0f;
+			bowWaveAlpha = 0f;
+			tailWaveAlpha = 0f;
 		}
-		_leftBugWave.startSpeed = num3 / 2f;
-		_leftBugWaveTrail.startSpeed = num3 / 2f;
-		_leftBugWaveTrail.startColor = new Color(1f, 1f, 1f, a);
-		_rightBugWave.startSpeed = num3 / 2f;
-		_rightBugWaveTrail.startSpeed = num3 / 2f;
-		_rightBugWaveTrail.startColor = new Color(1f, 1f, 1f, a);
-		_tailWave.startColor = new Color(1f, 1f, 1f, num4);
+		_leftBugWave.startSpeed = bowWaveSpeed / 2f;
+		_leftBugWaveTrail.startSpeed = bowWaveSpeed / 2f;
+		_leftBugWaveTrail.startColor = new Color(1f, 1f, 1f, bowWaveAlpha);
+		_rightBugWave.startSpeed = bowWaveSpeed / 2f;
+		_rightBugWaveTrail.startSpeed = bowWaveSpeed / 2f;
+		_rightBugWaveTrail.startColor = new Color(1f, 1f, 1f, bowWaveAlpha);
+		_tailWave.startColor = new Color(1f, 1f, 1f, tailWaveAlpha);
 		if (_bowCompartement > 0.5f || _centerCompartement > 0.5f || _tailCompartement > 0.5f)
 		{
 			if (_leftBugWave.isPlaying)
@@ -1719,12 +1719,12 @@ public class Ship : MonoBehaviour
 		}
 		else
 		{
-			_foam.startColor = new Color(1f, 1f, 1f, num5);
+			_foam.startColor = new Color(1f, 1f, 1f, foamAlpha);
 		}
 		if (_bubbles != null)
 		{
-			_bubbles.startSpeed = num7;
-			_bubblesTrail.startColor = new Color(1f, 1f, 1f, num6);
+			_bubbles.startSpeed = bubblesSpeed;
+			_bubblesTrail.startColor = new Color(1f, 1f, 1f, bubblesTrailAlpha);
 		}
 	}
 }
