@@ -417,8 +417,8 @@ public class Ship : MonoBehaviour
 		_trackLineShips.Draw3DAuto();
 		_class = "Ship";
 		_updatedLocalPositionAfterMapLeave = true;
-		Vector2 vector = Utils.mapToLocalCoordinates(_mapPos, _submarine.getMapPosition());
-		transform.position = new Vector3(vector.x, _yValue, vector.y);
+		Vector2 localPosition = Utils.mapToLocalCoordinates(_mapPos, _submarine.getMapPosition());
+		transform.position = new Vector3(localPosition.x, _yValue, localPosition.y);
 		_lastLocalPosition = new Vector2(transform.position.x, transform.position.z);
 		_firstVelocityDecreaseAfterHit = true;
 	}
@@ -979,8 +979,8 @@ public class Ship : MonoBehaviour
 		_mapPos = pos;
 		_lastKnownMapPos = _mapPos;
 		_lastKnownHeading = transform.eulerAngles.y;
-		Vector2 value = Utils.mapToLocalCoordinates(_mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
-		transform.position = new Vector3(value.x, _yValue, value.y);
+		Vector2 localPosition = Utils.mapToLocalCoordinates(_mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
+		transform.position = new Vector3(localPosition.x, _yValue, localPosition.y);
 		_lastLocalPosition = new Vector2(transform.position.x, transform.position.z);
 		if (_trackPoints == null)
 		{
