@@ -501,8 +501,8 @@ public class Ship : MonoBehaviour
 		}
 		if ((int)_currentVelocity != (int)_newVelocity)
 		{
-			float timeWarp = (float)_session.getTimeWarp();
-			if ((double)timeWarp > 4000.0)
+			float timeWarp = _session.getTimeWarp();
+			if (timeWarp > 4000.0)
 			{
 				timeWarp = 1f;
 			}
@@ -747,7 +747,7 @@ public class Ship : MonoBehaviour
 			int avoidRudder = avoidCollisionWithOtherShips();
 			if (avoidRudder != 0)
 			{
-				_currentRudder = (float)avoidRudder;
+				_currentRudder = avoidRudder;
 			}
 		}
 		float rps = 10f * _newVelocity / _maxVelocity;
@@ -818,7 +818,7 @@ public class Ship : MonoBehaviour
 		}
 		_hitsCount++;
 		_hitPosition = transform.InverseTransformPoint(pos);
-		float hullPercent = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
+		float hullPercent = 100f * _hullHitpoints / _maxHullHitPoints;
 		if (_firstVelocityDecreaseAfterHit)
 		{
 			_firstVelocityDecreaseAfterHit = false;
@@ -895,7 +895,7 @@ public class Ship : MonoBehaviour
 		}
 		_hitsCount++;
 		_hitPosition = transform.InverseTransformPoint(pos);
-		float hullPercent = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
+		float hullPercent = 100f * _hullHitpoints / _maxHullHitPoints;
 		if (_firstVelocityDecreaseAfterHit)
 		{
 			_firstVelocityDecreaseAfterHit = false;
@@ -1055,7 +1055,7 @@ public class Ship : MonoBehaviour
 					difficultyFactor = 1.5f;
 					break;
 				}
-				if ((float)distance < periscopeRange * randomFactor * difficultyFactor)
+				if (distance < periscopeRange * randomFactor * difficultyFactor)
 				{
 					result = true;
 				}
@@ -1078,7 +1078,7 @@ public class Ship : MonoBehaviour
 					difficultyFactor = 1.5f;
 					break;
 				}
-				if ((float)distance < 585f * aspectFactor * randomFactor * difficultyFactor && _submarine.hasFirstTorpedoHit())
+				if (distance < 585f * aspectFactor * randomFactor * difficultyFactor && _submarine.hasFirstTorpedoHit())
 				{
 					result = true;
 				}
@@ -1118,7 +1118,7 @@ public class Ship : MonoBehaviour
 				difficultyFactor = 1.5f;
 				break;
 			}
-			if ((float)distance < sightRange * randomFactor * difficultyFactor)
+			if (distance < sightRange * randomFactor * difficultyFactor)
 			{
 				result = true;
 			}
@@ -1235,30 +1235,30 @@ public class Ship : MonoBehaviour
 			Vector2 direction = new Vector2(-Mathf.Sin(_lastKnownHeading * 0.0174532924f), -Mathf.Cos(_lastKnownHeading * 0.0174532924f));
 			Vector2 step = direction * _currentVelocity * 1.852f / 5.74f / 4f;
 			float tickAngle = base.transform.eulerAngles.y - 270f;
-			direction = 10f * _currentMapZoom * new Vector2(-Mathf.Sin(tickAngle * 0.0174532924f), -Mathf.Cos(tickAngle * 0.0174532924f)) * (float)Screen.height / 720f;
-			Vector2 tick = direction / ((float)Screen.height / 720f);
+			direction = 10f * _currentMapZoom * new Vector2(-Mathf.Sin(tickAngle * 0.0174532924f), -Mathf.Cos(tickAngle * 0.0174532924f)) * Screen.height / 720f;
+			Vector2 tick = direction / (Screen.height / 720f);
 			if (Preferences._instance._showMapDriveExtrapolationLines)
 			{
 				if (_currentVelocity > 1f && distance < visibilityDistance)
 				{
 					for (int i = 0; i < 25; i++)
 					{
-						Vector2 mapOffset = (float)i * step;
+						Vector2 mapOffset = i * step;
 						Vector2 detailPos = _currentMapZoom * (_localDetailMapPos + Utils.mapToDetailMapCoordinates(mapOffset, Vector2.zero));
-						float dx = detailPos.x * (float)Screen.height / 720f;
-						float dy = detailPos.y * (float)Screen.height / 720f;
-						_shipExtrapolationLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx, (float)Screen.height / 2f + dy, 3.25f)));
+						float dx = detailPos.x * Screen.height / 720f;
+						float dy = detailPos.y * Screen.height / 720f;
+						_shipExtrapolationLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + dx, Screen.height / 2f + dy, 3.25f)));
 						if (i > 0)
 						{
 							if (i == 1 || i == 3 || i == 6 || i == 9 || i == 12 || i == 24)
 							{
-								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx - direction.x, (float)Screen.height / 2f + dy - direction.y, 3.25f)));
-								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx + direction.x, (float)Screen.height / 2f + dy + direction.y, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + dx - direction.x, Screen.height / 2f + dy - direction.y, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + dx + direction.x, Screen.height / 2f + dy + direction.y, 3.25f)));
 							}
 							else
 							{
-								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx - direction.x / 2f, (float)Screen.height / 2f + dy - direction.y / 2f, 3.25f)));
-								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx + direction.x / 2f, (float)Screen.height / 2f + dy + direction.y / 2f, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + dx - direction.x / 2f, Screen.height / 2f + dy - direction.y / 2f, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + dx + direction.x / 2f, Screen.height / 2f + dy + direction.y / 2f, 3.25f)));
 							}
 						}
 						switch (i)
@@ -1297,10 +1297,10 @@ public class Ship : MonoBehaviour
                     float x = trackOffset.x;
                     float y = trackOffset.y;
                     Vector2 screenOffset = _currentMapZoom * _localDetailMapPos;
-                    screenOffset.x = (screenOffset.x + x) * (float)Screen.height / 720f;
-                    screenOffset.y = (screenOffset.y + y) * (float)Screen.height / 720f;
-                    Vector3 screenPoint = new Vector3((float)Screen.width / 2f + screenOffset.x + dX, (float)Screen.height / 2f + screenOffset.y + dY, 3.25f);
-                    if (screenPoint.x >= 0f && screenPoint.x <= (float)Screen.width && screenPoint.y >= 0f && screenPoint.y <= (float)Screen.height)
+                    screenOffset.x = (screenOffset.x + x) * Screen.height / 720f;
+                    screenOffset.y = (screenOffset.y + y) * Screen.height / 720f;
+                    Vector3 screenPoint = new Vector3(Screen.width / 2f + screenOffset.x + dX, Screen.height / 2f + screenOffset.y + dY, 3.25f);
+                    if (screenPoint.x >= 0f && screenPoint.x <= Screen.width && screenPoint.y >= 0f && screenPoint.y <= Screen.height)
                     {
                         _trackLineShips.points3.Add(_tk2dcamera.ScreenToWorldPoint(screenPoint));
                     }
@@ -1347,8 +1347,8 @@ public class Ship : MonoBehaviour
 
 	protected void applyMainThrust()
 	{
-		float timeWarp = (float)_session.getTimeWarp();
-		if ((double)timeWarp > 4000.0)
+		float timeWarp = _session.getTimeWarp();
+		if (timeWarp > 4000.0)
 		{
 			timeWarp = 1f;
 		}
@@ -1370,7 +1370,7 @@ public class Ship : MonoBehaviour
 		{
 			return;
 		}
-		float timeWarp = (float)_session.getTimeWarp();
+		float timeWarp = _session.getTimeWarp();
 		if (_floodBowCompartement)
 		{
 			_bowCompartement += 0.0005f * timeWarp;
@@ -1680,7 +1680,7 @@ public class Ship : MonoBehaviour
 		}
 		if (_pipe != null)
 		{
-			float hullPercent = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
+			float hullPercent = 100f * _hullHitpoints / _maxHullHitPoints;
 			if (_pipe.position.y < 0f || hullPercent < 40f)
 			{
 				_pipeSmoke.Stop();
