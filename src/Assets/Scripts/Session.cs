@@ -167,23 +167,19 @@ public class Session : MonoBehaviour {
     }
 
     public int getSunriseHour () {
-        int hour = (int) _todSky.SunriseTime;
-        return hour;
+        return (int) _todSky.SunriseTime;
     }
 
     public int getSunriseMinutes () {
-        int min = (int) (60 * (_todSky.SunriseTime - (int)_todSky.SunriseTime));
-        return min;
+        return (int) (60 * (_todSky.SunriseTime - (int)_todSky.SunriseTime));
     }
 
     public int getSunsetHour () {
-        int hour = (int) _todSky.SunsetTime;
-        return hour;
+        return (int) _todSky.SunsetTime;
     }
 
     public int getSunsetMinutes () {
-        int min = (int) (60 * (_todSky.SunsetTime - (int)_todSky.SunsetTime));
-        return min;
+        return (int) (60 * (_todSky.SunsetTime - (int)_todSky.SunsetTime));
     }
 
 	public void increaseTimeWarp () {
