@@ -775,7 +775,7 @@ public class Ship : MonoBehaviour
             {
                 continue;
             }
-            float distance = Vector3.Distance(transform.position, currentShip.transform.position) * 17.492f;
+            float distance = Vector3.Distance(transform.position, currentShip.transform.position) * Constants.METER_PER_UNIT;
             if (distance < 500.0f)
             {
                 Vector3 toOther = currentShip.transform.position - transform.position;
@@ -1160,7 +1160,7 @@ public class Ship : MonoBehaviour
 			{
 				visibilityDistance = 1000f;
 			}
-			float distance = 6277.34f * Vector2.Distance(_submarine.getMapPosition(), _mapPos);
+			float distance = Constants.MAP_YARD_PER_PIXEL * Vector2.Distance(_submarine.getMapPosition(), _mapPos);
 			if (distance < visibilityDistance)
 			{
 				_lastKnownMapPos = _mapPos;
@@ -1233,7 +1233,7 @@ public class Ship : MonoBehaviour
 			courseAnchor.AnchorOffsetPixels = _currentMapZoom * _localDetailMapPos + new Vector2(dX, dY);
 			courseSprite.transform.eulerAngles = new Vector3(0f, 0f, 180f - _lastKnownHeading);
 			Vector2 direction = new Vector2(-Mathf.Sin(_lastKnownHeading * 0.0174532924f), -Mathf.Cos(_lastKnownHeading * 0.0174532924f));
-			Vector2 step = direction * _currentVelocity * 1.852f / 5.74f / 4f;
+			Vector2 step = direction * _currentVelocity * Constants.KNOTS_TO_KMH / Constants.MAP_KM_PER_PIXEL / 4f;
 			float tickAngle = base.transform.eulerAngles.y - 270f;
 			direction = 10f * _currentMapZoom * new Vector2(-Mathf.Sin(tickAngle * 0.0174532924f), -Mathf.Cos(tickAngle * 0.0174532924f)) * Screen.height / 720f;
 			Vector2 tick = direction / (Screen.height / 720f);
@@ -1352,7 +1352,7 @@ public class Ship : MonoBehaviour
 		{
 			timeWarp = 1f;
 		}
-		GetComponent<Rigidbody>().velocity = transform.TransformDirection(-Vector3.forward * _currentVelocity * timeWarp * 0.029410243f);
+		GetComponent<Rigidbody>().velocity = transform.TransformDirection(-Vector3.forward * _currentVelocity * timeWarp * Constants.KNOTS_TO_UNIT_PER_SECOND);
 		Vector2 localStep = new Vector2(transform.position.x, transform.position.z) - _lastLocalPosition;
 		_lastLocalPosition = new Vector2(transform.position.x, transform.position.z);
 		_mapPos += Utils.localToMapCoordinates(localStep, Vector2.zero);
