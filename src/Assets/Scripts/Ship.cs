@@ -1027,16 +1027,16 @@ public class Ship : MonoBehaviour
 				switch (visibility)
 				{
 				case Weather.Visibility.poor:
-					periscopeRange = 200f;
+					periscopeRange = Constants.VIS_POOR_PERISCOPE;
 					break;
 				case Weather.Visibility.fair:
-					periscopeRange = 350f;
+					periscopeRange = Constants.VIS_FAIR_PERISCOPE;
 					break;
 				case Weather.Visibility.good:
-					periscopeRange = 500f;
+					periscopeRange = Constants.VIS_GOOD_PERISCOPE;
 					break;
 				case Weather.Visibility.superb:
-					periscopeRange = 1000f;
+					periscopeRange = Constants.VIS_SUPERB_PERISCOPE;
 					break;
 				}
 				UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
@@ -1090,16 +1090,16 @@ public class Ship : MonoBehaviour
 			switch (visibility)
 			{
 			case Weather.Visibility.poor:
-				sightRange = 1700f * aspectFactor;
+				sightRange = Constants.VIS_POOR_END_ON * aspectFactor;
 				break;
 			case Weather.Visibility.fair:
-				sightRange = 2520f * aspectFactor;
+				sightRange = Constants.VIS_FAIR_END_ON * aspectFactor;
 				break;
 			case Weather.Visibility.good:
-				sightRange = 3820f * aspectFactor;
+				sightRange = Constants.VIS_GOOD_END_ON * aspectFactor;
 				break;
 			case Weather.Visibility.superb:
-				sightRange = 5120f * aspectFactor;
+				sightRange = Constants.VIS_SUPERB_END_ON * aspectFactor;
 				break;
 			}
 			UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
