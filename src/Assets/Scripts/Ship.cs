@@ -1232,10 +1232,10 @@ public class Ship : MonoBehaviour
 			courseAnchor.AnchorCamera = _tk2dcamera;
 			courseAnchor.AnchorOffsetPixels = _currentMapZoom * _localDetailMapPos + new Vector2(dX, dY);
 			courseSprite.transform.eulerAngles = new Vector3(0f, 0f, 180f - _lastKnownHeading);
-			Vector2 direction = new Vector2(-Mathf.Sin(_lastKnownHeading * 0.0174532924f), -Mathf.Cos(_lastKnownHeading * 0.0174532924f));
+			Vector2 direction = new Vector2(-Mathf.Sin(_lastKnownHeading * Mathf.Deg2Rad), -Mathf.Cos(_lastKnownHeading * Mathf.Deg2Rad));
 			Vector2 step = direction * _currentVelocity * Constants.KNOTS_TO_KMH / Constants.MAP_KM_PER_PIXEL / 4f;
 			float tickAngle = base.transform.eulerAngles.y - 270f;
-			direction = 10f * _currentMapZoom * new Vector2(-Mathf.Sin(tickAngle * 0.0174532924f), -Mathf.Cos(tickAngle * 0.0174532924f)) * Screen.height / 720f;
+			direction = 10f * _currentMapZoom * new Vector2(-Mathf.Sin(tickAngle * Mathf.Deg2Rad), -Mathf.Cos(tickAngle * Mathf.Deg2Rad)) * Screen.height / 720f;
 			Vector2 tick = direction / (Screen.height / 720f);
 			if (Preferences._instance._showMapDriveExtrapolationLines)
 			{
