@@ -105,7 +105,7 @@ public class Rudder : MonoBehaviour {
             float my = Input.mousePosition.y;
 
             Vector3 position = _camera.WorldToScreenPoint (transform.position);
-            float ratio = Screen.height / 720f;
+            float ratio = Screen.height / Constants.SCREEN_Y;
             float dx = (mx - position.x) / ratio;
             float dy = (my - position.y) / ratio;
 
@@ -133,7 +133,7 @@ public class Rudder : MonoBehaviour {
             float my = Input.mousePosition.y;
 
             Vector3 position = _camera.WorldToScreenPoint (transform.position);
-            float ratio = Screen.height / 720f;
+            float ratio = Screen.height / Constants.SCREEN_Y;
             float dx = (mx - position.x) / ratio;
             float dy = (my - position.y) / ratio;
 

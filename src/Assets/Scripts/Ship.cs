@@ -1235,8 +1235,8 @@ public class Ship : MonoBehaviour
 			Vector2 direction = new Vector2(-Mathf.Sin(_lastKnownHeading * Mathf.Deg2Rad), -Mathf.Cos(_lastKnownHeading * Mathf.Deg2Rad));
 			Vector2 step = direction * _currentVelocity * Constants.KNOTS_TO_KMH / Constants.MAP_KM_PER_PIXEL / 4f;
 			float tickAngle = base.transform.eulerAngles.y - 270f;
-			direction = 10f * _currentMapZoom * new Vector2(-Mathf.Sin(tickAngle * Mathf.Deg2Rad), -Mathf.Cos(tickAngle * Mathf.Deg2Rad)) * Screen.height / 720f;
-			Vector2 tick = direction / (Screen.height / 720f);
+			direction = 10f * _currentMapZoom * new Vector2(-Mathf.Sin(tickAngle * Mathf.Deg2Rad), -Mathf.Cos(tickAngle * Mathf.Deg2Rad)) * Screen.height / Constants.SCREEN_Y;
+			Vector2 tick = direction / (Screen.height / Constants.SCREEN_Y);
 			if (Preferences._instance._showMapDriveExtrapolationLines)
 			{
 				if (_currentVelocity > 1f && distance < visibilityDistance)
@@ -1245,8 +1245,8 @@ public class Ship : MonoBehaviour
 					{
 						Vector2 mapOffset = i * step;
 						Vector2 detailPos = _currentMapZoom * (_localDetailMapPos + Utils.mapToDetailMapCoordinates(mapOffset, Vector2.zero));
-						float dx = detailPos.x * Screen.height / 720f;
-						float dy = detailPos.y * Screen.height / 720f;
+						float dx = detailPos.x * Screen.height / Constants.SCREEN_Y;
+						float dy = detailPos.y * Screen.height / Constants.SCREEN_Y;
 						_shipExtrapolationLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + dx, Screen.height / 2f + dy, 3.25f)));
 						if (i > 0)
 						{
@@ -1297,8 +1297,8 @@ public class Ship : MonoBehaviour
                     float x = trackOffset.x;
                     float y = trackOffset.y;
                     Vector2 screenOffset = _currentMapZoom * _localDetailMapPos;
-                    screenOffset.x = (screenOffset.x + x) * Screen.height / 720f;
-                    screenOffset.y = (screenOffset.y + y) * Screen.height / 720f;
+                    screenOffset.x = (screenOffset.x + x) * Screen.height / Constants.SCREEN_Y;
+                    screenOffset.y = (screenOffset.y + y) * Screen.height / Constants.SCREEN_Y;
                     Vector3 screenPoint = new Vector3(Screen.width / 2f + screenOffset.x + dX, Screen.height / 2f + screenOffset.y + dY, 3.25f);
                     if (screenPoint.x >= 0f && screenPoint.x <= Screen.width && screenPoint.y >= 0f && screenPoint.y <= Screen.height)
                     {

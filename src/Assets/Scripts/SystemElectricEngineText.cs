@@ -59,7 +59,7 @@ public class SystemElectricEngineText : MonoBehaviour {
 				
 				_mousePressed = false;
 				Vector3 positionScreen = _tk2dCamera.WorldToScreenPoint(transform.position);
-				float virtualScreenFactor = Screen.height / (720.0f);
+				float virtualScreenFactor = Screen.height / (Constants.SCREEN_Y);
 				float dx = (Input.mousePosition.x - positionScreen.x) / (virtualScreenFactor); 
 				float dy = (Input.mousePosition.y - positionScreen.y) / (virtualScreenFactor); 
 				

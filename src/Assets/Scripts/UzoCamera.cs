@@ -98,7 +98,7 @@ public class UzoCamera : MonoBehaviour
 		}
 
 		if (Input.GetMouseButton(0)) {
-			float scale = Screen.height/720.0f;
+			float scale = Screen.height/Constants.SCREEN_Y;
 			float mouseX = Input.mousePosition.x/scale;		
 			float mouseY = Input.mousePosition.y/scale;		
 			if (!_mousePressed) {

@@ -40,7 +40,7 @@ public class UzoZoom : MonoBehaviour
 			float mouseX = Input.mousePosition.x;
 			float mouseY = Input.mousePosition.y;
 			Vector3 pos = _camera.WorldToScreenPoint(transform.position);				
-			float scale = Screen.height/720.0f;
+			float scale = Screen.height/Constants.SCREEN_Y;
 
 			float deltaX = (mouseX - pos.x)/scale;
 			float deltaY = (mouseY - pos.y)/scale;
