@@ -55,10 +55,10 @@ public class DepthCharge : MonoBehaviour {
 
 		float timeWarp = _session.getTimeWarp ();
 
-		float dy = -10f / 57.388454f;
+		float dy = -10f / Constants.UNIT_TO_FEET;
 		transform.Translate(new Vector3 (0, dy * Time.deltaTime * timeWarp, 0), Space.World);
 
-		if ((57.388454f * transform.position.y) < -(_destructionDepth) && !_destructionTriggered) {
+		if ((Constants.UNIT_TO_FEET * transform.position.y) < -(_destructionDepth) && !_destructionTriggered) {
 
 			// launch underwater explosion
 			StartCoroutine("launchUnderwaterExplosion");

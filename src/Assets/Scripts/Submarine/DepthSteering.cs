@@ -86,7 +86,7 @@ public class DepthSteering
 			
 			float realDepth = _submarine.transform.position.y;
 
-			float diff = -(17.492f * realDepth + _depth);
+			float diff = -(Constants.METER_PER_UNIT * realDepth + _depth);
 			
 			float testDiff = diff;
 			
