@@ -26,22 +26,22 @@ public class Utils
     
     public static Vector2 detailMapToMapCoordinates(Vector2 coordinates, Vector2 subPos)
 	{
-		return new Vector2(coordinates.x*0.025f/5.74f, coordinates.y*0.025f/5.74f) + subPos;
+		return new Vector2(coordinates.x*Constants.DETAILMAP_KM_PER_PIXEL/Constants.MAP_KM_PER_PIXEL, coordinates.y*Constants.DETAILMAP_KM_PER_PIXEL/Constants.MAP_KM_PER_PIXEL) + subPos;
 	}
 	
 	public static Vector2 mapToDetailMapCoordinates(Vector2 coordinates, Vector2 subPos)
 	{
-		return new Vector2((coordinates.x - subPos.x)*5.74f/0.025f, (coordinates.y - subPos.y)*5.74f/0.025f);
+		return new Vector2((coordinates.x - subPos.x)*Constants.MAP_KM_PER_PIXEL/Constants.DETAILMAP_KM_PER_PIXEL, (coordinates.y - subPos.y)*Constants.MAP_KM_PER_PIXEL/Constants.DETAILMAP_KM_PER_PIXEL);
 	}
 	
 	public static Vector2 mapToLocalCoordinates(Vector2 coordinates, Vector2 subPos)
 	{
-		return new Vector2(-(coordinates.x - subPos.x)*328.15f, -(coordinates.y - subPos.y)*328.15f);
+		return new Vector2(-(coordinates.x - subPos.x)*Constants.MAP_TO_UNITY, -(coordinates.y - subPos.y)*Constants.MAP_TO_UNITY);
 	}
 	
 	public static Vector2 localToMapCoordinates(Vector2 coordinates, Vector2 subPos)
 	{
-		return new Vector2(-coordinates.x*0.0030473869f + subPos.x, -coordinates.y*0.0030473869f + subPos.y);
+		return new Vector2(-coordinates.x*Constants.UNITY_TO_MAP + subPos.x, -coordinates.y*Constants.UNITY_TO_MAP + subPos.y);
 	}
 	
 	public static float angleDirection(Vector3 fwd, Vector3 targetDir, Vector3 up) {
