@@ -128,8 +128,8 @@ public class Weather : MonoBehaviour
 		}
 		
 		if (weather < 4) {
-			int isRaining = Random.Range(0, 101);
-			if (isRaining > 75) {
+			int rainRoll = Random.Range(0, 101);
+			if (rainRoll > 75) {
 				_isRaining = true;
 			} else {
 				_isRaining = false;
