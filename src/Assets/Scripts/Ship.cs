@@ -315,47 +315,47 @@ public class Ship : MonoBehaviour
 			_shipExtrapolationMarksLine.SetColor(_lineColor);
 			_shipExtrapolationMarksLine.Draw3DAuto();
 			_shipExtraLine5mTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
-			tk2dTextMesh component = _shipExtraLine5mTextGO.GetComponent<tk2dTextMesh>();
+			tk2dTextMesh text5m = _shipExtraLine5mTextGO.GetComponent<tk2dTextMesh>();
 			_shipExtraLine5mTextAnchor = (_shipExtraLine5mTextGO.GetComponent<tk2dCameraAnchor>() as tk2dCameraAnchor);
 			_shipExtraLine5mTextAnchor.AnchorCamera = _tk2dcamera;
-			component.text = "5m";
-			component.color = _lineColor;
-			component.Commit();
+			text5m.text = "5m";
+			text5m.color = _lineColor;
+			text5m.Commit();
 			_shipExtraLine15mTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
-			tk2dTextMesh component2 = _shipExtraLine15mTextGO.GetComponent<tk2dTextMesh>();
+			tk2dTextMesh text15m = _shipExtraLine15mTextGO.GetComponent<tk2dTextMesh>();
 			_shipExtraLine15mTextAnchor = (_shipExtraLine15mTextGO.GetComponent<tk2dCameraAnchor>() as tk2dCameraAnchor);
 			_shipExtraLine15mTextAnchor.AnchorCamera = _tk2dcamera;
-			component2.text = "15m";
-			component2.color = _lineColor;
-			component2.Commit();
+			text15m.text = "15m";
+			text15m.color = _lineColor;
+			text15m.Commit();
 			_shipExtraLine30mTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
-			tk2dTextMesh component3 = _shipExtraLine30mTextGO.GetComponent<tk2dTextMesh>();
+			tk2dTextMesh text30m = _shipExtraLine30mTextGO.GetComponent<tk2dTextMesh>();
 			_shipExtraLine30mTextAnchor = (_shipExtraLine30mTextGO.GetComponent<tk2dCameraAnchor>() as tk2dCameraAnchor);
 			_shipExtraLine30mTextAnchor.AnchorCamera = _tk2dcamera;
-			component3.text = "30m";
-			component3.color = _lineColor;
-			component3.Commit();
+			text30m.text = "30m";
+			text30m.color = _lineColor;
+			text30m.Commit();
 			_shipExtraLine45mTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
-			tk2dTextMesh component4 = _shipExtraLine45mTextGO.GetComponent<tk2dTextMesh>();
+			tk2dTextMesh text45m = _shipExtraLine45mTextGO.GetComponent<tk2dTextMesh>();
 			_shipExtraLine45mTextAnchor = (_shipExtraLine45mTextGO.GetComponent<tk2dCameraAnchor>() as tk2dCameraAnchor);
 			_shipExtraLine45mTextAnchor.AnchorCamera = _tk2dcamera;
-			component4.text = "45m";
-			component4.color = _lineColor;
-			component4.Commit();
+			text45m.text = "45m";
+			text45m.color = _lineColor;
+			text45m.Commit();
 			_shipExtraLine1hTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
-			tk2dTextMesh component5 = _shipExtraLine1hTextGO.GetComponent<tk2dTextMesh>();
+			tk2dTextMesh text1h = _shipExtraLine1hTextGO.GetComponent<tk2dTextMesh>();
 			_shipExtraLine1hTextAnchor = (_shipExtraLine1hTextGO.GetComponent<tk2dCameraAnchor>() as tk2dCameraAnchor);
 			_shipExtraLine1hTextAnchor.AnchorCamera = _tk2dcamera;
-			component5.text = "1h";
-			component5.color = _lineColor;
-			component5.Commit();
+			text1h.text = "1h";
+			text1h.color = _lineColor;
+			text1h.Commit();
 			_shipExtraLine2hTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
-			tk2dTextMesh component6 = _shipExtraLine2hTextGO.GetComponent<tk2dTextMesh>();
+			tk2dTextMesh text2h = _shipExtraLine2hTextGO.GetComponent<tk2dTextMesh>();
 			_shipExtraLine2hTextAnchor = (_shipExtraLine2hTextGO.GetComponent<tk2dCameraAnchor>() as tk2dCameraAnchor);
 			_shipExtraLine2hTextAnchor.AnchorCamera = _tk2dcamera;
-			component6.text = "2h";
-			component6.color = _lineColor;
-			component6.Commit();
+			text2h.text = "2h";
+			text2h.color = _lineColor;
+			text2h.Commit();
 		}
 	}
 
@@ -417,8 +417,8 @@ public class Ship : MonoBehaviour
 		_trackLineShips.Draw3DAuto();
 		_class = "Ship";
 		_updatedLocalPositionAfterMapLeave = true;
-		Vector2 vector = Utils.mapToLocalCoordinates(_mapPos, _submarine.getMapPosition());
-		transform.position = new Vector3(vector.x, _yValue, vector.y);
+		Vector2 localPosition = Utils.mapToLocalCoordinates(_mapPos, _submarine.getMapPosition());
+		transform.position = new Vector3(localPosition.x, _yValue, localPosition.y);
 		_lastLocalPosition = new Vector2(transform.position.x, transform.position.z);
 		_firstVelocityDecreaseAfterHit = true;
 	}
@@ -456,8 +456,8 @@ public class Ship : MonoBehaviour
 	{
 		StateManager.State currentState = _stateManager.getCurrentState();
 		StateManager.State requestedState = _stateManager.getRequestedState();
-		ViewStateManager.State currentState2 = _viewStateManager.getCurrentState();
-		if (currentState2 == ViewStateManager.State.LogView || currentState != StateManager.State.GAME_PATROL_ACTION || requestedState == StateManager.State.GAME_PATROL_GAME_OVER)
+		ViewStateManager.State viewState = _viewStateManager.getCurrentState();
+		if (viewState == ViewStateManager.State.LogView || currentState != StateManager.State.GAME_PATROL_ACTION || requestedState == StateManager.State.GAME_PATROL_GAME_OVER)
 		{
 			return;
 		}
@@ -490,8 +490,8 @@ public class Ship : MonoBehaviour
 
 		StateManager.State currentState = _stateManager.getCurrentState();
 		StateManager.State requestedState = _stateManager.getRequestedState();
-		ViewStateManager.State currentState2 = _viewStateManager.getCurrentState();
-		if (currentState2 == ViewStateManager.State.LogView || currentState != StateManager.State.GAME_PATROL_ACTION || requestedState == StateManager.State.GAME_PATROL_GAME_OVER)
+		ViewStateManager.State viewState = _viewStateManager.getCurrentState();
+		if (viewState == ViewStateManager.State.LogView || currentState != StateManager.State.GAME_PATROL_ACTION || requestedState == StateManager.State.GAME_PATROL_GAME_OVER)
 		{
 			if (_propellerSound.isPlaying)
 			{
@@ -501,18 +501,18 @@ public class Ship : MonoBehaviour
 		}
 		if ((int)_currentVelocity != (int)_newVelocity)
 		{
-			float num = (float)_session.getTimeWarp();
-			if ((double)num > 4000.0)
+			float timeWarp = _session.getTimeWarp();
+			if (timeWarp > 4000.0)
 			{
-				num = 1f;
+				timeWarp = 1f;
 			}
 			if (_newVelocity > _currentVelocity)
 			{
-				_currentVelocity += Time.deltaTime * num;
+				_currentVelocity += Time.deltaTime * timeWarp;
 			}
 			else
 			{
-				_currentVelocity -= Time.deltaTime * num;
+				_currentVelocity -= Time.deltaTime * timeWarp;
 			}
 		}
 		if (_smokeOnDeckInst1)
@@ -577,21 +577,21 @@ public class Ship : MonoBehaviour
 		updateParticles();
 		if (_bowCompartement < 0.15f && _centerCompartement < 0.15f && _tailCompartement < 0.15f)
 		{
-			float num2 = transform.localEulerAngles.z;
-			if (num2 > 180f)
+			float roll = transform.localEulerAngles.z;
+			if (roll > 180f)
 			{
-				num2 -= 360f;
+				roll -= 360f;
 			}
-			float num3 = Mathf.Pow(0.4f, Time.deltaTime);
-			num2 *= num3;
-			transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, num2);
-			float num4 = transform.localEulerAngles.x;
-			if (num4 > 180f)
+			float damping = Mathf.Pow(0.4f, Time.deltaTime);
+			roll *= damping;
+			transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, roll);
+			float pitch = transform.localEulerAngles.x;
+			if (pitch > 180f)
 			{
-				num4 -= 360f;
+				pitch -= 360f;
 			}
-			num4 *= num3;
-			transform.localEulerAngles = new Vector3(num4, transform.localEulerAngles.y, transform.localEulerAngles.z);
+			pitch *= damping;
+			transform.localEulerAngles = new Vector3(pitch, transform.localEulerAngles.y, transform.localEulerAngles.z);
 		}
 		if (_tailCompartement > 0.1f && transform.position.y > _yValue)
 		{
@@ -729,12 +729,12 @@ public class Ship : MonoBehaviour
 		{
 			return;
 		}
-		float num5 = 0f;
+		float trackPointDistance = 0f;
 		if (_trackPoints.Count > 0)
 		{
-			num5 = Vector2.Distance(_mapPos, (Vector2)_trackPoints[_trackPoints.Count - 1]);
+			trackPointDistance = Vector2.Distance(_mapPos, (Vector2)_trackPoints[_trackPoints.Count - 1]);
 		}
-		if (num5 > 0.05f)
+		if (trackPointDistance > 0.05f)
 		{
 			_trackPoints.Add(_mapPos);
 		}
@@ -744,16 +744,16 @@ public class Ship : MonoBehaviour
 		}
 		if (_avoidCollisions)
 		{
-			int num6 = avoidCollisionWithOtherShips();
-			if (num6 != 0)
+			int avoidRudder = avoidCollisionWithOtherShips();
+			if (avoidRudder != 0)
 			{
-				_currentRudder = (float)num6;
+				_currentRudder = avoidRudder;
 			}
 		}
-		float num7 = 10f * _newVelocity / _maxVelocity;
+		float rps = 10f * _newVelocity / _maxVelocity;
 		if (_propeller1 != null)
 		{
-			_propeller1.Rotate(new Vector3(0f, 0f, num7));
+			_propeller1.Rotate(new Vector3(0f, 0f, rps));
 		}
 	}
     public int avoidCollisionWithOtherShips()
@@ -775,7 +775,7 @@ public class Ship : MonoBehaviour
             {
                 continue;
             }
-            float distance = Vector3.Distance(transform.position, currentShip.transform.position) * 17.492f;
+            float distance = Vector3.Distance(transform.position, currentShip.transform.position) * Constants.METER_PER_UNIT;
             if (distance < 500.0f)
             {
                 Vector3 toOther = currentShip.transform.position - transform.position;
@@ -809,8 +809,8 @@ public class Ship : MonoBehaviour
         }
         UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
 		UnityEngine.Random.Range(0f, 0f);
-		int num = UnityEngine.Random.Range(80, 121);
-		_hullHitpoints -= num;
+		int damage = UnityEngine.Random.Range(80, 121);
+		_hullHitpoints -= damage;
 		if (_hullHitpoints <= 0)
 		{
 			_hullHitpoints = 0;
@@ -818,13 +818,13 @@ public class Ship : MonoBehaviour
 		}
 		_hitsCount++;
 		_hitPosition = transform.InverseTransformPoint(pos);
-		float num2 = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
+		float hullPercent = 100f * _hullHitpoints / _maxHullHitPoints;
 		if (_firstVelocityDecreaseAfterHit)
 		{
 			_firstVelocityDecreaseAfterHit = false;
 			decreaseVelocityByPercent(20f);
 		}
-		else if (num2 > 40f && num2 < 70f)
+		else if (hullPercent > 40f && hullPercent < 70f)
 		{
 			decreaseVelocityByPercent(30f);
 			if (_smoke1StartTime < 0f)
@@ -837,7 +837,7 @@ public class Ship : MonoBehaviour
 				_smoke1StartTime = Time.realtimeSinceStartup;
 			}
 		}
-		else if (num2 > 20f && num2 < 40f)
+		else if (hullPercent > 20f && hullPercent < 40f)
 		{
 			if (_fire2StartTime < 0f)
 			{
@@ -851,7 +851,7 @@ public class Ship : MonoBehaviour
 				_fire2StartTime = Time.realtimeSinceStartup;
 			}
 		}
-		else if (num2 < 20f && _fire3StartTime < 0f)
+		else if (hullPercent < 20f && _fire3StartTime < 0f)
 		{
 			decreaseVelocityByPercent(100f);
 			_hitPosition3 = _hitPosition;
@@ -885,8 +885,8 @@ public class Ship : MonoBehaviour
 		}
 		UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
 		UnityEngine.Random.Range(0f, 0f);
-		int num = UnityEngine.Random.Range(16, 26);
-		_hullHitpoints -= num;
+		int damage = UnityEngine.Random.Range(16, 26);
+		_hullHitpoints -= damage;
 		if (_hullHitpoints <= 0)
 		{
 			_hullHitpoints = 0;
@@ -895,13 +895,13 @@ public class Ship : MonoBehaviour
 		}
 		_hitsCount++;
 		_hitPosition = transform.InverseTransformPoint(pos);
-		float num2 = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
+		float hullPercent = 100f * _hullHitpoints / _maxHullHitPoints;
 		if (_firstVelocityDecreaseAfterHit)
 		{
 			_firstVelocityDecreaseAfterHit = false;
 			decreaseVelocityByPercent(20f);
 		}
-		else if (num2 > 40f && num2 < 70f)
+		else if (hullPercent > 40f && hullPercent < 70f)
 		{
 			if (_smoke1StartTime < 0f)
 			{
@@ -914,7 +914,7 @@ public class Ship : MonoBehaviour
 				_smoke1StartTime = Time.realtimeSinceStartup;
 			}
 		}
-		else if (num2 > 20f && num2 < 40f)
+		else if (hullPercent > 20f && hullPercent < 40f)
 		{
 			if (_fire2StartTime < 0f)
 			{
@@ -928,7 +928,7 @@ public class Ship : MonoBehaviour
 				_fire2StartTime = Time.realtimeSinceStartup;
 			}
 		}
-		else if (num2 < 20f && _fire3StartTime < 0f)
+		else if (hullPercent < 20f && _fire3StartTime < 0f)
 		{
 			if (_hitPosition.z > 0.6f)
 			{
@@ -979,8 +979,8 @@ public class Ship : MonoBehaviour
 		_mapPos = pos;
 		_lastKnownMapPos = _mapPos;
 		_lastKnownHeading = transform.eulerAngles.y;
-		Vector2 value = Utils.mapToLocalCoordinates(_mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
-		transform.position = new Vector3(value.x, _yValue, value.y);
+		Vector2 localPosition = Utils.mapToLocalCoordinates(_mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
+		transform.position = new Vector3(localPosition.x, _yValue, localPosition.y);
 		_lastLocalPosition = new Vector2(transform.position.x, transform.position.z);
 		if (_trackPoints == null)
 		{
@@ -1013,49 +1013,49 @@ public class Ship : MonoBehaviour
 	protected bool isSubmarineInDetectionRange(Vector3 subPos, Vector3 shipPos, int distance)
 	{
 		bool result = false;
-		Vector3 vector = shipPos - subPos;
+		Vector3 toShip = shipPos - subPos;
 		Vector3 forward = _submarine.transform.forward;
-		float num = Mathf.Abs(Vector3.Angle(vector, forward) - 180f);
-		float num2 = 1f + 2f * Mathf.Abs(num - 90f) / 90f;
+		float angleOffBow = Mathf.Abs(Vector3.Angle(toShip, forward) - 180f);
+		float aspectFactor = 1f + 2f * Mathf.Abs(angleOffBow - 90f) / 90f;
 		Weather.Visibility visibility = _weather.getVisibility();
 		if (_submarine.isBridgeUnderWater())
 		{
 			ViewStateManager.State currentState = _viewStateManager.getCurrentState();
 			if (currentState == ViewStateManager.State.PeriscopeView)
 			{
-				float num3 = 0f;
+				float periscopeRange = 0f;
 				switch (visibility)
 				{
 				case Weather.Visibility.poor:
-					num3 = 200f;
+					periscopeRange = Constants.VIS_POOR_PERISCOPE;
 					break;
 				case Weather.Visibility.fair:
-					num3 = 350f;
+					periscopeRange = Constants.VIS_FAIR_PERISCOPE;
 					break;
 				case Weather.Visibility.good:
-					num3 = 500f;
+					periscopeRange = Constants.VIS_GOOD_PERISCOPE;
 					break;
 				case Weather.Visibility.superb:
-					num3 = 1000f;
+					periscopeRange = Constants.VIS_SUPERB_PERISCOPE;
 					break;
 				}
 				UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
 				UnityEngine.Random.Range(0f, 0f);
-				float num4 = UnityEngine.Random.Range(0.9f, 1.1f);
-				float num5 = 1f;
+				float randomFactor = UnityEngine.Random.Range(0.9f, 1.1f);
+				float difficultyFactor = 1f;
 				switch (Preferences._instance._difficulty)
 				{
 				case Preferences.Difficulty.EASY:
-					num5 = 0.75f;
+					difficultyFactor = 0.75f;
 					break;
 				case Preferences.Difficulty.MEDIUM:
-					num5 = 1f;
+					difficultyFactor = 1f;
 					break;
 				case Preferences.Difficulty.HARD:
-					num5 = 1.5f;
+					difficultyFactor = 1.5f;
 					break;
 				}
-				if ((float)distance < num3 * num4 * num5)
+				if (distance < periscopeRange * randomFactor * difficultyFactor)
 				{
 					result = true;
 				}
@@ -1064,21 +1064,21 @@ public class Ship : MonoBehaviour
 			{
 				UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
 				UnityEngine.Random.Range(0f, 0f);
-				float num6 = UnityEngine.Random.Range(0.9f, 1.1f);
-				float num7 = 1f;
+				float randomFactor = UnityEngine.Random.Range(0.9f, 1.1f);
+				float difficultyFactor = 1f;
 				switch (Preferences._instance._difficulty)
 				{
 				case Preferences.Difficulty.EASY:
-					num7 = 0.75f;
+					difficultyFactor = 0.75f;
 					break;
 				case Preferences.Difficulty.MEDIUM:
-					num7 = 1f;
+					difficultyFactor = 1f;
 					break;
 				case Preferences.Difficulty.HARD:
-					num7 = 1.5f;
+					difficultyFactor = 1.5f;
 					break;
 				}
-				if ((float)distance < 585f * num2 * num6 * num7 && _submarine.hasFirstTorpedoHit())
+				if (distance < 585f * aspectFactor * randomFactor * difficultyFactor && _submarine.hasFirstTorpedoHit())
 				{
 					result = true;
 				}
@@ -1086,39 +1086,39 @@ public class Ship : MonoBehaviour
 		}
 		else
 		{
-			float num8 = 0f;
+			float sightRange = 0f;
 			switch (visibility)
 			{
 			case Weather.Visibility.poor:
-				num8 = 1700f * num2;
+				sightRange = Constants.VIS_POOR_END_ON * aspectFactor;
 				break;
 			case Weather.Visibility.fair:
-				num8 = 2520f * num2;
+				sightRange = Constants.VIS_FAIR_END_ON * aspectFactor;
 				break;
 			case Weather.Visibility.good:
-				num8 = 3820f * num2;
+				sightRange = Constants.VIS_GOOD_END_ON * aspectFactor;
 				break;
 			case Weather.Visibility.superb:
-				num8 = 5120f * num2;
+				sightRange = Constants.VIS_SUPERB_END_ON * aspectFactor;
 				break;
 			}
 			UnityEngine.Random.InitState((int)(Time.realtimeSinceStartup * 1000f));
 			UnityEngine.Random.Range(0f, 0f);
-			float num9 = UnityEngine.Random.Range(0.9f, 1.1f);
-			float num10 = 1f;
+			float randomFactor = UnityEngine.Random.Range(0.9f, 1.1f);
+			float difficultyFactor = 1f;
 			switch (Preferences._instance._difficulty)
 			{
 			case Preferences.Difficulty.EASY:
-				num10 = 0.75f;
+				difficultyFactor = 0.75f;
 				break;
 			case Preferences.Difficulty.MEDIUM:
-				num10 = 1f;
+				difficultyFactor = 1f;
 				break;
 			case Preferences.Difficulty.HARD:
-				num10 = 1.5f;
+				difficultyFactor = 1.5f;
 				break;
 			}
-			if ((float)distance < num8 * num9 * num10)
+			if (distance < sightRange * randomFactor * difficultyFactor)
 			{
 				result = true;
 			}
@@ -1147,21 +1147,21 @@ public class Ship : MonoBehaviour
 			return;
 		}
 		ViewStateManager.State currentState = _viewStateManager.getCurrentState();
-		bool flag = currentState == ViewStateManager.State.MapView;
-		bool flag2 = _submarine.isInDetailMap();
-		if (flag && flag2)
+		bool isMapView = currentState == ViewStateManager.State.MapView;
+		bool isInDetailMap = _submarine.isInDetailMap();
+		if (isMapView && isInDetailMap)
 		{
 			float dX = _screenShaker.getDX();
 			float dY = _screenShaker.getDY();
 			_mapIconPosition.GetComponent<Renderer>().enabled = true;
 			_trackLineShips.active = true;
-			float num = _submarine.getCurrentVisibilityDistance();
+			float visibilityDistance = _submarine.getCurrentVisibilityDistance();
 			if (_submarine.isUnderWater())
 			{
-				num = 1000f;
+				visibilityDistance = 1000f;
 			}
-			float num2 = 6277.34f * Vector2.Distance(_submarine.getMapPosition(), _mapPos);
-			if (num2 < num)
+			float distance = Constants.MAP_YARD_PER_PIXEL * Vector2.Distance(_submarine.getMapPosition(), _mapPos);
+			if (distance < visibilityDistance)
 			{
 				_lastKnownMapPos = _mapPos;
 				_lastKnownHeading = transform.eulerAngles.y;
@@ -1169,7 +1169,7 @@ public class Ship : MonoBehaviour
 			if (_currentVelocity > 1f)
 			{
 				_mapIconCourse.GetComponent<Renderer>().enabled = true;
-				if (Preferences._instance._showMapDriveExtrapolationLines && num2 < num)
+				if (Preferences._instance._showMapDriveExtrapolationLines && distance < visibilityDistance)
 				{
 					_shipExtraLine5mTextGO.GetComponent<Renderer>().enabled = true;
 					_shipExtraLine15mTextGO.GetComponent<Renderer>().enabled = true;
@@ -1179,7 +1179,7 @@ public class Ship : MonoBehaviour
 					_shipExtraLine2hTextGO.GetComponent<Renderer>().enabled = true;
 				}
 			}
-			if (num2 > num)
+			if (distance > visibilityDistance)
 			{
 				Color color = _mapIconPositionSprite.color;
 				color.a = 0.5f;
@@ -1223,63 +1223,63 @@ public class Ship : MonoBehaviour
 				}
 				_mapIconCourse.GetComponent<Renderer>().enabled = true;
 			}
-			tk2dSprite component = _mapIconPosition.GetComponent<tk2dSprite>();
-			tk2dCameraAnchor component2 = component.GetComponent<tk2dCameraAnchor>();
-			component2.AnchorCamera = _tk2dcamera;
-			component2.AnchorOffsetPixels = _currentMapZoom * _localDetailMapPos + new Vector2(dX, dY);
-			tk2dSprite component3 = _mapIconCourse.GetComponent<tk2dSprite>();
-			tk2dCameraAnchor component4 = component3.GetComponent<tk2dCameraAnchor>();
-			component4.AnchorCamera = _tk2dcamera;
-			component4.AnchorOffsetPixels = _currentMapZoom * _localDetailMapPos + new Vector2(dX, dY);
-			component3.transform.eulerAngles = new Vector3(0f, 0f, 180f - _lastKnownHeading);
-			Vector2 normalized = new Vector2(-Mathf.Sin(_lastKnownHeading * 0.0174532924f), -Mathf.Cos(_lastKnownHeading * 0.0174532924f));
-			Vector2 pos = normalized * _currentVelocity * 1.852f / 5.74f / 4f;
-			float num3 = base.transform.eulerAngles.y - 270f;
-			normalized = 10f * _currentMapZoom * new Vector2(-Mathf.Sin(num3 * 0.0174532924f), -Mathf.Cos(num3 * 0.0174532924f)) * (float)Screen.height / 720f;
-			Vector2 vector = normalized / ((float)Screen.height / 720f);
+			tk2dSprite positionSprite = _mapIconPosition.GetComponent<tk2dSprite>();
+			tk2dCameraAnchor positionAnchor = positionSprite.GetComponent<tk2dCameraAnchor>();
+			positionAnchor.AnchorCamera = _tk2dcamera;
+			positionAnchor.AnchorOffsetPixels = _currentMapZoom * _localDetailMapPos + new Vector2(dX, dY);
+			tk2dSprite courseSprite = _mapIconCourse.GetComponent<tk2dSprite>();
+			tk2dCameraAnchor courseAnchor = courseSprite.GetComponent<tk2dCameraAnchor>();
+			courseAnchor.AnchorCamera = _tk2dcamera;
+			courseAnchor.AnchorOffsetPixels = _currentMapZoom * _localDetailMapPos + new Vector2(dX, dY);
+			courseSprite.transform.eulerAngles = new Vector3(0f, 0f, 180f - _lastKnownHeading);
+			Vector2 direction = new Vector2(-Mathf.Sin(_lastKnownHeading * Mathf.Deg2Rad), -Mathf.Cos(_lastKnownHeading * Mathf.Deg2Rad));
+			Vector2 step = direction * _currentVelocity * Constants.KNOTS_TO_KMH / Constants.MAP_KM_PER_PIXEL / 4f;
+			float tickAngle = base.transform.eulerAngles.y - 270f;
+			direction = 10f * _currentMapZoom * new Vector2(-Mathf.Sin(tickAngle * Mathf.Deg2Rad), -Mathf.Cos(tickAngle * Mathf.Deg2Rad)) * Screen.height / Constants.SCREEN_Y;
+			Vector2 tick = direction / (Screen.height / Constants.SCREEN_Y);
 			if (Preferences._instance._showMapDriveExtrapolationLines)
 			{
-				if (_currentVelocity > 1f && num2 < num)
+				if (_currentVelocity > 1f && distance < visibilityDistance)
 				{
 					for (int i = 0; i < 25; i++)
 					{
-						Vector2 vector2 = (float)i * pos;
-						Vector2 vector3 = _currentMapZoom * (_localDetailMapPos + Utils.mapToDetailMapCoordinates(vector2, Vector2.zero));
-						float dx = vector3.x * (float)Screen.height / 720f;
-						float dy = vector3.y * (float)Screen.height / 720f;
-						_shipExtrapolationLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx, (float)Screen.height / 2f + dy, 3.25f)));
+						Vector2 mapOffset = i * step;
+						Vector2 detailPos = _currentMapZoom * (_localDetailMapPos + Utils.mapToDetailMapCoordinates(mapOffset, Vector2.zero));
+						float dx = detailPos.x * Screen.height / Constants.SCREEN_Y;
+						float dy = detailPos.y * Screen.height / Constants.SCREEN_Y;
+						_shipExtrapolationLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + dx, Screen.height / 2f + dy, 3.25f)));
 						if (i > 0)
 						{
 							if (i == 1 || i == 3 || i == 6 || i == 9 || i == 12 || i == 24)
 							{
-								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx - normalized.x, (float)Screen.height / 2f + dy - normalized.y, 3.25f)));
-								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx + normalized.x, (float)Screen.height / 2f + dy + normalized.y, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + dx - direction.x, Screen.height / 2f + dy - direction.y, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + dx + direction.x, Screen.height / 2f + dy + direction.y, 3.25f)));
 							}
 							else
 							{
-								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx - normalized.x / 2f, (float)Screen.height / 2f + dy - normalized.y / 2f, 3.25f)));
-								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f + dx + normalized.x / 2f, (float)Screen.height / 2f + dy + normalized.y / 2f, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + dx - direction.x / 2f, Screen.height / 2f + dy - direction.y / 2f, 3.25f)));
+								_shipExtrapolationMarksLine.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + dx + direction.x / 2f, Screen.height / 2f + dy + direction.y / 2f, 3.25f)));
 							}
 						}
 						switch (i)
 						{
 						case 1:
-							_shipExtraLine5mTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							_shipExtraLine5mTextAnchor.AnchorOffsetPixels = new Vector2(detailPos.x - 2f * tick.x, detailPos.y - 2f * tick.y);
 							continue;
 						case 3:
-							_shipExtraLine15mTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							_shipExtraLine15mTextAnchor.AnchorOffsetPixels = new Vector2(detailPos.x - 2f * tick.x, detailPos.y - 2f * tick.y);
 							continue;
 						case 6:
-							_shipExtraLine30mTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							_shipExtraLine30mTextAnchor.AnchorOffsetPixels = new Vector2(detailPos.x - 2f * tick.x, detailPos.y - 2f * tick.y);
 							continue;
 						case 9:
-							_shipExtraLine45mTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							_shipExtraLine45mTextAnchor.AnchorOffsetPixels = new Vector2(detailPos.x - 2f * tick.x, detailPos.y - 2f * tick.y);
 							continue;
 						case 12:
-							_shipExtraLine1hTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							_shipExtraLine1hTextAnchor.AnchorOffsetPixels = new Vector2(detailPos.x - 2f * tick.x, detailPos.y - 2f * tick.y);
 							continue;
 						case 24:
-							_shipExtraLine2hTextAnchor.AnchorOffsetPixels = new Vector2(vector3.x - 2f * vector.x, vector3.y - 2f * vector.y);
+							_shipExtraLine2hTextAnchor.AnchorOffsetPixels = new Vector2(detailPos.x - 2f * tick.x, detailPos.y - 2f * tick.y);
 							continue;
 						}
 					}
@@ -1288,21 +1288,21 @@ public class Ship : MonoBehaviour
 				_shipExtrapolationMarksLine.SetColor(_lineColor);
 			}
 			_trackLineShips.points3.Clear();
-            if (num2 < num)
+            if (distance < visibilityDistance)
             {
                 for (int j = 0; j < _trackPoints.Count; j++)
                 {
-                    Vector2 vector4 = (Vector2)_trackPoints[j];
-                    Vector2 vector5 = _currentMapZoom * Utils.mapToDetailMapCoordinates(vector4, _mapPos);
-                    float x = vector5.x;
-                    float y = vector5.y;
-                    Vector2 vector6 = _currentMapZoom * _localDetailMapPos;
-                    vector6.x = (vector6.x + x) * (float)Screen.height / 720f;
-                    vector6.y = (vector6.y + y) * (float)Screen.height / 720f;
-                    Vector3 vector7 = new Vector3((float)Screen.width / 2f + vector6.x + dX, (float)Screen.height / 2f + vector6.y + dY, 3.25f);
-                    if (vector7.x >= 0f && vector7.x <= (float)Screen.width && vector7.y >= 0f && vector7.y <= (float)Screen.height)
+                    Vector2 trackPoint = (Vector2)_trackPoints[j];
+                    Vector2 trackOffset = _currentMapZoom * Utils.mapToDetailMapCoordinates(trackPoint, _mapPos);
+                    float x = trackOffset.x;
+                    float y = trackOffset.y;
+                    Vector2 screenOffset = _currentMapZoom * _localDetailMapPos;
+                    screenOffset.x = (screenOffset.x + x) * Screen.height / Constants.SCREEN_Y;
+                    screenOffset.y = (screenOffset.y + y) * Screen.height / Constants.SCREEN_Y;
+                    Vector3 screenPoint = new Vector3(Screen.width / 2f + screenOffset.x + dX, Screen.height / 2f + screenOffset.y + dY, 3.25f);
+                    if (screenPoint.x >= 0f && screenPoint.x <= Screen.width && screenPoint.y >= 0f && screenPoint.y <= Screen.height)
                     {
-                        _trackLineShips.points3.Add(_tk2dcamera.ScreenToWorldPoint(vector7));
+                        _trackLineShips.points3.Add(_tk2dcamera.ScreenToWorldPoint(screenPoint));
                     }
                 }
             }
@@ -1321,9 +1321,9 @@ public class Ship : MonoBehaviour
 		}
 		Vector2 mapPosition = _submarine.getMapPosition();
 		ViewStateManager.State currentState = _viewStateManager.getCurrentState();
-		bool flag = currentState == ViewStateManager.State.MapView;
-		bool flag2 = _submarine.isInDetailMap();
-		if (flag && flag2)
+		bool isMapView = currentState == ViewStateManager.State.MapView;
+		bool isInDetailMap = _submarine.isInDetailMap();
+		if (isMapView && isInDetailMap)
 		{
 			_localDetailMapPos = Utils.mapToDetailMapCoordinates(_lastKnownMapPos, mapPosition);
 		}
@@ -1333,8 +1333,8 @@ public class Ship : MonoBehaviour
 	{
 		for (int i = 0; i < _trackPoints.Count; i++)
 		{
-			Vector2 vector = (Vector2)_trackPoints[i];
-			Vector2 value = vector + Utils.localToMapCoordinates(new Vector2(dx, dz), _submarine.getMapPosition());
+			Vector2 trackPoint = (Vector2)_trackPoints[i];
+			Vector2 value = trackPoint + Utils.localToMapCoordinates(new Vector2(dx, dz), _submarine.getMapPosition());
 			_trackPoints[i] = value;
 		}
 	}
@@ -1347,21 +1347,21 @@ public class Ship : MonoBehaviour
 
 	protected void applyMainThrust()
 	{
-		float num = (float)_session.getTimeWarp();
-		if ((double)num > 4000.0)
+		float timeWarp = _session.getTimeWarp();
+		if (timeWarp > 4000.0)
 		{
-			num = 1f;
+			timeWarp = 1f;
 		}
-		GetComponent<Rigidbody>().velocity = transform.TransformDirection(-Vector3.forward * _currentVelocity * num * 0.029410243f);
-		Vector2 a = new Vector2(transform.position.x, transform.position.z) - _lastLocalPosition;
+		GetComponent<Rigidbody>().velocity = transform.TransformDirection(-Vector3.forward * _currentVelocity * timeWarp * Constants.KNOTS_TO_UNIT_PER_SECOND);
+		Vector2 localStep = new Vector2(transform.position.x, transform.position.z) - _lastLocalPosition;
 		_lastLocalPosition = new Vector2(transform.position.x, transform.position.z);
-		_mapPos += Utils.localToMapCoordinates(a, Vector2.zero);
-		float num2 = _currentVelocity / 25f;
-		if (num2 < 0.25f)
+		_mapPos += Utils.localToMapCoordinates(localStep, Vector2.zero);
+		float turnFactor = _currentVelocity / 25f;
+		if (turnFactor < 0.25f)
 		{
-			num2 = 0.25f;
+			turnFactor = 0.25f;
 		}
-		transform.Rotate(0f, -3f * _currentRudder * num2 * num * Time.deltaTime, 0f);
+		transform.Rotate(0f, -3f * _currentRudder * turnFactor * timeWarp * Time.deltaTime, 0f);
 	}
 
 	protected void applyVerticalForce()
@@ -1370,10 +1370,10 @@ public class Ship : MonoBehaviour
 		{
 			return;
 		}
-		float num = (float)_session.getTimeWarp();
+		float timeWarp = _session.getTimeWarp();
 		if (_floodBowCompartement)
 		{
-			_bowCompartement += 0.0005f * num;
+			_bowCompartement += 0.0005f * timeWarp;
 			if (_bowCompartement > 0.5f)
 			{
 				_newVelocity = 0f;
@@ -1392,36 +1392,36 @@ public class Ship : MonoBehaviour
 				}
 				force = _bowCompartement * 20f * Vector3.down;
 				transform.position = new Vector3(transform.position.x, _yValue, transform.position.z);
-				float num2 = transform.rotation.eulerAngles.x;
-				if (num2 > 180f)
+				float pitch = transform.rotation.eulerAngles.x;
+				if (pitch > 180f)
 				{
-					num2 -= 360f;
+					pitch -= 360f;
 				}
-				if (num2 > 2f)
+				if (pitch > 2f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
-				else if (num2 < -2f)
+				else if (pitch < -2f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(-2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
 			}
 			else if (_isSinking && (_tons > 15000 || _isSubmarine))
 			{
-				float num3 = transform.rotation.eulerAngles.x;
-				if (num3 > 180f)
+				float pitch = transform.rotation.eulerAngles.x;
+				if (pitch > 180f)
 				{
-					num3 -= 360f;
+					pitch -= 360f;
 				}
-				if (Mathf.Abs(num3) < 6.5f)
+				if (Mathf.Abs(pitch) < 6.5f)
 				{
 					force = _bowCompartement * 20f * Vector3.down;
 				}
-				if (num3 > 7f)
+				if (pitch > 7f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
-				else if (num3 < -7f)
+				else if (pitch < -7f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(-7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
@@ -1434,7 +1434,7 @@ public class Ship : MonoBehaviour
 		}
 		if (_floodCenterCompartement)
 		{
-			_centerCompartement += 0.0005f * num;
+			_centerCompartement += 0.0005f * timeWarp;
 			if (_centerCompartement > 1f)
 			{
 				_newVelocity = 0f;
@@ -1447,41 +1447,41 @@ public class Ship : MonoBehaviour
 					_centerCompartement = 0.25f;
 				}
 				transform.position = new Vector3(transform.position.x, _yValue, transform.position.z);
-				float num4 = transform.rotation.eulerAngles.x;
-				if (num4 > 180f)
+				float pitch = transform.rotation.eulerAngles.x;
+				if (pitch > 180f)
 				{
-					num4 -= 360f;
+					pitch -= 360f;
 				}
-				if (num4 > 2f)
+				if (pitch > 2f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
-				else if (num4 < -2f)
+				else if (pitch < -2f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(-2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
 			}
 			else if (_tons > 15000 || _isSubmarine)
 			{
-				float num5 = transform.rotation.eulerAngles.x;
-				if (num5 > 180f)
+				float pitch = transform.rotation.eulerAngles.x;
+				if (pitch > 180f)
 				{
-					num5 -= 360f;
+					pitch -= 360f;
 				}
-				if (num5 > 7f)
+				if (pitch > 7f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
-				else if (num5 < -7f)
+				else if (pitch < -7f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(-7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
 			}
-			transform.position = new Vector3(transform.position.x, transform.position.y - 0.01f * _centerCompartement * Time.deltaTime * num, transform.position.z);
+			transform.position = new Vector3(transform.position.x, transform.position.y - 0.01f * _centerCompartement * Time.deltaTime * timeWarp, transform.position.z);
 		}
 		if (_floodTailCompartement)
 		{
-			_tailCompartement += 0.0005f * num;
+			_tailCompartement += 0.0005f * timeWarp;
 			if (_tailCompartement > 0.5f)
 			{
 				_newVelocity = 0f;
@@ -1491,54 +1491,54 @@ public class Ship : MonoBehaviour
 				}
 				_floodCenterCompartement = true;
 			}
-			Vector3 force3 = Vector3.zero;
+			Vector3 force = Vector3.zero;
 			if (!_isSinking)
 			{
 				if (_tailCompartement > 0.25f)
 				{
 					_tailCompartement = 0.25f;
 				}
-				force3 = _tailCompartement * 20f * Vector3.down;
+				force = _tailCompartement * 20f * Vector3.down;
 				transform.position = new Vector3(transform.position.x, _yValue, transform.position.z);
-				float num6 = transform.rotation.eulerAngles.x;
-				if (num6 > 180f)
+				float pitch = transform.rotation.eulerAngles.x;
+				if (pitch > 180f)
 				{
-					num6 -= 360f;
+					pitch -= 360f;
 				}
-				if (num6 > 2f)
+				if (pitch > 2f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
-				else if (num6 < -2f)
+				else if (pitch < -2f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(-2f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
 			}
 			else if (_isSinking && (_tons > 15000 || _isSubmarine))
 			{
-				float num7 = transform.rotation.eulerAngles.x;
-				if (num7 > 180f)
+				float pitch = transform.rotation.eulerAngles.x;
+				if (pitch > 180f)
 				{
-					num7 -= 360f;
+					pitch -= 360f;
 				}
-				if (Mathf.Abs(num7) < 6.5f)
+				if (Mathf.Abs(pitch) < 6.5f)
 				{
-					force3 = _tailCompartement * 20f * Vector3.down;
+					force = _tailCompartement * 20f * Vector3.down;
 				}
-				if (num7 > 7f)
+				if (pitch > 7f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
-				else if (num7 < -7f)
+				else if (pitch < -7f)
 				{
 					transform.rotation = Quaternion.Euler(new Vector3(-7f, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
 				}
 			}
 			else if (_isSinking)
 			{
-				force3 = _tailCompartement * 20f * Vector3.down;
+				force = _tailCompartement * 20f * Vector3.down;
 			}
-			GetComponent<Rigidbody>().AddForceAtPosition(force3, _tail.position);
+			GetComponent<Rigidbody>().AddForceAtPosition(force, _tail.position);
 		}
 		if (!_isSinking)
 		{
@@ -1549,37 +1549,37 @@ public class Ship : MonoBehaviour
 			_newVelocity = 0f;
 			if (_hitPosition.x < 0f)
 			{
-				_zSinkingAngle += 0.02f * num;
+				_zSinkingAngle += 0.02f * timeWarp;
 			}
 			else
 			{
-				_zSinkingAngle -= 0.02f * num;
+				_zSinkingAngle -= 0.02f * timeWarp;
 			}
 		}
 		_zSinkingAngle = Mathf.Clamp(_zSinkingAngle, -30f, 30f);
 		if (_isSinking)
 		{
-			transform.position = new Vector3(transform.position.x, transform.position.y - 0.1f * Time.deltaTime * num, transform.position.z);
+			transform.position = new Vector3(transform.position.x, transform.position.y - 0.1f * Time.deltaTime * timeWarp, transform.position.z);
 		}
 	}
 
 	protected void computeRudderForce()
 	{
-		float num = _rudder - _currentRudder;
-		_currentRudder += num * Time.deltaTime / 2f;
+		float rudderDifference = _rudder - _currentRudder;
+		_currentRudder += rudderDifference * Time.deltaTime / 2f;
 	}
 
 	protected void addBuoyancy()
 	{
-		float num = 2f * Mathf.Sin(Time.realtimeSinceStartup);
-		transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, num);
+		float roll = 2f * Mathf.Sin(Time.realtimeSinceStartup);
+		transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, roll);
 	}
 
 	protected void updateParticles()
 	{
 		ViewStateManager.State currentState = _viewStateManager.getCurrentState();
-		bool flag = currentState == ViewStateManager.State.MapView;
-		if (flag)
+		bool isMapView = currentState == ViewStateManager.State.MapView;
+		if (isMapView)
 		{
 			if (_particlesEnabled)
 			{
@@ -1657,47 +1657,47 @@ public class Ship : MonoBehaviour
 		{
 			_pipeSmoke.transform.eulerAngles = new Vector3(0f, _pipeSmoke.transform.eulerAngles.y, 0f);
 		}
-		float num = -base.transform.InverseTransformDirection(GetComponent<Rigidbody>().velocity).z;
-		float b = RenderSettings.ambientLight.b;
-		b = Mathf.Clamp(b, 0.25f, 1f);
-		float num2 = getVelocity() / 10f;
-		float num3 = getVelocity() / 15f;
-		num2 = Mathf.Clamp(num2, 0f, 1f);
-		num3 = Mathf.Clamp(num3, 0.1f, 1f) / 4f;
-		float a = num2 * b;
-		float num4 = Mathf.Abs(_currentVelocity / _maxVelocity);
-		num4 = Mathf.Clamp(num4, 0f, 1f) * b;
-		float num5 = 1f * b;
-		float num6 = 0f;
-		float num7 = Mathf.Clamp(_currentVelocity / _maxVelocity, -0.2f, 0.2f);
-		if (num7 < 0f)
+		float forwardVelocity = -base.transform.InverseTransformDirection(GetComponent<Rigidbody>().velocity).z;
+		float brightness = RenderSettings.ambientLight.b;
+		brightness = Mathf.Clamp(brightness, 0.25f, 1f);
+		float speedFactor = getVelocity() / 10f;
+		float bowWaveSpeed = getVelocity() / 15f;
+		speedFactor = Mathf.Clamp(speedFactor, 0f, 1f);
+		bowWaveSpeed = Mathf.Clamp(bowWaveSpeed, 0.1f, 1f) / 4f;
+		float bowWaveAlpha = speedFactor * brightness;
+		float tailWaveAlpha = Mathf.Abs(_currentVelocity / _maxVelocity);
+		tailWaveAlpha = Mathf.Clamp(tailWaveAlpha, 0f, 1f) * brightness;
+		float foamAlpha = 1f * brightness;
+		float bubblesTrailAlpha = 0f;
+		float bubblesSpeed = Mathf.Clamp(_currentVelocity / _maxVelocity, -0.2f, 0.2f);
+		if (bubblesSpeed < 0f)
 		{
-			num7 = Mathf.Clamp(num7 - 0.1f, -0.3f, -0.1f);
+			bubblesSpeed = Mathf.Clamp(bubblesSpeed - 0.1f, -0.3f, -0.1f);
 		}
 		else
 		{
-			num7 = Mathf.Clamp(num7 + 0.1f, 0.1f, 0.3f);
+			bubblesSpeed = Mathf.Clamp(bubblesSpeed + 0.1f, 0.1f, 0.3f);
 		}
 		if (_pipe != null)
 		{
-			float num8 = 100f * (float)_hullHitpoints / (float)_maxHullHitPoints;
-			if (_pipe.position.y < 0f || num8 < 40f)
+			float hullPercent = 100f * _hullHitpoints / _maxHullHitPoints;
+			if (_pipe.position.y < 0f || hullPercent < 40f)
 			{
 				_pipeSmoke.Stop();
 			}
 		}
-		if (num < 0f)
+		if (forwardVelocity < 0f)
 		{
-			a = 0f;
-			num4 = 0f;
+			bowWaveAlpha = 0f;
+			tailWaveAlpha = 0f;
 		}
-		_leftBugWave.startSpeed = num3 / 2f;
-		_leftBugWaveTrail.startSpeed = num3 / 2f;
-		_leftBugWaveTrail.startColor = new Color(1f, 1f, 1f, a);
-		_rightBugWave.startSpeed = num3 / 2f;
-		_rightBugWaveTrail.startSpeed = num3 / 2f;
-		_rightBugWaveTrail.startColor = new Color(1f, 1f, 1f, a);
-		_tailWave.startColor = new Color(1f, 1f, 1f, num4);
+		_leftBugWave.startSpeed = bowWaveSpeed / 2f;
+		_leftBugWaveTrail.startSpeed = bowWaveSpeed / 2f;
+		_leftBugWaveTrail.startColor = new Color(1f, 1f, 1f, bowWaveAlpha);
+		_rightBugWave.startSpeed = bowWaveSpeed / 2f;
+		_rightBugWaveTrail.startSpeed = bowWaveSpeed / 2f;
+		_rightBugWaveTrail.startColor = new Color(1f, 1f, 1f, bowWaveAlpha);
+		_tailWave.startColor = new Color(1f, 1f, 1f, tailWaveAlpha);
 		if (_bowCompartement > 0.5f || _centerCompartement > 0.5f || _tailCompartement > 0.5f)
 		{
 			if (_leftBugWave.isPlaying)
@@ -1719,12 +1719,12 @@ public class Ship : MonoBehaviour
 		}
 		else
 		{
-			_foam.startColor = new Color(1f, 1f, 1f, num5);
+			_foam.startColor = new Color(1f, 1f, 1f, foamAlpha);
 		}
 		if (_bubbles != null)
 		{
-			_bubbles.startSpeed = num7;
-			_bubblesTrail.startColor = new Color(1f, 1f, 1f, num6);
+			_bubbles.startSpeed = bubblesSpeed;
+			_bubblesTrail.startColor = new Color(1f, 1f, 1f, bubblesTrailAlpha);
 		}
 	}
 }
