@@ -70,9 +70,9 @@ public class ShipsManager : MonoBehaviour
         ArrayList shipList = GameData._instance.getShipList();
         for (int i = 0; i < shipList.Count; i++)
         {
-            GameDataShip ssc = (GameDataShip)shipList[i];
+            GameDataShip gdship = (GameDataShip)shipList[i];
             GameObject ijnShip = null;
-            switch (ssc._ShipsManagerShipClass)
+            switch (gdship._ShipsManagerShipClass)
             {
                 case "Battleship":
                     ijnShip = _ijnBattleship;
@@ -112,9 +112,9 @@ public class ShipsManager : MonoBehaviour
                     break;
             }
 
-            Quaternion q = Quaternion.Euler(ssc._ShipsManagerShipRotation);
-            Vector2 iconPos = ssc._ShipsManagerShipMapPos;
-            Vector3 worldPos = ssc._ShipsManagerShipPosition;
+            Quaternion q = Quaternion.Euler(gdship._ShipsManagerShipRotation);
+            Vector2 iconPos = gdship._ShipsManagerShipMapPos;
+            Vector3 worldPos = gdship._ShipsManagerShipPosition;
             GameObject tmpShip = (GameObject)Instantiate(ijnShip, worldPos, q);
             Ship ship = tmpShip.GetComponentInChildren<Ship>();
             ship.setMapPosition(iconPos);
@@ -122,15 +122,15 @@ public class ShipsManager : MonoBehaviour
             tmpShip.transform.rotation = Quaternion.Euler(Vector3.zero);
             ship.transform.position = worldPos;
             ship.transform.rotation = q;
-            ship.setVelocity(ssc._ShipsManagerShipCurrentVelocity);
+            ship.setVelocity(gdship._ShipsManagerShipCurrentVelocity);
             ship.setId(_currentShipId++);
-            ship.load(ssc);
+            ship.load(gdship);
             _ships.Add(tmpShip);
 
             ShipData data = new ShipData();
-            data._id = ssc._ShipsManagerShipDataId;
-            data._name = ssc._ShipsManagerShipDataName;
-            data._status = ssc._ShipsManagerShipDataStatus;
+            data._id = gdship._ShipsManagerShipDataId;
+            data._name = gdship._ShipsManagerShipDataName;
+            data._status = gdship._ShipsManagerShipDataStatus;
             _shipsData.Add(data);
         }
     }
@@ -145,12 +145,12 @@ public class ShipsManager : MonoBehaviour
         {
             GameObject go = (GameObject)_ships[i];
             Ship ship = go.GetComponentInChildren<Ship>();
-            GameDataShip ssc = ship.save();
+            GameDataShip gdship = ship.save();
             ShipData data = getShipDataAtId(ship.getId());
-            ssc._ShipsManagerShipDataId = data._id;
-            ssc._ShipsManagerShipDataName = data._name;
-            ssc._ShipsManagerShipDataStatus = data._status;
-            GameData._instance.addShip(ssc);
+            gdship._ShipsManagerShipDataId = data._id;
+            gdship._ShipsManagerShipDataName = data._name;
+            gdship._ShipsManagerShipDataStatus = data._status;
+            GameData._instance.addShip(gdship);
         }
     }
 
