@@ -1143,10 +1143,10 @@ public class ShipsManager : MonoBehaviour
             }
             if (ship.hasSunk())
             {
-                Transform towedTarget = _submarine.getTarget();
-                if (towedTarget)
+                Transform target = _submarine.getTarget();
+                if (target)
                 {
-                    if (go.transform == towedTarget)
+                    if (go.transform == target)
                     {
                         _submarine.setTarget(null);
                     }
