@@ -1071,7 +1071,7 @@ public class ShipsManager : MonoBehaviour
 
         float fLocalTimeWarp = _session.getTimeWarp();
         int iMetersToNextShip = 100000;
-        bool whsFound = false;
+        bool huntingWarshipFound = false;
         for (int i = 0; i < _ships.Count; i++)
         {
             GameObject go = (GameObject)_ships[i];
@@ -1129,7 +1129,7 @@ public class ShipsManager : MonoBehaviour
             {
                 if (ship.isHuntingSubmarine() && !ship.isSinking())
                 {
-                    whsFound = true;
+                    huntingWarshipFound = true;
                 }
             }
             int metersToNextShip = (int)(19.12948f * Vector3.Distance(_submarine.transform.position, go.transform.position));
@@ -1156,7 +1156,7 @@ public class ShipsManager : MonoBehaviour
             }
         }
 
-        if (whsFound)
+        if (huntingWarshipFound)
         {
             _submarine.setIsUnderAttack(true);
         }
