@@ -115,7 +115,7 @@ public class ShipsManager : MonoBehaviour
             Quaternion q = Quaternion.Euler(gdship._ShipsManagerShipRotation);
             Vector2 iconPos = gdship._ShipsManagerShipMapPos;
             Vector3 worldPos = gdship._ShipsManagerShipPosition;
-            GameObject tmpShip = (GameObject)Instantiate(ijnShip, worldPos, q);
+            GameObject tmpShip = Instantiate(ijnShip, worldPos, q);
             Ship ship = tmpShip.GetComponentInChildren<Ship>();
             ship.setMapPosition(iconPos);
             tmpShip.transform.position = Vector3.zero;
@@ -317,7 +317,7 @@ public class ShipsManager : MonoBehaviour
 
         var cPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
         angle = Quaternion.Euler(new Vector3(0.0f, directionFleet, 0.0f));
-        GameObject tmpShip1 = (GameObject)Instantiate(_ijnCarrier, cPos, angle);
+        GameObject tmpShip1 = Instantiate(_ijnCarrier, cPos, angle);
         Ship ship1 = tmpShip1.GetComponentInChildren<Ship>();
         ship1.setMapPosition(mapPos);
         tmpShip1.transform.position = Vector3.zero;
@@ -336,7 +336,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap - orthDirFleet / 5.0f;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var pPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip2 = (GameObject)Instantiate(_ijnBattleship, pPos, angle);
+        GameObject tmpShip2 = Instantiate(_ijnBattleship, pPos, angle);
         Ship ship2 = tmpShip2.GetComponentInChildren<Ship>();
         ship2.setMapPosition(mapPos);
         tmpShip2.transform.position = Vector3.zero;
@@ -355,7 +355,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap - 2.0f * orthDirFleet / 5.0f;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var cPos1 = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip3 = (GameObject)Instantiate(_ijnDestroyer, cPos1, angle);
+        GameObject tmpShip3 = Instantiate(_ijnDestroyer, cPos1, angle);
         Ship ship3 = tmpShip3.GetComponentInChildren<Ship>();
         ship3.setMapPosition(mapPos);
         tmpShip3.transform.position = Vector3.zero;
@@ -375,7 +375,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap - orthDirFleet / 5.0f + cOrthDirFleet;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var cPos2 = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip4 = (GameObject)Instantiate(_ijnDestroyer, cPos2, angle);
+        GameObject tmpShip4 = Instantiate(_ijnDestroyer, cPos2, angle);
         Ship ship4 = tmpShip4.GetComponentInChildren<Ship>();
         ship4.setMapPosition(mapPos);
         tmpShip4.transform.position = Vector3.zero;
@@ -395,7 +395,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap - orthDirFleet / 5.0f + cOrthDirFleet;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var cPos3 = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip5 = (GameObject)Instantiate(_ijnDestroyer, cPos3, angle);
+        GameObject tmpShip5 = Instantiate(_ijnDestroyer, cPos3, angle);
         Ship ship5 = tmpShip5.GetComponentInChildren<Ship>();
         ship5.setMapPosition(mapPos);
         tmpShip5.transform.position = Vector3.zero;
@@ -415,7 +415,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap + cOrthDirFleet;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var cPos4 = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip6 = (GameObject)Instantiate(_ijnLightCruiser, cPos4, angle);
+        GameObject tmpShip6 = Instantiate(_ijnLightCruiser, cPos4, angle);
         Ship ship6 = tmpShip6.GetComponentInChildren<Ship>();
         ship6.setMapPosition(mapPos);
         tmpShip6.transform.position = Vector3.zero;
@@ -435,7 +435,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap + cOrthDirFleet;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var cPos5 = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip7 = (GameObject)Instantiate(_ijnLightCruiser, cPos5, angle);
+        GameObject tmpShip7 = Instantiate(_ijnLightCruiser, cPos5, angle);
         Ship ship7 = tmpShip7.GetComponentInChildren<Ship>();
         ship7.setMapPosition(mapPos);
         tmpShip7.transform.position = Vector3.zero;
@@ -454,7 +454,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap + orthDirFleet / 5.0f;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var cPos6 = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip8 = (GameObject)Instantiate(_ijnDestroyer, cPos6, angle);
+        GameObject tmpShip8 = Instantiate(_ijnDestroyer, cPos6, angle);
         Ship ship8 = tmpShip8.GetComponentInChildren<Ship>();
         ship8.setMapPosition(mapPos);
         tmpShip8.transform.position = Vector3.zero;
@@ -495,7 +495,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var aPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip1 = (GameObject)Instantiate(_ijnBattleship, aPos, angle);
+        GameObject tmpShip1 = Instantiate(_ijnBattleship, aPos, angle);
         Ship ship1 = tmpShip1.GetComponentInChildren<Ship>();
         ship1.setMapPosition(mapPos);
         tmpShip1.transform.position = Vector3.zero;
@@ -515,7 +515,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap + cOrthDirFleet;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var bPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip2 = (GameObject)Instantiate(_ijnDestroyer, bPos, angle);
+        GameObject tmpShip2 = Instantiate(_ijnDestroyer, bPos, angle);
         Ship ship2 = tmpShip2.GetComponentInChildren<Ship>();
         ship2.setMapPosition(mapPos);
         tmpShip2.transform.position = Vector3.zero;
@@ -535,7 +535,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap + cOrthDirFleet;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var cPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip3 = (GameObject)Instantiate(_ijnDestroyer, cPos, angle);
+        GameObject tmpShip3 = Instantiate(_ijnDestroyer, cPos, angle);
         Ship ship3 = tmpShip3.GetComponentInChildren<Ship>();
         ship3.setMapPosition(mapPos);
         tmpShip3.transform.position = Vector3.zero;
@@ -554,7 +554,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap - orthDirFleet / 5.0f;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var newCPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject newTmpShip = (GameObject)Instantiate(_ijnLightCruiser, newCPos, angle);
+        GameObject newTmpShip = Instantiate(_ijnLightCruiser, newCPos, angle);
         Ship newShip = newTmpShip.GetComponentInChildren<Ship>();
         newShip.setMapPosition(mapPos);
         newTmpShip.transform.position = Vector3.zero;
@@ -595,7 +595,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap - orthDirFleet / 5.0f;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var bPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip1 = (GameObject)Instantiate(_ijnDestroyer, bPos, angle);
+        GameObject tmpShip1 = Instantiate(_ijnDestroyer, bPos, angle);
         Ship ship1 = tmpShip1.GetComponentInChildren<Ship>();
         ship1.setMapPosition(mapPos);
         tmpShip1.transform.position = Vector3.zero;
@@ -614,7 +614,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var cPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip2 = (GameObject)Instantiate(_ijnLightCruiser, cPos, angle);
+        GameObject tmpShip2 = Instantiate(_ijnLightCruiser, cPos, angle);
         Ship ship2 = tmpShip2.GetComponentInChildren<Ship>();
         ship2.setMapPosition(mapPos);
         tmpShip2.transform.position = Vector3.zero;
@@ -655,7 +655,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap - orthDirFleet / 5.0f;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var aPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip1 = (GameObject)Instantiate(_ijnDestroyer, aPos, angle);
+        GameObject tmpShip1 = Instantiate(_ijnDestroyer, aPos, angle);
         Ship ship1 = tmpShip1.GetComponentInChildren<Ship>();
         ship1.setMapPosition(mapPos);
         tmpShip1.transform.position = Vector3.zero;
@@ -674,7 +674,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var cPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip2 = (GameObject)Instantiate(_ijnTroopTransporter, cPos, angle);
+        GameObject tmpShip2 = Instantiate(_ijnTroopTransporter, cPos, angle);
         Ship ship2 = tmpShip2.GetComponentInChildren<Ship>();
         ship2.setMapPosition(mapPos);
         tmpShip2.transform.position = Vector3.zero;
@@ -715,7 +715,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var aPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip1 = (GameObject)Instantiate(_ijnDestroyer, aPos, angle);
+        GameObject tmpShip1 = Instantiate(_ijnDestroyer, aPos, angle);
         Ship ship1 = tmpShip1.GetComponentInChildren<Ship>();
         ship1.setMapPosition(mapPos);
         tmpShip1.transform.position = Vector3.zero;
@@ -735,7 +735,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap - orthDirFleet / 5.0f + cOrthDirFleet;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var bPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip2 = (GameObject)Instantiate(_ijnMediumFreighterA, bPos, angle);
+        GameObject tmpShip2 = Instantiate(_ijnMediumFreighterA, bPos, angle);
         Ship ship2 = tmpShip2.GetComponentInChildren<Ship>();
         ship2.setMapPosition(mapPos);
         tmpShip2.transform.position = Vector3.zero;
@@ -755,7 +755,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap - orthDirFleet / 5.0f + cOrthDirFleet;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var cPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip3 = (GameObject)Instantiate(_ijnSmallFreighterB, cPos, angle);
+        GameObject tmpShip3 = Instantiate(_ijnSmallFreighterB, cPos, angle);
         Ship ship3 = tmpShip3.GetComponentInChildren<Ship>();
         ship3.setMapPosition(mapPos);
         tmpShip3.transform.position = Vector3.zero;
@@ -796,7 +796,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var aPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip1 = (GameObject)Instantiate(_ijnTankerA, aPos, angle);
+        GameObject tmpShip1 = Instantiate(_ijnTankerA, aPos, angle);
         Ship ship1 = tmpShip1.GetComponentInChildren<Ship>();
         ship1.setMapPosition(mapPos);
         tmpShip1.transform.position = Vector3.zero;
@@ -816,7 +816,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap - orthDirFleet / 5.0f + cOrthDirFleet;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var bPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip2 = (GameObject)Instantiate(_ijnMediumFreighterA, bPos, angle);
+        GameObject tmpShip2 = Instantiate(_ijnMediumFreighterA, bPos, angle);
         Ship ship2 = tmpShip2.GetComponentInChildren<Ship>();
         ship2.setMapPosition(mapPos);
         tmpShip2.transform.position = Vector3.zero;
@@ -836,7 +836,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap - orthDirFleet / 5.0f + cOrthDirFleet;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var cPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip3 = (GameObject)Instantiate(_ijnSmallFreighterB, cPos, angle);
+        GameObject tmpShip3 = Instantiate(_ijnSmallFreighterB, cPos, angle);
         Ship ship3 = tmpShip3.GetComponentInChildren<Ship>();
         ship3.setMapPosition(mapPos);
         tmpShip3.transform.position = Vector3.zero;
@@ -877,7 +877,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap + orthDirFleet / 5.0f;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var aPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip1 = (GameObject)Instantiate(_ijnDestroyer, aPos, angle);
+        GameObject tmpShip1 = Instantiate(_ijnDestroyer, aPos, angle);
         Ship ship1 = tmpShip1.GetComponentInChildren<Ship>();
         ship1.setMapPosition(mapPos);
         tmpShip1.transform.position = Vector3.zero;
@@ -896,7 +896,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var bPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip2 = (GameObject)Instantiate(_ijnTankerA, bPos, angle);
+        GameObject tmpShip2 = Instantiate(_ijnTankerA, bPos, angle);
         Ship ship2 = tmpShip2.GetComponentInChildren<Ship>();
         ship2.setMapPosition(mapPos);
         tmpShip2.transform.position = Vector3.zero;
@@ -915,7 +915,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap - orthDirFleet / 5.0f;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var cPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip3 = (GameObject)Instantiate(_ijnTankerA, cPos, angle);
+        GameObject tmpShip3 = Instantiate(_ijnTankerA, cPos, angle);
         Ship ship3 = tmpShip3.GetComponentInChildren<Ship>();
         ship3.setMapPosition(mapPos);
         tmpShip3.transform.position = Vector3.zero;
@@ -956,7 +956,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = cFleetMap;
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var aPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip1 = (GameObject)Instantiate(shipType, aPos, angle);
+        GameObject tmpShip1 = Instantiate(shipType, aPos, angle);
         Ship ship1 = tmpShip1.GetComponentInChildren<Ship>();
         ship1.setMapPosition(mapPos);
         tmpShip1.transform.position = Vector3.zero;
@@ -992,7 +992,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = _submarine.getMapPosition() + new Vector2(0.05f * 4.0f, 0.0f);
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var aPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject tmpShip1 = (GameObject)Instantiate(_ijnMediumFreighterA, aPos, angle);
+        GameObject tmpShip1 = Instantiate(_ijnMediumFreighterA, aPos, angle);
         Ship ship1 = tmpShip1.GetComponentInChildren<Ship>();
         ship1.setMapPosition(mapPos);
         tmpShip1.transform.position = Vector3.zero;
@@ -1011,7 +1011,7 @@ public class ShipsManager : MonoBehaviour
         mapPos = _submarine.getMapPosition() + new Vector2(3.5f, 0.1f);
         localToMap = Utils.mapToLocalCoordinates(mapPos, _submarine.getMapPosition()) + _submarine.getLocalPositionXY();
         var cPos = new Vector3(localToMap.x, 0.0f, localToMap.y);
-        GameObject newTmpShip = (GameObject)Instantiate(_ijnDestroyer, cPos, angle);
+        GameObject newTmpShip = Instantiate(_ijnDestroyer, cPos, angle);
         Ship newShip = newTmpShip.GetComponentInChildren<Ship>();
         newShip.setMapPosition(mapPos);
         newTmpShip.transform.position = Vector3.zero;
