@@ -1215,8 +1215,7 @@ public class ShipsManager : MonoBehaviour
         if (go)
         {
             go.SetActive(true);
-            Ship ship = go.GetComponentInChildren<Ship>();
-            return ship;
+            return go.GetComponentInChildren<Ship>();
         }
         return null;
     }
