@@ -710,7 +710,7 @@ public class Submarine : MonoBehaviour {
 			UnityEngine.Random.Range(0.0f, 360.0f));
 
 		GameObject depthCharge_go = Instantiate(_depthCharge, entryPos3D, Quaternion.Euler(rotation)) as GameObject;
-		DepthCharge depthCharge = (DepthCharge) depthCharge_go.GetComponent<DepthCharge>();
+		DepthCharge depthCharge = depthCharge_go.GetComponent<DepthCharge>();
 
 		depthCharge.init(entryPosition, destructionDepth);
 
@@ -882,7 +882,7 @@ public class Submarine : MonoBehaviour {
 
 			if(_engine.getOperationMode() == Engine.OperationMode.BATTERY && telegraph == 1) {
 				// silent running sound
-				_sfxSilentRunning.Play((ulong) (22050));
+				_sfxSilentRunning.Play(22050);
 			}
 		}
 	}
@@ -1412,7 +1412,7 @@ public class Submarine : MonoBehaviour {
 		_rudderSteering.init ();
 		_depthSteering = new DepthSteering(_systems);
 		_depthSteering.init();
-		_torpedoTubes = gameObject.AddComponent<TorpedoTubes>() as TorpedoTubes;
+		_torpedoTubes = gameObject.AddComponent<TorpedoTubes>();
 		_torpedoTubes.init ();
 
 		_airPercent = 100.0f;
@@ -2128,7 +2128,7 @@ public class Submarine : MonoBehaviour {
 
 		for(int i = _depthCharges.Count - 1; i >= 0; i--) {
 			GameObject depthCharge_go = (GameObject) _depthCharges[i];
-			DepthCharge depthCharge = (DepthCharge) depthCharge_go.GetComponent<DepthCharge>();
+			DepthCharge depthCharge = depthCharge_go.GetComponent<DepthCharge>();
 
 			if(depthCharge.isExploded() == true) {
 				Vector3 entryPosition = new Vector3(depthCharge._entryPosition.x, -depthCharge._destructionDepth / 57.388454f, depthCharge._entryPosition.y);
@@ -2140,7 +2140,7 @@ public class Submarine : MonoBehaviour {
 				// apply damage
 				if(distanceToDepthCharge <= 200) {
 					if(distanceToDepthCharge > 100) {
-						float amplitude = ((float) (200 - distanceToDepthCharge))/100.0f;
+						float amplitude = (200 - distanceToDepthCharge)/100.0f;
 						shakeScreens(amplitude);
 					} else if(distanceToDepthCharge < 12) {
 						doRandomDamage(4);
@@ -2248,7 +2248,7 @@ public class Submarine : MonoBehaviour {
 			}
 		}
 
-		damageHull((float) (hullMultiplier));
+		damageHull(hullMultiplier);
 
 		if(intensity > 1) {
 			switch(randomSystem) {
@@ -2601,7 +2601,7 @@ public class Submarine : MonoBehaviour {
 		for(int i = 0; i < _wayPoints.Count; i++) {
 			WayPoint wp = ((WayPoint) _wayPoints[i]);
 			if(wp._go) {
-				tk2dSprite sprite = (tk2dSprite) wp._go.GetComponent<tk2dSprite>();
+				tk2dSprite sprite = wp._go.GetComponent<tk2dSprite>();
 				if(sprite) {
 					if(_isInMapMode == false || _isInDetailMap == false) {
 						// always work on this workaround using the renderer. We need the transform
