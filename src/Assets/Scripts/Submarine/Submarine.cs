@@ -980,7 +980,7 @@ public class Submarine : MonoBehaviour {
 	public float
 	getCurrentDepth() {
 		// depth computation using depth rudders (tiefenruder)
-		return 57.388454f * (transform.position.y + 0.025f);
+		return Constants.UNIT_TO_FEET * (transform.position.y + 0.025f);
 	}
 
 	public float
@@ -2131,7 +2131,7 @@ public class Submarine : MonoBehaviour {
 			DepthCharge depthCharge = depthCharge_go.GetComponent<DepthCharge>();
 
 			if(depthCharge.isExploded() == true) {
-				Vector3 entryPosition = new Vector3(depthCharge._entryPosition.x, -depthCharge._destructionDepth / 57.388454f, depthCharge._entryPosition.y);
+				Vector3 entryPosition = new Vector3(depthCharge._entryPosition.x, -depthCharge._destructionDepth / Constants.UNIT_TO_FEET, depthCharge._entryPosition.y);
 
 				// compute distance
 				float explosionRadius = Vector3.Distance(transform.position, entryPosition);
@@ -3182,13 +3182,13 @@ public class Submarine : MonoBehaviour {
 
 				// abort depth change already. Statemachine will reset the values right away
 				if(diff < 0 && _lastDepthDiffForTimeWarp > 0 || diff > 0 && _lastDepthDiffForTimeWarp < 0) {
-					transform.position = new Vector3(transform.position.x, -_setDepth/57.388454f - 0.025f, transform.position.z);
+					transform.position = new Vector3(transform.position.x, -_setDepth/Constants.UNIT_TO_FEET - 0.025f, transform.position.z);
 				} else {
 					_lastDepthDiffForTimeWarp = diff;
 					if(diff > 0) {
-						transform.Translate(new Vector3(0.0f, -Mathf.Clamp(0.05f * Time.deltaTime * timeWarp, 0.0f, diff/57.388454f), 0.0f));
+						transform.Translate(new Vector3(0.0f, -Mathf.Clamp(0.05f * Time.deltaTime * timeWarp, 0.0f, diff/Constants.UNIT_TO_FEET), 0.0f));
 					} else {
-						transform.Translate(new Vector3(0.0f, Mathf.Clamp(0.05f * Time.deltaTime * timeWarp, 0.0f, -diff/57.388454f), 0.0f));
+						transform.Translate(new Vector3(0.0f, Mathf.Clamp(0.05f * Time.deltaTime * timeWarp, 0.0f, -diff/Constants.UNIT_TO_FEET), 0.0f));
 					}
 				}
 			}
