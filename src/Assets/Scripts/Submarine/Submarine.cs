@@ -371,7 +371,7 @@ public class Submarine : MonoBehaviour {
 
 		// set engine and telegraph
 		setTelegraph(_engine.getTelegraph(), false);
-		setDepth (_setDepth * 0.3048f, false);
+		setDepth (_setDepth * Constants.METER_TO_FEET, false);
 
 		_depthTarget.setCurrentTargetAngle(targetDepth);
  	}
@@ -961,12 +961,12 @@ public class Submarine : MonoBehaviour {
 		// play dive siren
 		if(playSound == true && _isBridgeModePossible == true) {
 
-			if(depth / 0.3048f > _setDepth) {
+			if(depth / Constants.METER_TO_FEET > _setDepth) {
 				_diveSiren.Play();
 			}
 		}
 
-		_setDepth = depth / 0.3048f;
+		_setDepth = depth / Constants.METER_TO_FEET;
 		_depthSteering.setDepth(depth);
 
 		if(playSound == true) {
