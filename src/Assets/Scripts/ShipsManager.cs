@@ -1132,7 +1132,7 @@ public class ShipsManager : MonoBehaviour
                     huntingWarshipFound = true;
                 }
             }
-            int metersToNextShip = (int)(19.12948f * Vector3.Distance(_submarine.transform.position, go.transform.position));
+            int metersToNextShip = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(_submarine.transform.position, go.transform.position));
             if (metersToNextShip < iMetersToNextShip)
             {
                 iMetersToNextShip = metersToNextShip;

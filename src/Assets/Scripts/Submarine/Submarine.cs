@@ -2135,7 +2135,7 @@ public class Submarine : MonoBehaviour {
 
 				// compute distance
 				float explosionRadius = Vector3.Distance(transform.position, entryPosition);
-				int distanceToDepthCharge = (int) (19.12948f * explosionRadius);
+				int distanceToDepthCharge = (int) (Constants.UNIT_TO_YARD * explosionRadius);
 
 				// apply damage
 				if(distanceToDepthCharge <= 200) {
