@@ -1070,7 +1070,7 @@ public class ShipsManager : MonoBehaviour
         }
 
         float fLocalTimeWarp = _session.getTimeWarp();
-        int iMetersToNextShip = 100000;
+        int iYardsToNextShip = 100000;
         bool huntingWarshipFound = false;
         for (int i = 0; i < _ships.Count; i++)
         {
@@ -1132,10 +1132,10 @@ public class ShipsManager : MonoBehaviour
                     huntingWarshipFound = true;
                 }
             }
-            int metersToNextShip = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(_submarine.transform.position, go.transform.position));
-            if (metersToNextShip < iMetersToNextShip)
+            int yardsToNextShip = (int)(Constants.UNIT_TO_YARD * Vector3.Distance(_submarine.transform.position, go.transform.position));
+            if (yardsToNextShip < iYardsToNextShip)
             {
-                iMetersToNextShip = metersToNextShip;
+                iYardsToNextShip = yardsToNextShip;
             }
             if (ship.isSinking())
             {
@@ -1165,7 +1165,7 @@ public class ShipsManager : MonoBehaviour
             _submarine.setIsUnderAttack(false);
         }
 
-        if (iMetersToNextShip > 60000)
+        if (iYardsToNextShip > 60000)
         {
             removeAllShips();
             _submarine.finishAttackMission();
