@@ -1188,7 +1188,7 @@ public class ShipsManager : MonoBehaviour
             {
                 continue;
             }
-            float dMeters = Vector3.Distance(_submarine.transform.position, si.transform.position) * 17.492f;
+            float dMeters = Vector3.Distance(_submarine.transform.position, si.transform.position) * Constants.METER_PER_UNIT;
             if (dMeters < dMin)
             {
                 dMin = dMeters;
