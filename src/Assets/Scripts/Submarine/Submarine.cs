@@ -1669,7 +1669,7 @@ public class Submarine : MonoBehaviour {
 		} else if(_isInMapMode == true && _isInDetailMap == true && _wayPoints.Count == 0) {
 
 			// move ship in detail sub map, according to rudder position
-			float velocity = Time.deltaTime * _engine.getTelegraph() * 4.0f * 1.852f/3600.0f / 5.74f;
+			float velocity = Time.deltaTime * _engine.getTelegraph() * 4.0f * Constants.KNOTS_TO_KMH/3600.0f / Constants.MAP_KM_PER_PIXEL;
 			float angle = transform.eulerAngles.y;
 
 			Vector2 newDirection = new Vector2(-Mathf.Sin(angle*Mathf.Deg2Rad), -Mathf.Cos(angle*Mathf.Deg2Rad));
@@ -3074,7 +3074,7 @@ public class Submarine : MonoBehaviour {
 			}
 		}
 
-		GetComponent<Rigidbody>().velocity = transform.TransformDirection(-Vector3.forward * _velocity * timeWarp * 0.029410243f);
+		GetComponent<Rigidbody>().velocity = transform.TransformDirection(-Vector3.forward * _velocity * timeWarp * Constants.KNOTS_TO_UNIT_PER_SECOND);
 
 		// keep the submarine from rising above the surface level
 		if(transform.position.y > -0.01f) {
