@@ -206,7 +206,7 @@ public class ShipsManager : MonoBehaviour
                 _distanceToSub = 18432.0f;
                 break;
         }
-        _distanceToSub = _distanceToSub / 6277.34f; //  convert to zoom level distance units
+        _distanceToSub = _distanceToSub / Constants.MAP_YARD_PER_PIXEL; //  convert to zoom level distance units
 
         // decide number of ships/warships, type of sighting from its size
         var isSighting = Random.Range(0, 101);
