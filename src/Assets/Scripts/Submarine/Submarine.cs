@@ -1418,7 +1418,7 @@ public class Submarine : MonoBehaviour {
 		_airPercent = 100.0f;
 
 		_bullet = Resources.Load ("Bullet");
-		_gunAmmunition = 96;
+		_gunAmmunition = Constants.BULLET_AMOUNT;
 		_gunDeltaPosition = 0.0f;
 		_gunMuzzle				= transform.Find("ROOT/kanone/us_balao_kanone_fuss/ROOT/drehen/us_balao_kanone_gabel/ROOT/auf/us_balao_kanone_verschluss/ROOT/rohr/us_balao_kanone_rohr");
 		_gunMuzzleFirePosition 	= transform.Find("ROOT/kanone/us_balao_kanone_fuss/ROOT/drehen/us_balao_kanone_gabel/ROOT/auf/us_balao_kanone_verschluss/ROOT/rohr/us_balao_kanone_rohr/ROOT/schuss");
@@ -2920,7 +2920,7 @@ public class Submarine : MonoBehaviour {
 
 		_systems.reset();
 		_torpedoTubes.reload();
-		_gunAmmunition = 96;
+		_gunAmmunition = Constants.BULLET_AMOUNT;
 
 		_engine.init();
 		_airPercent = 100.0f;
