@@ -739,7 +739,7 @@ public class Submarine : MonoBehaviour {
 		}
 
 		float t = Time.realtimeSinceStartup - _gunFireStartTime;
-		if(t < 5.0f) {
+		if(t < Constants.GUN_RELOAD_TIME) {
 			return;
 		}
 
