@@ -1089,7 +1089,7 @@ public class ShipsManager : MonoBehaviour
                         ship.setMaxVelocity();
                         float now = Time.realtimeSinceStartup;
                         float period = fLocalTimeWarp * (now - _startTimeZigZagLeft);
-                        if (period < 10.0f)
+                        if (period < Constants.ZIGZAG_RUDDER_TIME)
                         {
                             ship.setRudder(-1.0f);
                         }
@@ -1109,7 +1109,7 @@ public class ShipsManager : MonoBehaviour
                         ship.setMaxVelocity();
                         float now = Time.realtimeSinceStartup;
                         float period = fLocalTimeWarp * (now - _startTimeZigZagRight);
-                        if (period < 10.0f)
+                        if (period < Constants.ZIGZAG_RUDDER_TIME)
                         {
                             ship.setRudder(1.0f);
                         }
