@@ -2034,84 +2034,84 @@ public class Submarine : MonoBehaviour {
 
 	private void
 	checkForRelocation() {
-		if(transform.position.x > 1000.0f) {
-			_mapPosition += Utils.localToMapCoordinates(new Vector2(1000.0f, 0.0f), Vector2.zero);
+		if(transform.position.x > Constants.RELOCATION_DISTANCE) {
+			_mapPosition += Utils.localToMapCoordinates(new Vector2(Constants.RELOCATION_DISTANCE, 0.0f), Vector2.zero);
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
-			transform.position = new Vector3(transform.position.x - 1000.0f, transform.position.y, transform.position.z);
+			transform.position = new Vector3(transform.position.x - Constants.RELOCATION_DISTANCE, transform.position.y, transform.position.z);
 			_mapPositionPlusLocal = _mapPosition + Utils.localToMapCoordinates(new Vector2(transform.position.x, transform.position.z), Vector2.zero);
 
 			if(_midway.activeSelf == true) {
-				_midway.transform.position = new Vector3(_midway.transform.position.x - 1000.0f, _midway.transform.position.y, _midway.transform.position.z);
+				_midway.transform.position = new Vector3(_midway.transform.position.x - Constants.RELOCATION_DISTANCE, _midway.transform.position.y, _midway.transform.position.z);
 			}
 
-			_shipsManager.relocateAllShips(-1000.0f, 0.0f);
+			_shipsManager.relocateAllShips(-Constants.RELOCATION_DISTANCE, 0.0f);
 
-			_islandsManager.relocateAllIslands(-1000.0f, 0.0f);
+			_islandsManager.relocateAllIslands(-Constants.RELOCATION_DISTANCE, 0.0f);
 			
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 		}
 
-		if(transform.position.x < -1000.0f) {
-			_mapPosition += Utils.localToMapCoordinates(new Vector2(-1000.0f, 0.0f), Vector2.zero);
+		if(transform.position.x < -Constants.RELOCATION_DISTANCE) {
+			_mapPosition += Utils.localToMapCoordinates(new Vector2(-Constants.RELOCATION_DISTANCE, 0.0f), Vector2.zero);
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
-			transform.position = new Vector3(transform.position.x + 1000.0f, transform.position.y, transform.position.z);
+			transform.position = new Vector3(transform.position.x + Constants.RELOCATION_DISTANCE, transform.position.y, transform.position.z);
 			_mapPositionPlusLocal = _mapPosition + Utils.localToMapCoordinates(new Vector2(transform.position.x, transform.position.z), Vector2.zero);
 
 			if(_midway.activeSelf == true) {
-				_midway.transform.position = new Vector3(_midway.transform.position.x + 1000.0f, _midway.transform.position.y, _midway.transform.position.z);
+				_midway.transform.position = new Vector3(_midway.transform.position.x + Constants.RELOCATION_DISTANCE, _midway.transform.position.y, _midway.transform.position.z);
 			}
 
-			_shipsManager.relocateAllShips(1000.0f, 0.0f);
+			_shipsManager.relocateAllShips(Constants.RELOCATION_DISTANCE, 0.0f);
 
-			_islandsManager.relocateAllIslands(1000.0f, 0.0f);
+			_islandsManager.relocateAllIslands(Constants.RELOCATION_DISTANCE, 0.0f);
 
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 		}
 
-		if(transform.position.z > 1000.0f) {
-			_mapPosition += Utils.localToMapCoordinates(new Vector2(0.0f, 1000.0f), Vector2.zero);
+		if(transform.position.z > Constants.RELOCATION_DISTANCE) {
+			_mapPosition += Utils.localToMapCoordinates(new Vector2(0.0f, Constants.RELOCATION_DISTANCE), Vector2.zero);
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
-			transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z - 1000.0f);
+			transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z - Constants.RELOCATION_DISTANCE);
 			_mapPositionPlusLocal = _mapPosition + Utils.localToMapCoordinates(new Vector2(transform.position.x, transform.position.z), Vector2.zero);
 
 			if(_midway.activeSelf == true) {
-				_midway.transform.position = new Vector3(_midway.transform.position.x, _midway.transform.position.y, _midway.transform.position.z - 1000.0f);
+				_midway.transform.position = new Vector3(_midway.transform.position.x, _midway.transform.position.y, _midway.transform.position.z - Constants.RELOCATION_DISTANCE);
 			}
 
-			_shipsManager.relocateAllShips(0.0f, -1000.0f);
+			_shipsManager.relocateAllShips(0.0f, -Constants.RELOCATION_DISTANCE);
 
-			_islandsManager.relocateAllIslands(0.0f, -1000.0f);
+			_islandsManager.relocateAllIslands(0.0f, -Constants.RELOCATION_DISTANCE);
 
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 		}
 
-		if(transform.position.z < -1000.0f) {
-			_mapPosition += Utils.localToMapCoordinates(new Vector2(0.0f, -1000.0f), Vector2.zero);
+		if(transform.position.z < -Constants.RELOCATION_DISTANCE) {
+			_mapPosition += Utils.localToMapCoordinates(new Vector2(0.0f, -Constants.RELOCATION_DISTANCE), Vector2.zero);
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
-			transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + 1000.0f);
+			transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + Constants.RELOCATION_DISTANCE);
 			_mapPositionPlusLocal = _mapPosition + Utils.localToMapCoordinates(new Vector2(transform.position.x, transform.position.z), Vector2.zero);
 
 			if(_midway.activeSelf == true) {
-				_midway.transform.position = new Vector3(_midway.transform.position.x, _midway.transform.position.y, _midway.transform.position.z + 1000.0f);
+				_midway.transform.position = new Vector3(_midway.transform.position.x, _midway.transform.position.y, _midway.transform.position.z + Constants.RELOCATION_DISTANCE);
 			}
 
-			_shipsManager.relocateAllShips(0.0f, 1000.0f);
+			_shipsManager.relocateAllShips(0.0f, Constants.RELOCATION_DISTANCE);
 
-			_islandsManager.relocateAllIslands(0.0f, 1000.0f);
+			_islandsManager.relocateAllIslands(0.0f, Constants.RELOCATION_DISTANCE);
 
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
