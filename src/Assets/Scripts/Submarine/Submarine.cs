@@ -303,7 +303,7 @@ public class Submarine : MonoBehaviour {
 		if(GameData._instance._isTrainingBattle == true) {
 			_mapPosition = new Vector2(0.0f, 0.0f);
 		} else {
-			_mapPosition = new Vector2(430, -18.0f);
+			_mapPosition = new Vector2(Constants.MIDWAY_POSITION_X, Constants.MIDWAY_POSITION_Y);
 		}
 
 		_mapPositionPlusLocal = _mapPosition;
@@ -2641,8 +2641,8 @@ public class Submarine : MonoBehaviour {
 		_currentTargetSector = _targetSector;
 
 		// reset _mapTargetPos if we have fixed points like midway or marcus
-		if(Mathf.Abs(_targetSector.x - 430.0f) < 30 && Mathf.Abs(_targetSector.y + 18.0f) < 30) {
-			_mapTargetPos = new Vector2(430.0f, -18.0f);
+		if(Mathf.Abs(_targetSector.x - Constants.MIDWAY_POSITION_X) < 30 && Mathf.Abs(_targetSector.y - Constants.MIDWAY_POSITION_Y) < 30) {
+			_mapTargetPos = new Vector2(Constants.MIDWAY_POSITION_X, Constants.MIDWAY_POSITION_Y);
 		} else if(Mathf.Abs(_targetSector.x - 284.10367f) < 30 && Mathf.Abs(_targetSector.y + 195.05455f) < 30) {
 			_mapTargetPos = new Vector2(284.10367f, -195.05455f);
 		} else {
@@ -2767,7 +2767,7 @@ public class Submarine : MonoBehaviour {
 			_isInAttackMission == false &&
 			_isNewTargetOnHoldTillLogScreenIsGone == false &&
 			timeWarp > 4000.0f &&
-			( Mathf.Abs(_mapPosition.x - 430.0f) > 100.0f || Mathf.Abs(_mapPosition.y + 18.0f) > 100.0f) &&
+			( Mathf.Abs(_mapPosition.x - Constants.MIDWAY_POSITION_X) > 100.0f || Mathf.Abs(_mapPosition.y - Constants.MIDWAY_POSITION_Y) > 100.0f) &&
 			( Mathf.Abs(_mapPosition.x - 284.10367f) > 100.0f || Mathf.Abs(_mapPosition.y + 195.05455f) > 100.0f) ) {
 
 			// check every 1 seconds
@@ -2791,10 +2791,10 @@ public class Submarine : MonoBehaviour {
 		}
 
 		// if is already there, we stop
-		if(Mathf.Abs(_mapPosition.x - 430.0f) < 30 && 
-		   Mathf.Abs(_mapPosition.y + 18.0f) < 30 &&
-		   Mathf.Abs(_mapTargetPos.x - 430.0f) < 30 &&
-		   Mathf.Abs(_mapTargetPos.y + 18.0f) < 30)
+		if(Mathf.Abs(_mapPosition.x - Constants.MIDWAY_POSITION_X) < 30 && 
+		   Mathf.Abs(_mapPosition.y - Constants.MIDWAY_POSITION_Y) < 30 &&
+		   Mathf.Abs(_mapTargetPos.x - Constants.MIDWAY_POSITION_X) < 30 &&
+		   Mathf.Abs(_mapTargetPos.y - Constants.MIDWAY_POSITION_Y) < 30)
 		{
 			_ocean.Spectrum.windSpeed = 1.0f;
 			_viewStateManager.requestState(ViewStateManager.State.BridgeView, 0.5f, false);
@@ -2812,7 +2812,7 @@ public class Submarine : MonoBehaviour {
 			repairAndReload();
 
 			// relocate our submarine to global map positions
-			_mapPosition = new Vector2(430.0f, -18.0f);
+			_mapPosition = new Vector2(Constants.MIDWAY_POSITION_X, Constants.MIDWAY_POSITION_Y);
 			_mapTargetPos = new Vector2(_mapPosition.x, _mapPosition.y);
 			_mapDirection = Vector2.zero;
 			_mapTravelActive = false;
