@@ -2643,8 +2643,8 @@ public class Submarine : MonoBehaviour {
 		// reset _mapTargetPos if we have fixed points like midway or marcus
 		if(Mathf.Abs(_targetSector.x - Constants.MIDWAY_POSITION_X) < 30 && Mathf.Abs(_targetSector.y - Constants.MIDWAY_POSITION_Y) < 30) {
 			_mapTargetPos = new Vector2(Constants.MIDWAY_POSITION_X, Constants.MIDWAY_POSITION_Y);
-		} else if(Mathf.Abs(_targetSector.x - 284.10367f) < 30 && Mathf.Abs(_targetSector.y + 195.05455f) < 30) {
-			_mapTargetPos = new Vector2(284.10367f, -195.05455f);
+		} else if(Mathf.Abs(_targetSector.x - Constants.WAKE_POSITION_X) < 30 && Mathf.Abs(_targetSector.y - Constants.WAKE_POSITION_Y) < 30) {
+			_mapTargetPos = new Vector2(Constants.WAKE_POSITION_X, Constants.WAKE_POSITION_Y);
 		} else {
 			_mapTargetPos = _targetSector;
 		}
@@ -2768,7 +2768,7 @@ public class Submarine : MonoBehaviour {
 			_isNewTargetOnHoldTillLogScreenIsGone == false &&
 			timeWarp > 4000.0f &&
 			( Mathf.Abs(_mapPosition.x - Constants.MIDWAY_POSITION_X) > 100.0f || Mathf.Abs(_mapPosition.y - Constants.MIDWAY_POSITION_Y) > 100.0f) &&
-			( Mathf.Abs(_mapPosition.x - 284.10367f) > 100.0f || Mathf.Abs(_mapPosition.y + 195.05455f) > 100.0f) ) {
+			( Mathf.Abs(_mapPosition.x - Constants.WAKE_POSITION_X) > 100.0f || Mathf.Abs(_mapPosition.y - Constants.WAKE_POSITION_Y) > 100.0f) ) {
 
 			// check every 1 seconds
 			if(Time.realtimeSinceStartup - _lastTimeCheckedForNewContact > 1.0f) {
@@ -2826,10 +2826,10 @@ public class Submarine : MonoBehaviour {
 		}
 
 		// if is already there, we stop
-		if(Mathf.Abs(_mapPosition.x - 284.10367f) < 30 && 
-		   Mathf.Abs(_mapPosition.y + 195.05455f) < 30 &&
-		   Mathf.Abs(_mapTargetPos.x - 284.10367f) < 30 &&
-		   Mathf.Abs(_mapTargetPos.y + 195.05455f) < 30)
+		if(Mathf.Abs(_mapPosition.x - Constants.WAKE_POSITION_X) < 30 && 
+		   Mathf.Abs(_mapPosition.y - Constants.WAKE_POSITION_Y) < 30 &&
+		   Mathf.Abs(_mapTargetPos.x - Constants.WAKE_POSITION_X) < 30 &&
+		   Mathf.Abs(_mapTargetPos.y - Constants.WAKE_POSITION_Y) < 30)
 		{
 			_ocean.Spectrum.windSpeed = 1.0f;
 			_viewStateManager.requestState(ViewStateManager.State.BridgeView, 0.5f, false);
@@ -2843,7 +2843,7 @@ public class Submarine : MonoBehaviour {
 			repairAndReload();
 
 			// relocate our submarine to global map positions
-			_mapPosition = new Vector2(284.10367f, -195.05455f);
+			_mapPosition = new Vector2(Constants.WAKE_POSITION_X, Constants.WAKE_POSITION_Y);
 			_mapTargetPos = new Vector2(_mapPosition.x, _mapPosition.y);
 			_mapDirection = Vector2.zero;
 			_mapTravelActive = false;
