@@ -2680,7 +2680,7 @@ public class Submarine : MonoBehaviour {
 					}
 
 					case Constants.ISLAND.MARCUS: {
-						Vector2 pos = new Vector2(38.0f, -121.0f);
+						Vector2 pos = new Vector2(Constants.ISL_MARCUS_X, Constants.ISL_MARCUS_Y);
 						Vector2 diff = _mapPosition - pos;
 						diff.Normalize();
 						pos = pos + 3.0f*diff; // 3 NM away from marcus
