@@ -303,7 +303,7 @@ public class Submarine : MonoBehaviour {
 		if(GameData._instance._isTrainingBattle == true) {
 			_mapPosition = new Vector2(0.0f, 0.0f);
 		} else {
-			_mapPosition = new Vector2(430, -18.0f);
+			_mapPosition = new Vector2(Constants.MIDWAY_POSITION_X, Constants.MIDWAY_POSITION_Y);
 		}
 
 		_mapPositionPlusLocal = _mapPosition;
@@ -371,7 +371,7 @@ public class Submarine : MonoBehaviour {
 
 		// set engine and telegraph
 		setTelegraph(_engine.getTelegraph(), false);
-		setDepth (_setDepth * 0.3048f, false);
+		setDepth (_setDepth * Constants.METER_TO_FEET, false);
 
 		_depthTarget.setCurrentTargetAngle(targetDepth);
  	}
@@ -710,7 +710,7 @@ public class Submarine : MonoBehaviour {
 			UnityEngine.Random.Range(0.0f, 360.0f));
 
 		GameObject depthCharge_go = Instantiate(_depthCharge, entryPos3D, Quaternion.Euler(rotation)) as GameObject;
-		DepthCharge depthCharge = (DepthCharge) depthCharge_go.GetComponent<DepthCharge>();
+		DepthCharge depthCharge = depthCharge_go.GetComponent<DepthCharge>();
 
 		depthCharge.init(entryPosition, destructionDepth);
 
@@ -739,7 +739,7 @@ public class Submarine : MonoBehaviour {
 		}
 
 		float t = Time.realtimeSinceStartup - _gunFireStartTime;
-		if(t < 5.0f) {
+		if(t < Constants.GUN_RELOAD_TIME) {
 			return;
 		}
 
@@ -882,7 +882,7 @@ public class Submarine : MonoBehaviour {
 
 			if(_engine.getOperationMode() == Engine.OperationMode.BATTERY && telegraph == 1) {
 				// silent running sound
-				_sfxSilentRunning.Play((ulong) (22050));
+				_sfxSilentRunning.Play(22050);
 			}
 		}
 	}
@@ -961,12 +961,12 @@ public class Submarine : MonoBehaviour {
 		// play dive siren
 		if(playSound == true && _isBridgeModePossible == true) {
 
-			if(depth / 0.3048f > _setDepth) {
+			if(depth / Constants.METER_TO_FEET > _setDepth) {
 				_diveSiren.Play();
 			}
 		}
 
-		_setDepth = depth / 0.3048f;
+		_setDepth = depth / Constants.METER_TO_FEET;
 		_depthSteering.setDepth(depth);
 
 		if(playSound == true) {
@@ -980,7 +980,7 @@ public class Submarine : MonoBehaviour {
 	public float
 	getCurrentDepth() {
 		// depth computation using depth rudders (tiefenruder)
-		return 57.388454f * (transform.position.y + 0.025f);
+		return Constants.UNIT_TO_FEET * (transform.position.y + 0.025f);
 	}
 
 	public float
@@ -1412,13 +1412,13 @@ public class Submarine : MonoBehaviour {
 		_rudderSteering.init ();
 		_depthSteering = new DepthSteering(_systems);
 		_depthSteering.init();
-		_torpedoTubes = gameObject.AddComponent<TorpedoTubes>() as TorpedoTubes;
+		_torpedoTubes = gameObject.AddComponent<TorpedoTubes>();
 		_torpedoTubes.init ();
 
 		_airPercent = 100.0f;
 
 		_bullet = Resources.Load ("Bullet");
-		_gunAmmunition = 96;
+		_gunAmmunition = Constants.BULLET_AMOUNT;
 		_gunDeltaPosition = 0.0f;
 		_gunMuzzle				= transform.Find("ROOT/kanone/us_balao_kanone_fuss/ROOT/drehen/us_balao_kanone_gabel/ROOT/auf/us_balao_kanone_verschluss/ROOT/rohr/us_balao_kanone_rohr");
 		_gunMuzzleFirePosition 	= transform.Find("ROOT/kanone/us_balao_kanone_fuss/ROOT/drehen/us_balao_kanone_gabel/ROOT/auf/us_balao_kanone_verschluss/ROOT/rohr/us_balao_kanone_rohr/ROOT/schuss");
@@ -1669,7 +1669,7 @@ public class Submarine : MonoBehaviour {
 		} else if(_isInMapMode == true && _isInDetailMap == true && _wayPoints.Count == 0) {
 
 			// move ship in detail sub map, according to rudder position
-			float velocity = Time.deltaTime * _engine.getTelegraph() * 4.0f * 1.852f/3600.0f / 5.74f;
+			float velocity = Time.deltaTime * _engine.getTelegraph() * 4.0f * Constants.KNOTS_TO_KMH/3600.0f / Constants.MAP_KM_PER_PIXEL;
 			float angle = transform.eulerAngles.y;
 
 			Vector2 newDirection = new Vector2(-Mathf.Sin(angle*Mathf.Deg2Rad), -Mathf.Cos(angle*Mathf.Deg2Rad));
@@ -2034,84 +2034,84 @@ public class Submarine : MonoBehaviour {
 
 	private void
 	checkForRelocation() {
-		if(transform.position.x > 1000.0f) {
-			_mapPosition += Utils.localToMapCoordinates(new Vector2(1000.0f, 0.0f), Vector2.zero);
+		if(transform.position.x > Constants.RELOCATION_DISTANCE) {
+			_mapPosition += Utils.localToMapCoordinates(new Vector2(Constants.RELOCATION_DISTANCE, 0.0f), Vector2.zero);
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
-			transform.position = new Vector3(transform.position.x - 1000.0f, transform.position.y, transform.position.z);
+			transform.position = new Vector3(transform.position.x - Constants.RELOCATION_DISTANCE, transform.position.y, transform.position.z);
 			_mapPositionPlusLocal = _mapPosition + Utils.localToMapCoordinates(new Vector2(transform.position.x, transform.position.z), Vector2.zero);
 
 			if(_midway.activeSelf == true) {
-				_midway.transform.position = new Vector3(_midway.transform.position.x - 1000.0f, _midway.transform.position.y, _midway.transform.position.z);
+				_midway.transform.position = new Vector3(_midway.transform.position.x - Constants.RELOCATION_DISTANCE, _midway.transform.position.y, _midway.transform.position.z);
 			}
 
-			_shipsManager.relocateAllShips(-1000.0f, 0.0f);
+			_shipsManager.relocateAllShips(-Constants.RELOCATION_DISTANCE, 0.0f);
 
-			_islandsManager.relocateAllIslands(-1000.0f, 0.0f);
+			_islandsManager.relocateAllIslands(-Constants.RELOCATION_DISTANCE, 0.0f);
 			
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 		}
 
-		if(transform.position.x < -1000.0f) {
-			_mapPosition += Utils.localToMapCoordinates(new Vector2(-1000.0f, 0.0f), Vector2.zero);
+		if(transform.position.x < -Constants.RELOCATION_DISTANCE) {
+			_mapPosition += Utils.localToMapCoordinates(new Vector2(-Constants.RELOCATION_DISTANCE, 0.0f), Vector2.zero);
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
-			transform.position = new Vector3(transform.position.x + 1000.0f, transform.position.y, transform.position.z);
+			transform.position = new Vector3(transform.position.x + Constants.RELOCATION_DISTANCE, transform.position.y, transform.position.z);
 			_mapPositionPlusLocal = _mapPosition + Utils.localToMapCoordinates(new Vector2(transform.position.x, transform.position.z), Vector2.zero);
 
 			if(_midway.activeSelf == true) {
-				_midway.transform.position = new Vector3(_midway.transform.position.x + 1000.0f, _midway.transform.position.y, _midway.transform.position.z);
+				_midway.transform.position = new Vector3(_midway.transform.position.x + Constants.RELOCATION_DISTANCE, _midway.transform.position.y, _midway.transform.position.z);
 			}
 
-			_shipsManager.relocateAllShips(1000.0f, 0.0f);
+			_shipsManager.relocateAllShips(Constants.RELOCATION_DISTANCE, 0.0f);
 
-			_islandsManager.relocateAllIslands(1000.0f, 0.0f);
+			_islandsManager.relocateAllIslands(Constants.RELOCATION_DISTANCE, 0.0f);
 
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 		}
 
-		if(transform.position.z > 1000.0f) {
-			_mapPosition += Utils.localToMapCoordinates(new Vector2(0.0f, 1000.0f), Vector2.zero);
+		if(transform.position.z > Constants.RELOCATION_DISTANCE) {
+			_mapPosition += Utils.localToMapCoordinates(new Vector2(0.0f, Constants.RELOCATION_DISTANCE), Vector2.zero);
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
-			transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z - 1000.0f);
+			transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z - Constants.RELOCATION_DISTANCE);
 			_mapPositionPlusLocal = _mapPosition + Utils.localToMapCoordinates(new Vector2(transform.position.x, transform.position.z), Vector2.zero);
 
 			if(_midway.activeSelf == true) {
-				_midway.transform.position = new Vector3(_midway.transform.position.x, _midway.transform.position.y, _midway.transform.position.z - 1000.0f);
+				_midway.transform.position = new Vector3(_midway.transform.position.x, _midway.transform.position.y, _midway.transform.position.z - Constants.RELOCATION_DISTANCE);
 			}
 
-			_shipsManager.relocateAllShips(0.0f, -1000.0f);
+			_shipsManager.relocateAllShips(0.0f, -Constants.RELOCATION_DISTANCE);
 
-			_islandsManager.relocateAllIslands(0.0f, -1000.0f);
+			_islandsManager.relocateAllIslands(0.0f, -Constants.RELOCATION_DISTANCE);
 
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 		}
 
-		if(transform.position.z < -1000.0f) {
-			_mapPosition += Utils.localToMapCoordinates(new Vector2(0.0f, -1000.0f), Vector2.zero);
+		if(transform.position.z < -Constants.RELOCATION_DISTANCE) {
+			_mapPosition += Utils.localToMapCoordinates(new Vector2(0.0f, -Constants.RELOCATION_DISTANCE), Vector2.zero);
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
 			_foamPeriscopeTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = false;
-			transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + 1000.0f);
+			transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z + Constants.RELOCATION_DISTANCE);
 			_mapPositionPlusLocal = _mapPosition + Utils.localToMapCoordinates(new Vector2(transform.position.x, transform.position.z), Vector2.zero);
 
 			if(_midway.activeSelf == true) {
-				_midway.transform.position = new Vector3(_midway.transform.position.x, _midway.transform.position.y, _midway.transform.position.z + 1000.0f);
+				_midway.transform.position = new Vector3(_midway.transform.position.x, _midway.transform.position.y, _midway.transform.position.z + Constants.RELOCATION_DISTANCE);
 			}
 
-			_shipsManager.relocateAllShips(0.0f, 1000.0f);
+			_shipsManager.relocateAllShips(0.0f, Constants.RELOCATION_DISTANCE);
 
-			_islandsManager.relocateAllIslands(0.0f, 1000.0f);
+			_islandsManager.relocateAllIslands(0.0f, Constants.RELOCATION_DISTANCE);
 
 			_foamTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
 			_foamTowerTrailOverlay.GetComponent<Ceto.AddFoamTrail>().enabled = true;
@@ -2128,19 +2128,19 @@ public class Submarine : MonoBehaviour {
 
 		for(int i = _depthCharges.Count - 1; i >= 0; i--) {
 			GameObject depthCharge_go = (GameObject) _depthCharges[i];
-			DepthCharge depthCharge = (DepthCharge) depthCharge_go.GetComponent<DepthCharge>();
+			DepthCharge depthCharge = depthCharge_go.GetComponent<DepthCharge>();
 
 			if(depthCharge.isExploded() == true) {
-				Vector3 entryPosition = new Vector3(depthCharge._entryPosition.x, -depthCharge._destructionDepth / 57.388454f, depthCharge._entryPosition.y);
+				Vector3 entryPosition = new Vector3(depthCharge._entryPosition.x, -depthCharge._destructionDepth / Constants.UNIT_TO_FEET, depthCharge._entryPosition.y);
 
 				// compute distance
 				float explosionRadius = Vector3.Distance(transform.position, entryPosition);
-				int distanceToDepthCharge = (int) (19.12948f * explosionRadius);
+				int distanceToDepthCharge = (int) (Constants.UNIT_TO_YARD * explosionRadius);
 
 				// apply damage
 				if(distanceToDepthCharge <= 200) {
 					if(distanceToDepthCharge > 100) {
-						float amplitude = ((float) (200 - distanceToDepthCharge))/100.0f;
+						float amplitude = (200 - distanceToDepthCharge)/100.0f;
 						shakeScreens(amplitude);
 					} else if(distanceToDepthCharge < 12) {
 						doRandomDamage(4);
@@ -2248,7 +2248,7 @@ public class Submarine : MonoBehaviour {
 			}
 		}
 
-		damageHull((float) (hullMultiplier));
+		damageHull(hullMultiplier);
 
 		if(intensity > 1) {
 			switch(randomSystem) {
@@ -2601,7 +2601,7 @@ public class Submarine : MonoBehaviour {
 		for(int i = 0; i < _wayPoints.Count; i++) {
 			WayPoint wp = ((WayPoint) _wayPoints[i]);
 			if(wp._go) {
-				tk2dSprite sprite = (tk2dSprite) wp._go.GetComponent<tk2dSprite>();
+				tk2dSprite sprite = wp._go.GetComponent<tk2dSprite>();
 				if(sprite) {
 					if(_isInMapMode == false || _isInDetailMap == false) {
 						// always work on this workaround using the renderer. We need the transform
@@ -2641,10 +2641,10 @@ public class Submarine : MonoBehaviour {
 		_currentTargetSector = _targetSector;
 
 		// reset _mapTargetPos if we have fixed points like midway or marcus
-		if(Mathf.Abs(_targetSector.x - 430.0f) < 30 && Mathf.Abs(_targetSector.y + 18.0f) < 30) {
-			_mapTargetPos = new Vector2(430.0f, -18.0f);
-		} else if(Mathf.Abs(_targetSector.x - 284.10367f) < 30 && Mathf.Abs(_targetSector.y + 195.05455f) < 30) {
-			_mapTargetPos = new Vector2(284.10367f, -195.05455f);
+		if(Mathf.Abs(_targetSector.x - Constants.MIDWAY_POSITION_X) < 30 && Mathf.Abs(_targetSector.y - Constants.MIDWAY_POSITION_Y) < 30) {
+			_mapTargetPos = new Vector2(Constants.MIDWAY_POSITION_X, Constants.MIDWAY_POSITION_Y);
+		} else if(Mathf.Abs(_targetSector.x - Constants.WAKE_POSITION_X) < 30 && Mathf.Abs(_targetSector.y - Constants.WAKE_POSITION_Y) < 30) {
+			_mapTargetPos = new Vector2(Constants.WAKE_POSITION_X, Constants.WAKE_POSITION_Y);
 		} else {
 			_mapTargetPos = _targetSector;
 		}
@@ -2680,7 +2680,7 @@ public class Submarine : MonoBehaviour {
 					}
 
 					case Constants.ISLAND.MARCUS: {
-						Vector2 pos = new Vector2(38.0f, -121.0f);
+						Vector2 pos = new Vector2(Constants.ISL_MARCUS_X, Constants.ISL_MARCUS_Y);
 						Vector2 diff = _mapPosition - pos;
 						diff.Normalize();
 						pos = pos + 3.0f*diff; // 3 NM away from marcus
@@ -2767,8 +2767,8 @@ public class Submarine : MonoBehaviour {
 			_isInAttackMission == false &&
 			_isNewTargetOnHoldTillLogScreenIsGone == false &&
 			timeWarp > 4000.0f &&
-			( Mathf.Abs(_mapPosition.x - 430.0f) > 100.0f || Mathf.Abs(_mapPosition.y + 18.0f) > 100.0f) &&
-			( Mathf.Abs(_mapPosition.x - 284.10367f) > 100.0f || Mathf.Abs(_mapPosition.y + 195.05455f) > 100.0f) ) {
+			( Mathf.Abs(_mapPosition.x - Constants.MIDWAY_POSITION_X) > 100.0f || Mathf.Abs(_mapPosition.y - Constants.MIDWAY_POSITION_Y) > 100.0f) &&
+			( Mathf.Abs(_mapPosition.x - Constants.WAKE_POSITION_X) > 100.0f || Mathf.Abs(_mapPosition.y - Constants.WAKE_POSITION_Y) > 100.0f) ) {
 
 			// check every 1 seconds
 			if(Time.realtimeSinceStartup - _lastTimeCheckedForNewContact > 1.0f) {
@@ -2791,10 +2791,10 @@ public class Submarine : MonoBehaviour {
 		}
 
 		// if is already there, we stop
-		if(Mathf.Abs(_mapPosition.x - 430.0f) < 30 && 
-		   Mathf.Abs(_mapPosition.y + 18.0f) < 30 &&
-		   Mathf.Abs(_mapTargetPos.x - 430.0f) < 30 &&
-		   Mathf.Abs(_mapTargetPos.y + 18.0f) < 30)
+		if(Mathf.Abs(_mapPosition.x - Constants.MIDWAY_POSITION_X) < 30 && 
+		   Mathf.Abs(_mapPosition.y - Constants.MIDWAY_POSITION_Y) < 30 &&
+		   Mathf.Abs(_mapTargetPos.x - Constants.MIDWAY_POSITION_X) < 30 &&
+		   Mathf.Abs(_mapTargetPos.y - Constants.MIDWAY_POSITION_Y) < 30)
 		{
 			_ocean.Spectrum.windSpeed = 1.0f;
 			_viewStateManager.requestState(ViewStateManager.State.BridgeView, 0.5f, false);
@@ -2812,7 +2812,7 @@ public class Submarine : MonoBehaviour {
 			repairAndReload();
 
 			// relocate our submarine to global map positions
-			_mapPosition = new Vector2(430.0f, -18.0f);
+			_mapPosition = new Vector2(Constants.MIDWAY_POSITION_X, Constants.MIDWAY_POSITION_Y);
 			_mapTargetPos = new Vector2(_mapPosition.x, _mapPosition.y);
 			_mapDirection = Vector2.zero;
 			_mapTravelActive = false;
@@ -2826,10 +2826,10 @@ public class Submarine : MonoBehaviour {
 		}
 
 		// if is already there, we stop
-		if(Mathf.Abs(_mapPosition.x - 284.10367f) < 30 && 
-		   Mathf.Abs(_mapPosition.y + 195.05455f) < 30 &&
-		   Mathf.Abs(_mapTargetPos.x - 284.10367f) < 30 &&
-		   Mathf.Abs(_mapTargetPos.y + 195.05455f) < 30)
+		if(Mathf.Abs(_mapPosition.x - Constants.WAKE_POSITION_X) < 30 && 
+		   Mathf.Abs(_mapPosition.y - Constants.WAKE_POSITION_Y) < 30 &&
+		   Mathf.Abs(_mapTargetPos.x - Constants.WAKE_POSITION_X) < 30 &&
+		   Mathf.Abs(_mapTargetPos.y - Constants.WAKE_POSITION_Y) < 30)
 		{
 			_ocean.Spectrum.windSpeed = 1.0f;
 			_viewStateManager.requestState(ViewStateManager.State.BridgeView, 0.5f, false);
@@ -2843,7 +2843,7 @@ public class Submarine : MonoBehaviour {
 			repairAndReload();
 
 			// relocate our submarine to global map positions
-			_mapPosition = new Vector2(284.10367f, -195.05455f);
+			_mapPosition = new Vector2(Constants.WAKE_POSITION_X, Constants.WAKE_POSITION_Y);
 			_mapTargetPos = new Vector2(_mapPosition.x, _mapPosition.y);
 			_mapDirection = Vector2.zero;
 			_mapTravelActive = false;
@@ -2920,7 +2920,7 @@ public class Submarine : MonoBehaviour {
 
 		_systems.reset();
 		_torpedoTubes.reload();
-		_gunAmmunition = 96;
+		_gunAmmunition = Constants.BULLET_AMOUNT;
 
 		_engine.init();
 		_airPercent = 100.0f;
@@ -3074,7 +3074,7 @@ public class Submarine : MonoBehaviour {
 			}
 		}
 
-		GetComponent<Rigidbody>().velocity = transform.TransformDirection(-Vector3.forward * _velocity * timeWarp * 0.029410243f);
+		GetComponent<Rigidbody>().velocity = transform.TransformDirection(-Vector3.forward * _velocity * timeWarp * Constants.KNOTS_TO_UNIT_PER_SECOND);
 
 		// keep the submarine from rising above the surface level
 		if(transform.position.y > -0.01f) {
@@ -3182,13 +3182,13 @@ public class Submarine : MonoBehaviour {
 
 				// abort depth change already. Statemachine will reset the values right away
 				if(diff < 0 && _lastDepthDiffForTimeWarp > 0 || diff > 0 && _lastDepthDiffForTimeWarp < 0) {
-					transform.position = new Vector3(transform.position.x, -_setDepth/57.388454f - 0.025f, transform.position.z);
+					transform.position = new Vector3(transform.position.x, -_setDepth/Constants.UNIT_TO_FEET - 0.025f, transform.position.z);
 				} else {
 					_lastDepthDiffForTimeWarp = diff;
 					if(diff > 0) {
-						transform.Translate(new Vector3(0.0f, -Mathf.Clamp(0.05f * Time.deltaTime * timeWarp, 0.0f, diff/57.388454f), 0.0f));
+						transform.Translate(new Vector3(0.0f, -Mathf.Clamp(0.05f * Time.deltaTime * timeWarp, 0.0f, diff/Constants.UNIT_TO_FEET), 0.0f));
 					} else {
-						transform.Translate(new Vector3(0.0f, Mathf.Clamp(0.05f * Time.deltaTime * timeWarp, 0.0f, -diff/57.388454f), 0.0f));
+						transform.Translate(new Vector3(0.0f, Mathf.Clamp(0.05f * Time.deltaTime * timeWarp, 0.0f, -diff/Constants.UNIT_TO_FEET), 0.0f));
 					}
 				}
 			}
