@@ -16,7 +16,7 @@ public class Constants
 
     public const float METER_PER_UNIT = 17.492f;
 
-    public const float METER_TO_FEET = 0.3048f;
+    public const float FEET_TO_METER = 0.3048f;
     public const float KNOTS_TO_METER = 0.514444f;
     public const float KNOTS_TO_KMH = 1.852f;
     public const float KNOTS_TO_YARD_PER_SECOND = 0.5626028f;

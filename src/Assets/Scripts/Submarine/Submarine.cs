@@ -371,7 +371,7 @@ public class Submarine : MonoBehaviour {
 
 		// set engine and telegraph
 		setTelegraph(_engine.getTelegraph(), false);
-		setDepth (_setDepth * Constants.METER_TO_FEET, false);
+		setDepth (_setDepth * Constants.FEET_TO_METER, false);
 
 		_depthTarget.setCurrentTargetAngle(targetDepth);
  	}
@@ -961,12 +961,12 @@ public class Submarine : MonoBehaviour {
 		// play dive siren
 		if(playSound == true && _isBridgeModePossible == true) {
 
-			if(depth / Constants.METER_TO_FEET > _setDepth) {
+			if(depth / Constants.FEET_TO_METER > _setDepth) {
 				_diveSiren.Play();
 			}
 		}
 
-		_setDepth = depth / Constants.METER_TO_FEET;
+		_setDepth = depth / Constants.FEET_TO_METER;
 		_depthSteering.setDepth(depth);
 
 		if(playSound == true) {
