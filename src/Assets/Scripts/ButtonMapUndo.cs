@@ -48,7 +48,7 @@ public class ButtonMapUndo : MonoBehaviour {
 		{
 			// check to see if the button has been dragged, if yes then return
 			Vector3 screenPos = _tk2dCamera.WorldToScreenPoint(transform.position);
-			float pixelRatio = Screen.height / 720.0f;
+			float pixelRatio = Screen.height / Constants.SCREEN_Y;
 			float xDiff = ((_mousePressedX - screenPos.x) / pixelRatio);
 			float yDiff = ((_mousePressedY - screenPos.y) / pixelRatio);
 			if (Mathf.Abs(xDiff) > 35.0f || Mathf.Abs(yDiff) > 25.0f) {
@@ -64,7 +64,7 @@ public class ButtonMapUndo : MonoBehaviour {
 			float mouseUpX = Input.mousePosition.x;
 			float mouseUpY = Input.mousePosition.y;
 			Vector3 screenPos = _tk2dCamera.WorldToScreenPoint(transform.position);
-			float pixelRatio = Screen.height / 720.0f;
+			float pixelRatio = Screen.height / Constants.SCREEN_Y;
 			float mouseDownXDiff = ((_mousePressedX - screenPos.x) / pixelRatio);
 			float mouseDownYDiff = ((_mousePressedY - screenPos.y) / pixelRatio);
 			float mouseUpXDiff = ((mouseUpX - screenPos.x) / pixelRatio);

@@ -57,7 +57,7 @@ public class LogViewButtonEngageYes : MonoBehaviour
 			//Pixels offsets of the button:
 			Vector3 b = _tk2dCamera.WorldToScreenPoint(transform.position);
 			
-			float scalor = Screen.height / 720.0F;	
+			float scalor = Screen.height / Constants.SCREEN_Y;	
 			float ox = (_mousePressedX - b.x) / scalor;
 			float oy = (_mousePressedY - b.y) / scalor;
 			float diff = 30.0F;
@@ -83,7 +83,7 @@ public class LogViewButtonEngageYes : MonoBehaviour
 			//Pixels offsets of the button:
 			Vector3 b = _tk2dCamera.WorldToScreenPoint(transform.position);
 			
-			float scalor = Screen.height / 720.0F;
+			float scalor = Screen.height / Constants.SCREEN_Y;
 			float ox = (x - b.x) / scalor;
 			float oy = (y - b.y) / scalor;
 			float diff = 30.0F;

@@ -64,11 +64,11 @@ public class PatrolArea : MonoBehaviour
         if (_line != null)
         {
             _line.points3.Clear();
-            _line.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + (-440f + _patrolStartXY.x * 100f) * Screen.height / 720f, (306f - _patrolStartXY.y * 103f) * Screen.height / 720f, 3.2f)));  //bottom left
-            _line.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + (-140f + _patrolStartXY.x * 100f) * Screen.height / 720f, (306f - _patrolStartXY.y * 103f) * Screen.height / 720f, 3.2f)));  //bottom right
-            _line.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + (-140f + _patrolStartXY.x * 100f) * Screen.height / 720f, (512f - _patrolStartXY.y * 103f) * Screen.height / 720f, 3.2f)));  //top right
-            _line.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + (-440f + _patrolStartXY.x * 100f) * Screen.height / 720f, (512f - _patrolStartXY.y * 103f) * Screen.height / 720f, 3.2f)));  //top left 
-            _line.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + (-440f + _patrolStartXY.x * 100f) * Screen.height / 720f, (306f - _patrolStartXY.y * 103f) * Screen.height / 720f, 3.2f)));  //bottom left
+            _line.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + (-440f + _patrolStartXY.x * 100f) * Screen.height / Constants.SCREEN_Y, (306f - _patrolStartXY.y * 103f) * Screen.height / Constants.SCREEN_Y, 3.2f)));  //bottom left
+            _line.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + (-140f + _patrolStartXY.x * 100f) * Screen.height / Constants.SCREEN_Y, (306f - _patrolStartXY.y * 103f) * Screen.height / Constants.SCREEN_Y, 3.2f)));  //bottom right
+            _line.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + (-140f + _patrolStartXY.x * 100f) * Screen.height / Constants.SCREEN_Y, (512f - _patrolStartXY.y * 103f) * Screen.height / Constants.SCREEN_Y, 3.2f)));  //top right
+            _line.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + (-440f + _patrolStartXY.x * 100f) * Screen.height / Constants.SCREEN_Y, (512f - _patrolStartXY.y * 103f) * Screen.height / Constants.SCREEN_Y, 3.2f)));  //top left 
+            _line.points3.Add(_tk2dcamera.ScreenToWorldPoint(new Vector3(Screen.width / 2f + (-440f + _patrolStartXY.x * 100f) * Screen.height / Constants.SCREEN_Y, (306f - _patrolStartXY.y * 103f) * Screen.height / Constants.SCREEN_Y, 3.2f)));  //bottom left
 
             _line.SetColor(new Color32(0, 0, 0, colorComponent));
             _line.Draw3D();

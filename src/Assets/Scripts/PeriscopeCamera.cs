@@ -209,7 +209,7 @@ public class PeriscopeCamera : MonoBehaviour
         // Check mouse position for periscope move
         if (Input.GetMouseButton(0))
         {            
-            float scaleFactor = Screen.height / 720f;
+            float scaleFactor = Screen.height / Constants.SCREEN_Y;
             float mouseX = Input.mousePosition.x / scaleFactor;
             float mouseY = Input.mousePosition.y / scaleFactor;
 

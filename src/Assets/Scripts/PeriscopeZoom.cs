@@ -45,7 +45,7 @@ public class PeriscopeZoom : MonoBehaviour
             float mouseX = Input.mousePosition.x;
             float mouseY = Input.mousePosition.y;
             Vector3 position = _camera.WorldToScreenPoint(this.transform.position);
-            float scaleFactor = Screen.height / 720f;
+            float scaleFactor = Screen.height / Constants.SCREEN_Y;
             float pivotX = (mouseX - position.x) / scaleFactor;
             float pivotY = (mouseY - position.y) / scaleFactor;
 

@@ -38,7 +38,7 @@ public class DialogInMenuButtonExitYes : MonoBehaviour
         {
             Vector3 pos = _tk2dCamera.WorldToScreenPoint(transform.position);
 
-            float screenProportion = Screen.height / 720f;
+            float screenProportion = Screen.height / Constants.SCREEN_Y;
             float difX = (_mousePressedX - pos.x) / screenProportion;
             float difY = (_mousePressedY - pos.y) / screenProportion;
 
@@ -54,7 +54,7 @@ public class DialogInMenuButtonExitYes : MonoBehaviour
             float posY = Input.mousePosition.y;
             Vector3 pos = _tk2dCamera.WorldToScreenPoint(transform.position);
 
-            float screenProportion = Screen.height / 720f;
+            float screenProportion = Screen.height / Constants.SCREEN_Y;
             float prePosX = (_mousePressedX - pos.x) / screenProportion;
             float prePosY = (_mousePressedY - pos.y) / screenProportion;
 
