@@ -201,7 +201,7 @@ public class IJNLightCruiser : Ship
     	
     	submPosition += _additionalDeviationForAttackRun;
 
-		if (distanceFromSubmarine < 060 && 	_viewStateManager.getCurrentState() == ViewStateManager.State.PeriscopeView && 
+		if (distanceFromSubmarine < 60 && 	_viewStateManager.getCurrentState() == ViewStateManager.State.PeriscopeView && 
 			_submarine.getSystems().getConningTowerStatus() != Systems.Status.WRECKED)
     	{
 			_submarine.getSystems().setConningTowerStatus(Systems.Status.WRECKED);
@@ -260,7 +260,7 @@ public class IJNLightCruiser : Ship
 	    	{
     			_passedTimeForDepthCharge += timeWarp * Time.deltaTime;
     			
-		    	if (_passedTimeForDepthCharge > 002f)
+		    	if (_passedTimeForDepthCharge > 2f)
 		    	{
 		    		_passedTimeForDepthCharge = 0f;
 		    		
@@ -271,7 +271,7 @@ public class IJNLightCruiser : Ship
 			    		_newDepthChargeDroppedMessageSent = true;
 						
     					float deltaTime = Time.realtimeSinceStartup - _lastDepthChargesDropTime;
-           				if (deltaTime > 020f)
+           				if (deltaTime > 20f)
 			    		{
 					   		_lastDepthChargesDropTime = Time.realtimeSinceStartup;
 
@@ -423,7 +423,7 @@ public class IJNLightCruiser : Ship
 					}
 
 	    			float deltaHeading = Mathf.DeltaAngle(_originalHeading, base.transform.rotation.eulerAngles.y);
-    				if (Mathf.Abs(deltaHeading) > 000.5f)
+    				if (Mathf.Abs(deltaHeading) > 0.5f)
 	    			{
 	   	    			_currentRudder = Mathf.Sign(deltaHeading);
 		    		}
