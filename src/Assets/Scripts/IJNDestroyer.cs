@@ -607,11 +607,11 @@ public class IJNDestroyer : Ship
         {
             // Gun 1 - 1
 
-            _gunMuzzleFireInstance1_1 = Instantiate(_gunMuzzleFire) as GameObject;
+            _gunMuzzleFireInstance1_1 = Instantiate(_gunMuzzleFire);
             Vector3 vPos = new Vector3(_gunMuzzleFirePosition1_1.position.x, _gunMuzzleFirePosition1_1.position.y, _gunMuzzleFirePosition1_1.position.z);
             _gunMuzzleFireInstance1_1.transform.position = vPos;
 
-            _gunMuzzleFireSmokeInstance1_1 = Instantiate(_gunMuzzleFireSmoke) as ParticleSystem;
+            _gunMuzzleFireSmokeInstance1_1 = Instantiate(_gunMuzzleFireSmoke);
             _gunMuzzleFireSmokeInstance1_1.transform.position = vPos;
             _gunMuzzleFireSmokeInstance1_1.Play();
 
@@ -620,11 +620,11 @@ public class IJNDestroyer : Ship
 
             // Gun 1 - 2
 
-            _gunMuzzleFireInstance1_2 = Instantiate(_gunMuzzleFire) as GameObject;
+            _gunMuzzleFireInstance1_2 = Instantiate(_gunMuzzleFire);
             vPos = new Vector3(_gunMuzzleFirePosition1_2.position.x, _gunMuzzleFirePosition1_2.position.y, _gunMuzzleFirePosition1_2.position.z);
             _gunMuzzleFireInstance1_2.transform.position = vPos;
 
-            _gunMuzzleFireSmokeInstance1_2 = Instantiate(_gunMuzzleFireSmoke) as ParticleSystem;
+            _gunMuzzleFireSmokeInstance1_2 = Instantiate(_gunMuzzleFireSmoke);
             _gunMuzzleFireSmokeInstance1_2.transform.position = vPos;
             _gunMuzzleFireSmokeInstance1_2.Play();
 
@@ -633,11 +633,11 @@ public class IJNDestroyer : Ship
 
             // Gun 2 - 1
 
-            _gunMuzzleFireInstance2_1 = Instantiate(_gunMuzzleFire) as GameObject;
+            _gunMuzzleFireInstance2_1 = Instantiate(_gunMuzzleFire);
             vPos = new Vector3(_gunMuzzleFirePosition2_1.position.x, _gunMuzzleFirePosition2_1.position.y, _gunMuzzleFirePosition2_1.position.z);
             _gunMuzzleFireInstance2_1.transform.position = vPos;
 
-            _gunMuzzleFireSmokeInstance2_1 = Instantiate(_gunMuzzleFireSmoke) as ParticleSystem;
+            _gunMuzzleFireSmokeInstance2_1 = Instantiate(_gunMuzzleFireSmoke);
             _gunMuzzleFireSmokeInstance2_1.transform.position = vPos;
             _gunMuzzleFireSmokeInstance2_1.Play();
 
@@ -646,11 +646,11 @@ public class IJNDestroyer : Ship
 
             // Gun 2 - 2
 
-            _gunMuzzleFireInstance2_2 = Instantiate(_gunMuzzleFire) as GameObject;
+            _gunMuzzleFireInstance2_2 = Instantiate(_gunMuzzleFire);
             vPos = new Vector3(_gunMuzzleFirePosition2_2.position.x, _gunMuzzleFirePosition2_2.position.y, _gunMuzzleFirePosition2_2.position.z);
             _gunMuzzleFireInstance2_2.transform.position = vPos;
 
-            _gunMuzzleFireSmokeInstance2_2 = Instantiate(_gunMuzzleFireSmoke) as ParticleSystem;
+            _gunMuzzleFireSmokeInstance2_2 = Instantiate(_gunMuzzleFireSmoke);
             _gunMuzzleFireSmokeInstance2_2.transform.position = vPos;
             _gunMuzzleFireSmokeInstance2_2.Play();
 
@@ -659,11 +659,11 @@ public class IJNDestroyer : Ship
 
             // Gun 3 - 1
 
-            _gunMuzzleFireInstance3_1 = Instantiate(_gunMuzzleFire) as GameObject;
+            _gunMuzzleFireInstance3_1 = Instantiate(_gunMuzzleFire);
             vPos = new Vector3(_gunMuzzleFirePosition3_1.position.x, _gunMuzzleFirePosition3_1.position.y, _gunMuzzleFirePosition3_1.position.z);
             _gunMuzzleFireInstance3_1.transform.position = vPos;
 
-            _gunMuzzleFireSmokeInstance3_1 = Instantiate(_gunMuzzleFireSmoke) as ParticleSystem;
+            _gunMuzzleFireSmokeInstance3_1 = Instantiate(_gunMuzzleFireSmoke);
             _gunMuzzleFireSmokeInstance3_1.transform.position = vPos;
             _gunMuzzleFireSmokeInstance3_1.Play();
 
@@ -672,11 +672,11 @@ public class IJNDestroyer : Ship
 
             // Gun 3 - 2
 
-            _gunMuzzleFireInstance3_2 = Instantiate(_gunMuzzleFire) as GameObject;
+            _gunMuzzleFireInstance3_2 = Instantiate(_gunMuzzleFire);
             vPos = new Vector3(_gunMuzzleFirePosition3_2.position.x, _gunMuzzleFirePosition3_2.position.y, _gunMuzzleFirePosition3_2.position.z);
             _gunMuzzleFireInstance3_2.transform.position = vPos;
 
-            _gunMuzzleFireSmokeInstance3_2 = Instantiate(_gunMuzzleFireSmoke) as ParticleSystem;
+            _gunMuzzleFireSmokeInstance3_2 = Instantiate(_gunMuzzleFireSmoke);
             _gunMuzzleFireSmokeInstance3_2.transform.position = vPos;
             _gunMuzzleFireSmokeInstance3_2.Play();
 

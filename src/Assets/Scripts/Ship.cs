@@ -158,14 +158,14 @@ public class Ship : MonoBehaviour
 		_isHuntingSubmarine = gdship._ShipsManagerIsHuntingSubmarine;
 		if (_smoke1StartTime >= 0f)
 		{
-			_smokeOnDeckInst1 = (UnityEngine.Object.Instantiate(_smokeOnDeck, transform.position, transform.rotation) as GameObject);
+			_smokeOnDeckInst1 = UnityEngine.Object.Instantiate(_smokeOnDeck, transform.position, transform.rotation);
 			_smokeOnDeckInst1.transform.Translate(new Vector3(_hitPosition1.x, 0f, _hitPosition1.z));
 			_smokeOnDeckInst1.transform.parent = transform;
 			_smokeOnDeckSmoke1 = (_smokeOnDeckInst1.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
 		}
 		if (_fire2StartTime >= 0f)
 		{
-			_fireOnDeckInst2 = (UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation) as GameObject);
+			_fireOnDeckInst2 = UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation);
 			_fireOnDeckInst2.transform.Translate(new Vector3(_hitPosition2.x, 0.8f, _hitPosition2.z));
 			_fireOnDeckInst2.transform.parent = transform;
 			_fireOnDeckSmoke2 = (_fireOnDeckInst2.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
@@ -173,7 +173,7 @@ public class Ship : MonoBehaviour
 		}
 		if (_fire3StartTime >= 0f)
 		{
-			_fireOnDeckInst3 = (UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation) as GameObject);
+			_fireOnDeckInst3 = UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation);
 			_fireOnDeckInst3.transform.Translate(new Vector3(_hitPosition3.x, 0.8f, _hitPosition3.z));
 			_fireOnDeckInst3.transform.parent = transform;
 			_fireOnDeckSmoke3 = (_fireOnDeckInst3.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
@@ -314,42 +314,42 @@ public class Ship : MonoBehaviour
 			_shipExtrapolationMarksLine = new VectorLine("Ship Extrapolation Marks Line", new List<Vector3>(), 2f, LineType.Discrete);
 			_shipExtrapolationMarksLine.SetColor(_lineColor);
 			_shipExtrapolationMarksLine.Draw3DAuto();
-			_shipExtraLine5mTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
+			_shipExtraLine5mTextGO = UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity);
 			tk2dTextMesh text5m = _shipExtraLine5mTextGO.GetComponent<tk2dTextMesh>();
 			_shipExtraLine5mTextAnchor = _shipExtraLine5mTextGO.GetComponent<tk2dCameraAnchor>();
 			_shipExtraLine5mTextAnchor.AnchorCamera = _tk2dcamera;
 			text5m.text = "5m";
 			text5m.color = _lineColor;
 			text5m.Commit();
-			_shipExtraLine15mTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
+			_shipExtraLine15mTextGO = UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity);
 			tk2dTextMesh text15m = _shipExtraLine15mTextGO.GetComponent<tk2dTextMesh>();
 			_shipExtraLine15mTextAnchor = _shipExtraLine15mTextGO.GetComponent<tk2dCameraAnchor>();
 			_shipExtraLine15mTextAnchor.AnchorCamera = _tk2dcamera;
 			text15m.text = "15m";
 			text15m.color = _lineColor;
 			text15m.Commit();
-			_shipExtraLine30mTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
+			_shipExtraLine30mTextGO = UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity);
 			tk2dTextMesh text30m = _shipExtraLine30mTextGO.GetComponent<tk2dTextMesh>();
 			_shipExtraLine30mTextAnchor = _shipExtraLine30mTextGO.GetComponent<tk2dCameraAnchor>();
 			_shipExtraLine30mTextAnchor.AnchorCamera = _tk2dcamera;
 			text30m.text = "30m";
 			text30m.color = _lineColor;
 			text30m.Commit();
-			_shipExtraLine45mTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
+			_shipExtraLine45mTextGO = UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity);
 			tk2dTextMesh text45m = _shipExtraLine45mTextGO.GetComponent<tk2dTextMesh>();
 			_shipExtraLine45mTextAnchor = _shipExtraLine45mTextGO.GetComponent<tk2dCameraAnchor>();
 			_shipExtraLine45mTextAnchor.AnchorCamera = _tk2dcamera;
 			text45m.text = "45m";
 			text45m.color = _lineColor;
 			text45m.Commit();
-			_shipExtraLine1hTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
+			_shipExtraLine1hTextGO = UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity);
 			tk2dTextMesh text1h = _shipExtraLine1hTextGO.GetComponent<tk2dTextMesh>();
 			_shipExtraLine1hTextAnchor = _shipExtraLine1hTextGO.GetComponent<tk2dCameraAnchor>();
 			_shipExtraLine1hTextAnchor.AnchorCamera = _tk2dcamera;
 			text1h.text = "1h";
 			text1h.color = _lineColor;
 			text1h.Commit();
-			_shipExtraLine2hTextGO = (UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity) as GameObject);
+			_shipExtraLine2hTextGO = UnityEngine.Object.Instantiate(_circleText, new Vector3(0f, 0f, 3.2f), Quaternion.identity);
 			tk2dTextMesh text2h = _shipExtraLine2hTextGO.GetComponent<tk2dTextMesh>();
 			_shipExtraLine2hTextAnchor = _shipExtraLine2hTextGO.GetComponent<tk2dCameraAnchor>();
 			_shipExtraLine2hTextAnchor.AnchorCamera = _tk2dcamera;
@@ -830,7 +830,7 @@ public class Ship : MonoBehaviour
 			if (_smoke1StartTime < 0f)
 			{
 				_hitPosition1 = _hitPosition;
-				_smokeOnDeckInst1 = (UnityEngine.Object.Instantiate(_smokeOnDeck, transform.position, transform.rotation) as GameObject);
+				_smokeOnDeckInst1 = UnityEngine.Object.Instantiate(_smokeOnDeck, transform.position, transform.rotation);
 				_smokeOnDeckInst1.transform.Translate(new Vector3(_hitPosition.x, 0f, _hitPosition.z));
 				_smokeOnDeckInst1.transform.parent = transform;
 				_smokeOnDeckSmoke1 = (_smokeOnDeckInst1.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
@@ -843,7 +843,7 @@ public class Ship : MonoBehaviour
 			{
 				decreaseVelocityByPercent(30f);
 				_hitPosition2 = _hitPosition;
-				_fireOnDeckInst2 = (UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation) as GameObject);
+				_fireOnDeckInst2 = UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation);
 				_fireOnDeckInst2.transform.Translate(new Vector3(_hitPosition.x, 0.8f, _hitPosition.z));
 				_fireOnDeckInst2.transform.parent = transform;
 				_fireOnDeckSmoke2 = (_fireOnDeckInst2.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
@@ -855,7 +855,7 @@ public class Ship : MonoBehaviour
 		{
 			decreaseVelocityByPercent(100f);
 			_hitPosition3 = _hitPosition;
-			_fireOnDeckInst3 = (UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation) as GameObject);
+			_fireOnDeckInst3 = UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation);
 			_fireOnDeckInst3.transform.Translate(new Vector3(_hitPosition.x, 0.8f, _hitPosition.z));
 			_fireOnDeckInst3.transform.parent = transform;
 			_fireOnDeckSmoke3 = (_fireOnDeckInst3.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
@@ -907,7 +907,7 @@ public class Ship : MonoBehaviour
 			{
 				decreaseVelocityByPercent(30f);
 				_hitPosition1 = _hitPosition;
-				_smokeOnDeckInst1 = (UnityEngine.Object.Instantiate(_smokeOnDeck, transform.position, transform.rotation) as GameObject);
+				_smokeOnDeckInst1 = UnityEngine.Object.Instantiate(_smokeOnDeck, transform.position, transform.rotation);
 				_smokeOnDeckInst1.transform.Translate(new Vector3(_hitPosition.x, 0f, _hitPosition.z));
 				_smokeOnDeckInst1.transform.parent = transform;
 				_smokeOnDeckSmoke1 = (_smokeOnDeckInst1.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
@@ -920,7 +920,7 @@ public class Ship : MonoBehaviour
 			{
 				decreaseVelocityByPercent(30f);
 				_hitPosition2 = _hitPosition;
-				_fireOnDeckInst2 = (UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation) as GameObject);
+				_fireOnDeckInst2 = UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation);
 				_fireOnDeckInst2.transform.Translate(new Vector3(_hitPosition.x, 0.8f, _hitPosition.z));
 				_fireOnDeckInst2.transform.parent = transform;
 				_fireOnDeckSmoke2 = (_fireOnDeckInst2.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
@@ -944,7 +944,7 @@ public class Ship : MonoBehaviour
 			}
 			decreaseVelocityByPercent(100f);
 			_hitPosition3 = _hitPosition;
-			_fireOnDeckInst3 = (UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation) as GameObject);
+			_fireOnDeckInst3 = UnityEngine.Object.Instantiate(_fireOnDeck, transform.position, transform.rotation);
 			_fireOnDeckInst3.transform.Translate(new Vector3(_hitPosition.x, 0.8f, _hitPosition.z));
 			_fireOnDeckInst3.transform.parent = transform;
 			_fireOnDeckSmoke3 = (_fireOnDeckInst3.GetComponentInChildren<ParticleSystem>() as ParticleSystem);
