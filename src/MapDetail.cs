@@ -210,7 +210,7 @@ public class MapDetail : MonoBehaviour {
 		}
 
 		Camera tk2dCamera = GameObject.Find("tk2dCamera").GetComponent<Camera>();
-		this._circle1TextLeftGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle1TextLeftGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle1LeftTextMesh = this._circle1TextLeftGO.GetComponent<tk2dTextMesh>();
 		this._circle1TextLeftAnchor = this._circle1TextLeftGO.GetComponent<tk2dCameraAnchor>();
 		this._circle1TextLeftAnchor.AnchorCamera = tk2dCamera;
@@ -218,7 +218,7 @@ public class MapDetail : MonoBehaviour {
 		circle1LeftTextMesh.color = textColor;
 		circle1LeftTextMesh.Commit();
 
-		this._circle1TextTopGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle1TextTopGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle1TopTextMesh = this._circle1TextTopGO.GetComponent<tk2dTextMesh>();
 		this._circle1TextTopAnchor = this._circle1TextTopGO.GetComponent<tk2dCameraAnchor>();
 		this._circle1TextTopAnchor.AnchorCamera = tk2dCamera;
@@ -226,7 +226,7 @@ public class MapDetail : MonoBehaviour {
 		circle1TopTextMesh.color = textColor;
 		circle1TopTextMesh.Commit();
 
-		this._circle1TextRightGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle1TextRightGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle1RightTextMesh = this._circle1TextRightGO.GetComponent<tk2dTextMesh>();
 		this._circle1TextRightAnchor = this._circle1TextRightGO.GetComponent<tk2dCameraAnchor>();
 		this._circle1TextRightAnchor.AnchorCamera = tk2dCamera;
@@ -234,7 +234,7 @@ public class MapDetail : MonoBehaviour {
 		circle1RightTextMesh.color = textColor;
 		circle1RightTextMesh.Commit();
 
-		this._circle1TextBottomGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle1TextBottomGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle1BottomTextMesh = this._circle1TextBottomGO.GetComponent<tk2dTextMesh>();
 		this._circle1TextBottomAnchor = this._circle1TextBottomGO.GetComponent<tk2dCameraAnchor>();
 		this._circle1TextBottomAnchor.AnchorCamera = tk2dCamera;
@@ -247,7 +247,7 @@ public class MapDetail : MonoBehaviour {
 		this._circle1TextRightGO.GetComponent<Renderer>().enabled = false;
 		this._circle1TextBottomGO.GetComponent<Renderer>().enabled = false;
 
-		this._circle2TextLeftGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle2TextLeftGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle2LeftTextMesh = this._circle2TextLeftGO.GetComponent<tk2dTextMesh>();
 		this._circle2TextLeftAnchor = this._circle2TextLeftGO.GetComponent<tk2dCameraAnchor>();
 		this._circle2TextLeftAnchor.AnchorCamera = tk2dCamera;
@@ -255,7 +255,7 @@ public class MapDetail : MonoBehaviour {
 		circle2LeftTextMesh.color = textColor;
 		circle2LeftTextMesh.Commit();
 
-		this._circle2TextTopGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle2TextTopGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle2TopTextMesh = this._circle2TextTopGO.GetComponent<tk2dTextMesh>();
 		this._circle2TextTopAnchor = this._circle2TextTopGO.GetComponent<tk2dCameraAnchor>();
 		this._circle2TextTopAnchor.AnchorCamera = tk2dCamera;
@@ -263,7 +263,7 @@ public class MapDetail : MonoBehaviour {
 		circle2TopTextMesh.color = textColor;
 		circle2TopTextMesh.Commit();
 
-		this._circle2TextRightGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle2TextRightGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle2RightTextMesh = this._circle2TextRightGO.GetComponent<tk2dTextMesh>();
 		this._circle2TextRightAnchor = this._circle2TextRightGO.GetComponent<tk2dCameraAnchor>();
 		this._circle2TextRightAnchor.AnchorCamera = tk2dCamera;
@@ -271,7 +271,7 @@ public class MapDetail : MonoBehaviour {
 		circle2RightTextMesh.color = textColor;
 		circle2RightTextMesh.Commit();
 
-		this._circle2TextBottomGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle2TextBottomGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle2BottomTextMesh = this._circle2TextBottomGO.GetComponent<tk2dTextMesh>();
 		this._circle2TextBottomAnchor = this._circle2TextBottomGO.GetComponent<tk2dCameraAnchor>();
 		this._circle2TextBottomAnchor.AnchorCamera = tk2dCamera;
@@ -284,7 +284,7 @@ public class MapDetail : MonoBehaviour {
 		this._circle2TextRightGO.GetComponent<Renderer>().enabled = false;
 		this._circle2TextBottomGO.GetComponent<Renderer>().enabled = false;
 
-		this._circle3TextLeftGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle3TextLeftGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle3LeftTextMesh = this._circle3TextLeftGO.GetComponent<tk2dTextMesh>();
 		this._circle3TextLeftAnchor = this._circle3TextLeftGO.GetComponent<tk2dCameraAnchor>();
 		this._circle3TextLeftAnchor.AnchorCamera = tk2dCamera;
@@ -292,7 +292,7 @@ public class MapDetail : MonoBehaviour {
 		circle3LeftTextMesh.color = textColor;
 		circle3LeftTextMesh.Commit();
 
-		this._circle3TextTopGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle3TextTopGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle3TopTextMesh = this._circle3TextTopGO.GetComponent<tk2dTextMesh>();
 		this._circle3TextTopAnchor = this._circle3TextTopGO.GetComponent<tk2dCameraAnchor>();
 		this._circle3TextTopAnchor.AnchorCamera = tk2dCamera;
@@ -300,7 +300,7 @@ public class MapDetail : MonoBehaviour {
 		circle3TopTextMesh.color = textColor;
 		circle3TopTextMesh.Commit();
 
-		this._circle3TextRightGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle3TextRightGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle3RightTextMesh = this._circle3TextRightGO.GetComponent<tk2dTextMesh>();
 		this._circle3TextRightAnchor = this._circle3TextRightGO.GetComponent<tk2dCameraAnchor>();
 		this._circle3TextRightAnchor.AnchorCamera = tk2dCamera;
@@ -308,7 +308,7 @@ public class MapDetail : MonoBehaviour {
 		circle3RightTextMesh.color = textColor;
 		circle3RightTextMesh.Commit();
 
-		this._circle3TextBottomGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle3TextBottomGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle3BottomTextMesh = this._circle3TextBottomGO.GetComponent<tk2dTextMesh>();
 		this._circle3TextBottomAnchor = this._circle3TextBottomGO.GetComponent<tk2dCameraAnchor>();
 		this._circle3TextBottomAnchor.AnchorCamera = tk2dCamera;
@@ -321,7 +321,7 @@ public class MapDetail : MonoBehaviour {
 		this._circle3TextRightGO.GetComponent<Renderer>().enabled = false;
 		this._circle3TextBottomGO.GetComponent<Renderer>().enabled = false;
 
-		this._circle4TextLeftGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle4TextLeftGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle4LeftTextMesh = this._circle4TextLeftGO.GetComponent<tk2dTextMesh>();
 		this._circle4TextLeftAnchor = this._circle4TextLeftGO.GetComponent<tk2dCameraAnchor>();
 		this._circle4TextLeftAnchor.AnchorCamera = tk2dCamera;
@@ -329,7 +329,7 @@ public class MapDetail : MonoBehaviour {
 		circle4LeftTextMesh.color = textColor;
 		circle4LeftTextMesh.Commit();
 
-		this._circle4TextTopGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle4TextTopGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle4TopTextMesh = this._circle4TextTopGO.GetComponent<tk2dTextMesh>();
 		this._circle4TextTopAnchor = this._circle4TextTopGO.GetComponent<tk2dCameraAnchor>();
 		this._circle4TextTopAnchor.AnchorCamera = tk2dCamera;
@@ -337,7 +337,7 @@ public class MapDetail : MonoBehaviour {
 		circle4TopTextMesh.color = textColor;
 		circle4TopTextMesh.Commit();
 
-		this._circle4TextRightGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle4TextRightGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle4RightTextMesh = this._circle4TextRightGO.GetComponent<tk2dTextMesh>();
 		this._circle4TextRightAnchor = this._circle4TextRightGO.GetComponent<tk2dCameraAnchor>();
 		this._circle4TextRightAnchor.AnchorCamera = tk2dCamera;
@@ -345,7 +345,7 @@ public class MapDetail : MonoBehaviour {
 		circle4RightTextMesh.color = textColor;
 		circle4RightTextMesh.Commit();
 
-		this._circle4TextBottomGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle4TextBottomGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle4BottomTextMesh = this._circle4TextBottomGO.GetComponent<tk2dTextMesh>();
 		this._circle4TextBottomAnchor = this._circle4TextBottomGO.GetComponent<tk2dCameraAnchor>();
 		this._circle4TextBottomAnchor.AnchorCamera = tk2dCamera;
@@ -358,7 +358,7 @@ public class MapDetail : MonoBehaviour {
 		this._circle4TextRightGO.GetComponent<Renderer>().enabled = false;
 		this._circle4TextBottomGO.GetComponent<Renderer>().enabled = false;
 
-		this._circle8TextLeftGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle8TextLeftGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle8LeftTextMesh = this._circle8TextLeftGO.GetComponent<tk2dTextMesh>();
 		this._circle8TextLeftAnchor = this._circle8TextLeftGO.GetComponent<tk2dCameraAnchor>();
 		this._circle8TextLeftAnchor.AnchorCamera = tk2dCamera;
@@ -366,7 +366,7 @@ public class MapDetail : MonoBehaviour {
 		circle8LeftTextMesh.color = textColor;
 		circle8LeftTextMesh.Commit();
 
-		this._circle8TextTopGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle8TextTopGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle8TopTextMesh = this._circle8TextTopGO.GetComponent<tk2dTextMesh>();
 		this._circle8TextTopAnchor = this._circle8TextTopGO.GetComponent<tk2dCameraAnchor>();
 		this._circle8TextTopAnchor.AnchorCamera = tk2dCamera;
@@ -374,7 +374,7 @@ public class MapDetail : MonoBehaviour {
 		circle8TopTextMesh.color = textColor;
 		circle8TopTextMesh.Commit();
 
-		this._circle8TextRightGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle8TextRightGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle8RightTextMesh = this._circle8TextRightGO.GetComponent<tk2dTextMesh>();
 		this._circle8TextRightAnchor = this._circle8TextRightGO.GetComponent<tk2dCameraAnchor>();
 		this._circle8TextRightAnchor.AnchorCamera = tk2dCamera;
@@ -382,7 +382,7 @@ public class MapDetail : MonoBehaviour {
 		circle8RightTextMesh.color = textColor;
 		circle8RightTextMesh.Commit();
 
-		this._circle8TextBottomGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle8TextBottomGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle8BottomTextMesh = this._circle8TextBottomGO.GetComponent<tk2dTextMesh>();
 		this._circle8TextBottomAnchor = this._circle8TextBottomGO.GetComponent<tk2dCameraAnchor>();
 		this._circle8TextBottomAnchor.AnchorCamera = tk2dCamera;
@@ -395,7 +395,7 @@ public class MapDetail : MonoBehaviour {
 		this._circle8TextRightGO.GetComponent<Renderer>().enabled = false;
 		this._circle8TextBottomGO.GetComponent<Renderer>().enabled = false;
 
-		this._circle12TextLeftGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle12TextLeftGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle12LeftTextMesh = this._circle12TextLeftGO.GetComponent<tk2dTextMesh>();
 		this._circle12TextLeftAnchor = this._circle12TextLeftGO.GetComponent<tk2dCameraAnchor>();
 		this._circle12TextLeftAnchor.AnchorCamera = tk2dCamera;
@@ -403,7 +403,7 @@ public class MapDetail : MonoBehaviour {
 		circle12LeftTextMesh.color = textColor;
 		circle12LeftTextMesh.Commit();
 
-		this._circle12TextTopGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle12TextTopGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle12TopTextMesh = this._circle12TextTopGO.GetComponent<tk2dTextMesh>();
 		this._circle12TextTopAnchor = this._circle12TextTopGO.GetComponent<tk2dCameraAnchor>();
 		this._circle12TextTopAnchor.AnchorCamera = tk2dCamera;
@@ -411,7 +411,7 @@ public class MapDetail : MonoBehaviour {
 		circle12TopTextMesh.color = textColor;
 		circle12TopTextMesh.Commit();
 
-		this._circle12TextRightGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle12TextRightGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle12RightTextMesh = this._circle12TextRightGO.GetComponent<tk2dTextMesh>();
 		this._circle12TextRightAnchor = this._circle12TextRightGO.GetComponent<tk2dCameraAnchor>();
 		this._circle12TextRightAnchor.AnchorCamera = tk2dCamera;
@@ -419,7 +419,7 @@ public class MapDetail : MonoBehaviour {
 		circle12RightTextMesh.color = textColor;
 		circle12RightTextMesh.Commit();
 
-		this._circle12TextBottomGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._circle12TextBottomGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh circle12BottomTextMesh = this._circle12TextBottomGO.GetComponent<tk2dTextMesh>();
 		this._circle12TextBottomAnchor = this._circle12TextBottomGO.GetComponent<tk2dCameraAnchor>();
 		this._circle12TextBottomAnchor.AnchorCamera = tk2dCamera;
@@ -432,7 +432,7 @@ public class MapDetail : MonoBehaviour {
 		this._circle12TextRightGO.GetComponent<Renderer>().enabled = false;
 		this._circle12TextBottomGO.GetComponent<Renderer>().enabled = false;
 
-		this._subExtraLine5mTextGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._subExtraLine5mTextGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh subExtraLine5mTextMesh = this._subExtraLine5mTextGO.GetComponent<tk2dTextMesh>();
 		this._subExtraLine5mTextAnchor = this._subExtraLine5mTextGO.GetComponent<tk2dCameraAnchor>();
 		this._subExtraLine5mTextAnchor.AnchorCamera = tk2dCamera;
@@ -440,7 +440,7 @@ public class MapDetail : MonoBehaviour {
 		subExtraLine5mTextMesh.Commit();
 		this._subExtraLine5mTextGO.GetComponent<Renderer>().enabled = false;
 
-		this._subExtraLine15mTextGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._subExtraLine15mTextGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh subExtraLine15mTextMesh = this._subExtraLine15mTextGO.GetComponent<tk2dTextMesh>();
 		this._subExtraLine15mTextAnchor = this._subExtraLine15mTextGO.GetComponent<tk2dCameraAnchor>();
 		this._subExtraLine15mTextAnchor.AnchorCamera = tk2dCamera;
@@ -448,7 +448,7 @@ public class MapDetail : MonoBehaviour {
 		subExtraLine15mTextMesh.Commit();
 		this._subExtraLine15mTextGO.GetComponent<Renderer>().enabled = false;
 
-		this._subExtraLine30mTextGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._subExtraLine30mTextGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh subExtraLine30mTextMesh = this._subExtraLine30mTextGO.GetComponent<tk2dTextMesh>();
 		this._subExtraLine30mTextAnchor = this._subExtraLine30mTextGO.GetComponent<tk2dCameraAnchor>();
 		this._subExtraLine30mTextAnchor.AnchorCamera = tk2dCamera;
@@ -456,7 +456,7 @@ public class MapDetail : MonoBehaviour {
 		subExtraLine30mTextMesh.Commit();
 		this._subExtraLine30mTextGO.GetComponent<Renderer>().enabled = false;
 
-		this._subExtraLine45mTextGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._subExtraLine45mTextGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh subExtraLine45mTextMesh = this._subExtraLine45mTextGO.GetComponent<tk2dTextMesh>();
 		this._subExtraLine45mTextAnchor = this._subExtraLine45mTextGO.GetComponent<tk2dCameraAnchor>();
 		this._subExtraLine45mTextAnchor.AnchorCamera = tk2dCamera;
@@ -464,7 +464,7 @@ public class MapDetail : MonoBehaviour {
 		subExtraLine45mTextMesh.Commit();
 		this._subExtraLine45mTextGO.GetComponent<Renderer>().enabled = false;
 
-		this._subExtraLine1hTextGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._subExtraLine1hTextGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh subExtraLine1hTextMesh = this._subExtraLine1hTextGO.GetComponent<tk2dTextMesh>();
 		this._subExtraLine1hTextAnchor = this._subExtraLine1hTextGO.GetComponent<tk2dCameraAnchor>();
 		this._subExtraLine1hTextAnchor.AnchorCamera = tk2dCamera;
@@ -472,7 +472,7 @@ public class MapDetail : MonoBehaviour {
 		subExtraLine1hTextMesh.Commit();
 		this._subExtraLine1hTextGO.GetComponent<Renderer>().enabled = false;
 
-		this._subExtraLine2hTextGO = (GameObject)Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
+		this._subExtraLine2hTextGO = Instantiate(this._circleText, new Vector3(0,0,3.2f), Quaternion.identity);
 		tk2dTextMesh subExtraLine2hTextMesh = this._subExtraLine2hTextGO.GetComponent<tk2dTextMesh>();
 		this._subExtraLine2hTextAnchor = this._subExtraLine2hTextGO.GetComponent<tk2dCameraAnchor>();
 		this._subExtraLine2hTextAnchor.AnchorCamera = tk2dCamera;

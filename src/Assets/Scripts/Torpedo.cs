@@ -196,12 +196,12 @@ public class Torpedo : MonoBehaviour
 			_solutionFound = false;
 		}
 		
-		_foamInstance = (GameObject)Instantiate(_foamObject);
+		_foamInstance = Instantiate(_foamObject);
 		_foam = _foamInstance.GetComponent("ParticleSystem") as ParticleSystem;
 		
 		_propellerT = transform.Find("schraube1");	
 	
-		_bubblesInstance = (GameObject)Instantiate(_propellerBubbles);
+		_bubblesInstance = Instantiate(_propellerBubbles);
 		_bubbles = _bubblesInstance.GetComponent("ParticleSystem") as ParticleSystem;
 	}
 	
@@ -525,12 +525,12 @@ public class Torpedo : MonoBehaviour
 				ViewStateManager.State currentState = _viewStateManager.getCurrentState();
 				if(currentState != ViewStateManager.State.MapView)
 				{
-					_explosionInstance = (GameObject)Instantiate(_explosion);
+					_explosionInstance = Instantiate(_explosion);
 					
 					Vector3 hitPosition = new Vector3(transform.position.x, 0.0f, transform.position.z) + transform.TransformDirection(_propellerT.localPosition);
 					_explosionInstance.transform.position = hitPosition;	
 					
-					_explosionFountainInstance = (GameObject)Instantiate(_explosionFountain);
+					_explosionFountainInstance = Instantiate(_explosionFountain);
 					_explosionFountainInstance.transform.position = hitPosition;
 					
 					_explosionSound.Play();

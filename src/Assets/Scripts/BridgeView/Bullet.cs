@@ -90,7 +90,7 @@ public class Bullet : MonoBehaviour
 				ViewStateManager.State vsmState = _viewStateManager.getCurrentState();
 				if (vsmState != ViewStateManager.State.MapView) 
 				{
-					_explosionInstance = Instantiate(_explosion) as GameObject;
+					_explosionInstance = Instantiate(_explosion);
 					Vector3 bomb_position = new Vector3(transform.position.x, 0.0f, transform.position.z);
 					_explosionInstance.transform.position = bomb_position;
 					Destroy(_explosionInstance, 5.0f); 
@@ -99,7 +99,7 @@ public class Bullet : MonoBehaviour
 			} 
 			else 
 			{
-				_waterFountainInstance = Instantiate(_waterFountain) as GameObject;
+				_waterFountainInstance = Instantiate(_waterFountain);
 				Vector3 bomb_position = new Vector3(transform.position.x, 0.0f, transform.position.z);
 				_waterFountainInstance.transform.position = bomb_position;
 				Destroy(_waterFountainInstance, 7.0f); 

@@ -110,7 +110,7 @@ public class IJNDestroyerBullet : MonoBehaviour
         ViewStateManager.State viewState = _viewStateManager.getCurrentState();
         if (viewState != ViewStateManager.State.MapView)
         {
-          _explosionInstance = Instantiate(_explosion) as GameObject;
+          _explosionInstance = Instantiate(_explosion);
           Vector3 newExplosionPosition = new Vector3(transform.position.x, 0.0f, transform.position.z);
           _explosionInstance.transform.position = newExplosionPosition;
           Destroy(_explosionInstance, 5.0f);
@@ -127,7 +127,7 @@ public class IJNDestroyerBullet : MonoBehaviour
       else
       {
         // just a water fountain explosion
-        _waterFountainInstance = Instantiate(_waterFountain) as GameObject;
+        _waterFountainInstance = Instantiate(_waterFountain);
         Vector3 newWaterFountainPosition = new Vector3(transform.position.x, 0.0f, transform.position.z);
         _waterFountainInstance.transform.position = newWaterFountainPosition;
         Destroy(_waterFountainInstance, 7.0f);

@@ -293,11 +293,11 @@ public class IJNGunboat : Ship
     if (viewState != ViewStateManager.State.MapView)
     {
       // create muzzle fire instance gun 1
-      _gunMuzzleFireInstance1 = Instantiate(_gunMuzzleFire1) as GameObject;
+      _gunMuzzleFireInstance1 = Instantiate(_gunMuzzleFire1);
       Vector3 newGunMuzzleFirePosition1 = new Vector3(_gunMuzzleFirePosition1.position.x, _gunMuzzleFirePosition1.position.y, _gunMuzzleFirePosition1.position.z);
       _gunMuzzleFireInstance1.transform.position = newGunMuzzleFirePosition1;
       
-      _gunMuzzleFireSmokeInstance1 = Instantiate(_gunMuzzleFireSmoke1) as ParticleSystem;
+      _gunMuzzleFireSmokeInstance1 = Instantiate(_gunMuzzleFireSmoke1);
       _gunMuzzleFireSmokeInstance1.transform.position = newGunMuzzleFirePosition1;
       _gunMuzzleFireSmokeInstance1.Play();
 
@@ -305,11 +305,11 @@ public class IJNGunboat : Ship
       Destroy(_gunMuzzleFireSmokeInstance1.gameObject, 3.0f);
 
       // create muzzle fire instance gun 2
-      _gunMuzzleFireInstance2 = Instantiate(_gunMuzzleFire2) as GameObject;
+      _gunMuzzleFireInstance2 = Instantiate(_gunMuzzleFire2);
       Vector3 newGunMuzzleFirePosition2 = new Vector3(_gunMuzzleFirePosition2.position.x, _gunMuzzleFirePosition2.position.y, _gunMuzzleFirePosition2.position.z);
       _gunMuzzleFireInstance2.transform.position = newGunMuzzleFirePosition2;
       
-      _gunMuzzleFireSmokeInstance2 = Instantiate(_gunMuzzleFireSmoke2) as ParticleSystem;
+      _gunMuzzleFireSmokeInstance2 = Instantiate(_gunMuzzleFireSmoke2);
       _gunMuzzleFireSmokeInstance2.transform.position = newGunMuzzleFirePosition2;
       _gunMuzzleFireSmokeInstance2.Play();
 
