@@ -107,7 +107,7 @@ public class TorpedoFireButton : MonoBehaviour
 					{
 						// Lead angle
 						UnityEngine.Random.InitState((int)((Time.realtimeSinceStartup) * 1000.0f));
-						float leadAngle = UnityEngine.Random.Range((float)0.0, (float)0.0);
+						float leadAngle = UnityEngine.Random.Range(0f, 0f);
 						leadAngle = UnityEngine.Random.Range(-Constants.TORPEDO_DEVIATION, Constants.TORPEDO_DEVIATION);
 						_submarine.setTargetLeadAngle(leadAngle);
 					
